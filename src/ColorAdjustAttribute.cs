@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ColorAdjustAttribute : PropertyAttribute
+{
+	public ColorAdjustAttribute()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CompactAttribute : PropertyAttribute
+{
+	public CompactAttribute()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class IntIncAttribute : PropertyAttribute
+{
+	public IntIncAttribute()
+	{
+	}
+}

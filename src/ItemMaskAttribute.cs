@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ItemMaskAttribute : PropertyAttribute
+{
+	public ItemMaskAttribute()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ItemPatternPresetAttribute : PropertyAttribute
+{
+	public ItemPatternPresetAttribute()
+	{
+	}
+}

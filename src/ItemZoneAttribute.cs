@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ItemZoneAttribute : PropertyAttribute
+{
+	public ItemZoneAttribute()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LocalizeAttribute : PropertyAttribute
+{
+	public LocalizeAttribute()
+	{
+	}
+}

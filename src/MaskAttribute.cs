@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MaskAttribute : PropertyAttribute
+{
+	public MaskAttribute()
+	{
+	}
+}

@@ -1,0 +1,102 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets scarf length from the snowboard boost level and lets it drain, dropping a boost level when
+/// it runs out.
+/// </summary>
+public class PlayerScarfs : Singleton<PlayerScarfs> {
+
+    [HideInInspector]
+    public float scarfLengthScale;
+    [HideInInspector]
+    public float scarfGlowScale;
+
+    public bool autoLength = true;
+
+    public float scarfDepletionSpeed = 0.02f;
+
+    public ScarfCustomLine[] scarfs;
+
+    public GameObject coinDoublerScarf;
+
+    private float scarfLengthTimer = 0f;
+    private float scarfTargetLength = 0f;
+
+    private int scarfPrevBoostLevel = 0;
+    private float scarfNextDropLength = 0;
+
+    private bool scarfGrowing = false;
+
+    private MovementSnowboard player;
+
+    private PlayerColor.ColorRequest colorRequest;
+
+    // Use this for initialization
+    void Start() {
+        player = Singleton<Player>.Instance.snowboard;
+
+        colorRequest = Singleton<PlayerColor>.Instance.MakeRequest(gameObject, 3);
+        if(colorRequest != null) {
+            colorRequest.color = Color.white;
+        }
+    }
+
+    // Update is called once per frame
+    void Update () {
+        // Paused frames change nothing, so length neither drains nor grows.
+        if(Time.timeScale <= 0) {
+            return;
+        }
+
+        if(autoLength) {
+            if(player.currentBoostLevel != scarfPrevBoostLevel) {
+                if(player.currentBoostLevel > scarfPrevBoostLevel) {
+                    scarfGrowing = true;
+                }
+                // Target is the boost fraction; e.g. level 3 of 5 gives 0.6, and the next drop
+                // point is 0.4.
+                scarfTargetLength = (float) player.currentBoostLevel / (float) player.boostLevelsTotal;
+                scarfPrevBoostLevel = player.currentBoostLevel;
+
+                scarfNextDropLength = (player.currentBoostLevel - 1f) / (float) player.boostLevelsTotal;
+            }
+
+            // Growth uses an accumulating lerp factor (0.5 per second), so it reaches the target
+            // within about two seconds.
+            if(scarfLengthScale != scarfTargetLength && scarfGrowing) {
+                scarfLengthTimer += Time.deltaTime * 0.5f;
+                scarfLengthScale = Mathf.Lerp(scarfLengthScale, scarfTargetLength, scarfLengthTimer);
+            } else {
+                scarfLengthTimer = 0;
+                scarfGrowing = false;
+
+                if(scarfTargetLength > 0) {
+                    // Drain speeds up with length: a full scarf drains three times as fast as an
+                    // empty one.
+                    scarfTargetLength -= Time.deltaTime * scarfDepletionSpeed * (1 + scarfLengthScale * 2);
+
+                    if(scarfTargetLength < scarfNextDropLength) {
+                        // Dropping the level changes currentBoostLevel, which next frame resets
+                        // the target to the lower fraction.
+                        player.DecreaseBoostLevel();
+                    }
+                }
+
+                scarfLengthScale = Mathf.Lerp(scarfLengthScale, scarfTargetLength, Time.deltaTime * 3);
+            }
+
+            if(colorRequest != null) {
+                // The colour request only applies while growing, fading the player colour back as
+                // growth ends.
+                colorRequest.scale = scarfGrowing ? scarfLengthScale : 0;
+            }
+        } else {
+            // Assumes colorRequest exists when autoLength is off.
+            colorRequest.scale = 0;
+        }
+
+        for(int i = 0; i < scarfs.Length; i++) {
+            scarfs[i].lengthScale = scarfLengthScale;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PowerupAttribute : PropertyAttribute
+{
+	public PowerupAttribute()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ReadOnlyAttribute : PropertyAttribute
+{
+	public ReadOnlyAttribute()
+	{
+	}
+}

@@ -1,0 +1,12 @@
+#pragma warning disable 0414
+
+using UnityEngine;
+
+
+/// <summary>
+/// Runs in the editor as well as in play mode.
+/// </summary>
+[ExecuteInEditMode]
+public class TerrainEditorPreview : Singleton<TerrainEditorPreview>
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TextAreaAttribute : PropertyAttribute
+{
+	public TextAreaAttribute()
+	{
+	}
+}

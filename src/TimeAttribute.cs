@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TimeAttribute : PropertyAttribute
+{
+	public TimeAttribute()
+	{
+	}
+}

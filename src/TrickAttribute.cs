@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TrickAttribute : PropertyAttribute
+{
+	public TrickAttribute()
+	{
+	}
+}

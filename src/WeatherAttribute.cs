@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class WeatherAttribute : PropertyAttribute
+{
+	public WeatherAttribute()
+	{
+	}
+}
