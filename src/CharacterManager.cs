@@ -201,7 +201,7 @@ public class CharacterManager : Singleton<CharacterManager>
             } else {
                 currentHeadState = HeadState.Normal;
             }
-        } else if (player.currentPlayerState == Player.PlayerState.landed) {
+        } else if (player.currentPlayerState == Player.PlayerState.sitting) {
             currentBodyState = BodyState.Sitting;
             currentHeadState = HeadState.Normal;
         } else if (player.currentPlayerState == Player.PlayerState.grinding) {

@@ -723,7 +723,7 @@ public class DebugManager : Singleton<DebugManager>
                     int northSouth = 0;
                     string[] hemisphereString = new string[] { "Northern", "Southern" };
                     northSouth = GUILayout.SelectionGrid(northSouth, hemisphereString, 2);
-                    LightingManager.Instance.hemisphere = (northSouth == 0 ? LightingManager.Hemisphere.North : LightingManager.Hemisphere.South);
+                    LightingManager.Instance.hemisphere = (northSouth == 0 ? LightingManager.Hemisphere.Northern : LightingManager.Hemisphere.Southern);
 
                     GUILayout.Label("Time of day:");
                     LightingManager.Instance.currentTime = GUILayout.HorizontalSlider(LightingManager.Instance.currentTime, 0f, 360f);
@@ -1155,7 +1155,7 @@ public class DebugManager : Singleton<DebugManager>
 
 						// Deletes each per-field entry stored as "profileKey.fieldName", one per
 						// int field without "_Max", matching the keys listed on the legacy page.
-						foreach (var field in typeof(SerializableClasses.StatProfile).GetFields())
+						foreach (var field in typeof(StatProfileNew).GetFields())
 						{
 							if (field.FieldType == typeof(int) && !field.Name.Contains("_Max"))
 							{

@@ -75,7 +75,7 @@ public class DialogBox : Singleton<DialogBox> {
 
       previousHoveredObject = UICamera.hoveredObject;
 
-      GUIManager.Instance.ShowScreen(dialogScreen);
+      GUIManager.Instance.ShowScreen(dialogScreen, true);
     }
     else if(!show && dialogScreen.screenTransition.currentAnimationValue > 0.0f)
     {

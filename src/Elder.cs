@@ -282,7 +282,7 @@ public class Elder : MonoBehaviour
         if (!swiping)
         {
             //is the player able to be hit?
-            bool playerCanBeRaisedAgainst = Singleton<Player>.Instance.currentPlayerState != Player.PlayerState.crashed
+            bool playerCanBeRaisedAgainst = Singleton<Player>.Instance.currentPlayerState != Player.PlayerState.sitting
                 && Singleton<Player>.Instance.terrainBelow.height <= armRaisePlayerHeight
                 && distanceFromPlayer <= armRaiseDistance
                 && distanceFromPlayer > 0f;
@@ -350,7 +350,7 @@ public class Elder : MonoBehaviour
             float calculatedSpeed;
             // When the player is crashed or falling, a slow elder is forced up to minElderSpeed
             // instead of matching a player velocity that may be near zero.
-            if (Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.crashed || Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.falling)
+            if (Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.sitting || Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.falling)
             {
                 if (elderSpeed < minElderSpeed)
                 {
@@ -473,7 +473,7 @@ public class Elder : MonoBehaviour
         thisTrans.position = Vector3.Lerp(previousDestination, nextDestination, positionLerpTime);
 
         //face the llama to the terrain
-        Utilities.RotateToFaceDirection(thisTrans, terrainBelow.direction);
+        Utilities.RotateToFaceDirection(thisTrans, terrainBelow.direction, 15);
     }
 
     /// <summary>

@@ -245,7 +245,7 @@ public class GameStateManager : Singleton<GameStateManager>
                     }
                     else
                     {
-                        TerrainManager.Instance.InsertKeypoints(ref TerrainManager.Instance.startingHills);
+                        TerrainManager.Instance.InsertKeypoints(ref TerrainManager.Instance.startingHills, false);
                     }
 
                     if (!zenModeActive)
@@ -411,7 +411,7 @@ public class GameStateManager : Singleton<GameStateManager>
         Player.Instance.TouchDown();
         Player.Instance.snowboard.doubleJumped = true; // So that the player can't double-jump off the text/figure
 
-        CameraScript.Instance.TrackPlayer(true);
+        CameraScript.Instance.TrackPlayer(true, 2f);
 
         AudioManager.Instance.PlaySound(zenModeActive ? "ZenStart" : "StartGame");
     }

@@ -15,11 +15,11 @@ public class GoalWingsuitRockBounce : CustomGoal {
    public override void UpdateGoal() {
       base.UpdateGoal();
 
-      // hasFlown stays true after the wingsuit ends, until the player is back on board or rail
-      // with no movement, so bounces during that gap count.
+      // hasFlown stays true after the wingsuit ends, until the player is back on board or rail,
+      // so bounces during that gap count.
       if( Singleton<Player>.Instance.currentMovement == Player.Movement.Wingsuiting ) {
          hasFlown = true;
-      } else if( Singleton<Player>.Instance.currentMovement == Player.Movement.None ) {
+      } else if( Singleton<Player>.Instance.currentMovement == Player.Movement.Snowboarding ) {
          if( Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.boarding || Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.grinding ) {
             hasFlown = false;
          }

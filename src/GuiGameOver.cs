@@ -151,7 +151,7 @@ public class GuiGameOver : Singleton<GuiGameOver>
 		get
 		{
 			return (!Singleton<Player>.Instance.helmetAvailable &&
-						Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.grounded &&
+						Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.sitting &&
 					!TerrainManager.InChasm( Singleton<Player>.Instance.currentPosition.x, 10));
 		}
 	}
@@ -181,7 +181,7 @@ public class GuiGameOver : Singleton<GuiGameOver>
 		while(!skipContinueWait && wait > 0)
 		{
 			if(Singleton<Player>.Instance.snowboard.crashedInChasm ||
-						Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.grounded && 
+						Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.sitting && 
 						Singleton<Player>.Instance.currentMagnitude < 6)
 				wait -= Time.unscaledDeltaTime;
 			else

@@ -237,7 +237,7 @@ public class GuiGameplay : Singleton<GuiGameplay>
 		{
 			Singleton<Player>.Instance.snowboard.preventJump = 0;
 	
-			if( Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.grounded)
+			if( Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.sitting)
 				Singleton<Player>.Instance.TouchDown(); // Need to run this to clear the autojump on downward slopes used to prevent bail
 		}
 

@@ -111,7 +111,7 @@ public class InputManager : Singleton<InputManager>
         {
             // Jump is suppressed while time is stopped, outside Gameplay, during a popup, or when
             // the tutorial blocks jumping and the player is not cruising on the ground.
-            if (Time.timeScale <= 0 || GameStateManager.currentGameState != GameState.Gameplay || (Singleton<TutorialManager>.Instance.preventJump && Singleton<Player>.Instance.currentPlayerState != Player.PlayerState.CruisingGrounded) || Singleton<PopupNotificationManager>.Instance.popupActive)
+            if (Time.timeScale <= 0 || GameStateManager.currentGameState != GameState.Gameplay || (Singleton<TutorialManager>.Instance.preventJump && Singleton<Player>.Instance.currentPlayerState != Player.PlayerState.boarding) || Singleton<PopupNotificationManager>.Instance.popupActive)
                 return false;
 
             // A single finger over NGUI widgets is not a jump, so UI taps do not make the player

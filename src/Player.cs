@@ -500,7 +500,7 @@ public class Player : Singleton<Player>
 					// The board is thrown downward from the rider, inheriting 70% of current
 					// velocity.
 					ThrowBoard(Vector3.zero, -40f, true, rotateTrans.up * -1);
-					Utilities.RotateToFaceDirection(rotateTrans, currentVelocity);
+					Utilities.RotateToFaceDirection(rotateTrans, currentVelocity, 100f);
 					Pulse(0f, 10f, 1.0f, 0f, 0.3f);
 					Singleton<AudioManager>.Instance.PlaySound("WingsuitFill", 1f, thisTrans, 0f, 1f);
 					// Scores the wingsuit once per session; the trick lock stays on until the
@@ -754,7 +754,7 @@ public class Player : Singleton<Player>
 		currentPosition = thisTrans.position;
 		currentPlayerState = PlayerState.jumping;
 		snowboard.giveBoostOnLand = true;
-		snowboard.UpdateBoostValues();
+		snowboard.UpdateBoostValues(snowboard.currentBoostLevel);
 		if (Singleton<TutorialManager>.Instance.tutorialActive)
 		{
 			Singleton<TutorialManager>.Instance.TeleportComplete();

@@ -78,7 +78,7 @@ public class PlayerScarfs : Singleton<PlayerScarfs> {
                     if(scarfTargetLength < scarfNextDropLength) {
                         // Dropping the level changes currentBoostLevel, which next frame resets
                         // the target to the lower fraction.
-                        player.DecreaseBoostLevel();
+                        player.DecreaseBoostLevel(1);
                     }
                 }
 

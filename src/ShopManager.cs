@@ -198,7 +198,7 @@ public class ShopManager  : Singleton<ShopManager>
         }
 
         //only deduct funds if purchase is within game
-        if(productToBuy.storeType == ShopProduct.StoreType.Game)
+        if(productToBuy.storeType == ShopProduct.StoreType.InGame)
 		    StatsManager.Instance.statsProfile.coins -= productToBuy.price;
         
 		// for IAPs tell the Flurry Manager

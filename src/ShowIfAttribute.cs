@@ -22,7 +22,7 @@ public class ShowIfEnum : PropertyAttribute
 		this.name = name;
 		this.enumIndex = enumIndex;
 	}
-	public ShowIfEnum(string name, int[] enumIndices)
+	public ShowIfEnum(string name, params int[] enumIndices)
 	{
 		multi = true;
 		this.name = name;
@@ -45,6 +45,8 @@ public class ShowIfEnumAndBool : PropertyAttribute
 		this.boolName = boolName;
 		this.boolState = boolState;
 	}
+	public ShowIfEnumAndBool(string enumName, int enumIndexA, int enumIndexB, string boolName, bool boolState)
+		: this(enumName, new[] { enumIndexA, enumIndexB }, boolName, boolState) {}
 	public ShowIfEnumAndBool(string enumName, int[] enumIndices, string boolName, bool boolState)
 	{
 		multi = true;

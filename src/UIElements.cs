@@ -200,7 +200,7 @@ public class GuiShopModule : MonoBehaviour
                 }
             }
         }
-        else if (product.type == ShopProduct.Type.Currency)
+        else if (product.type == ShopProduct.Type.Consumable)
         {
             // Low funds greys the colours, but the button stays enabled so it still reacts to a
             // press; Purchase rechecks affordability.
@@ -238,7 +238,7 @@ public class GuiShopModule : MonoBehaviour
                 }
             }
 
-            // Currency products are stackable, so the owned count shows as a multiplier, for
+            // Consumable products are stackable, so the owned count shows as a multiplier, for
             // example ×1,200.
             ownLabel.gameObject.SetActive(true);
             ownLabel.text = string.Format("×{0}", product.value.ToString("n0", LocalisationManager.currentCulture));

@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// The persistent managers: GameManager spawns them once per process, in this order (their Awake runs in it).
+public static partial class GameScene
+{
+	static ManagerPrefab[] Managers()
+	{
+		return Arr(
+			M("TimeManager", g => Add<TimeManager>(g)),
+			M("GraphicsManager", g => Add<GraphicsManager>(g, GraphicsData)),
+			M("AudioManager", BuildAudio),
+			M("StatsManager", g => Add<StatsManager>(g)),
+			M("GoalManager", g => Add<GoalManager>(g, m => m.pressGoalLevels = m.releaseGoalLevels = GoalLevels())),
+			M("ScoreManager", g => Add<ScoreManager>(g, ScoreData)),
+			M("TutorialManager", g => Add<TutorialManager>(g, TutorialData)),
+			M("SaveManager", g => Add<SaveManager>(g)),
+			M("GameStateManager", g => Add<GameStateManager>(g, m => m.permittedStatePaths = StatePaths())),
+			M("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
+			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g)),
+			M("InputManager", BuildInput),
+			M("CollectableManager", BuildCollectables),
+			M("ShopManager", g => Add<ShopManager>(g, ShopData)),
+			M("SocialManager", g => Add<SocialManager>(g)),
+			M("AchievementManager", g => Add<AchievementManager>(g)),
+			M("LeaderboardManager", g => Add<LeaderboardManager>(g)),
+			M("DebugManager", g => Disabled(Add<DebugManager>(g, d => d.originalWidth = 1024))),
+			M("GUI", BuildGui));
+	}
+
+	static ManagerPrefab M(string name, System.Action<GameObject> build)
+	{
+		return new ManagerPrefab { prefab = Prefab(name, build) };
+	}
+
+	// Index = (int)GameState; each list holds the states the code (or a screen's button) moves to from it.
+	static GameStateManager.StatePath[] StatePaths()
+	{
+		var to = new GameState[17][];
+		to[(int)GameState.None] = Arr(GameState.Intro, GameState.TitleScreen);
+		to[(int)GameState.Intro] = Arr(GameState.TitleScreen);
+		to[(int)GameState.TitleScreen] = Arr(GameState.Gameplay, GameState.Menu, GameState.Store, GameState.CharacterSelect, GameState.Capture, GameState.Debug);
+		to[(int)GameState.Store] = Arr(GameState.TitleScreen);
+		to[(int)GameState.CharacterSelect] = Arr(GameState.TitleScreen);
+		to[(int)GameState.Gameplay] = Arr(GameState.Pause, GameState.PhotoMode, GameState.GameOver, GameState.Debug);
+		to[(int)GameState.Pause] = Arr(GameState.Gameplay, GameState.PhotoMode, GameState.LevelUp, GameState.Debug);
+		to[(int)GameState.GameOver] = Arr(GameState.Gameplay, GameState.LevelUp);
+		to[(int)GameState.LevelUp] = Arr(GameState.EndOfRun);
+		to[(int)GameState.EndOfRun] = Arr(GameState.StoreEnd, GameState.CharacterSelectEnd);
+		to[(int)GameState.Menu] = Arr(GameState.TitleScreen, GameState.Debug);
+		to[(int)GameState.StoreEnd] = Arr(GameState.EndOfRun);
+		to[(int)GameState.CharacterSelectEnd] = Arr(GameState.EndOfRun);
+		to[(int)GameState.PhotoMode] = Arr(GameState.Gameplay, GameState.Pause);
+		var paths = new GameStateManager.StatePath[17];
+		for (int i = 0; i < paths.Length; i++) paths[i].permittedStates = new List<GameState>(to[i] ?? new GameState[0]);
+		return paths;
+	}
+
+	static LocalisationManager.Language[] Languages()
+	{
+		return Arr(
+			Language("English", "English", SystemLanguage.English, "en"),
+			Language("French", "Français", SystemLanguage.French, "fr"),
+			Language("German", "Deutsch", SystemLanguage.German, "de"),
+			Language("Spanish", "Español", SystemLanguage.Spanish, "es"));
+	}
+
+	// The localisation flag is the language's column in Resources/Localization.csv.
+	static LocalisationManager.Language Language(string name, string local, SystemLanguage system, string code)
+	{
+		return new LocalisationManager.Language { name = name, localisedName = local, systemLanguage = system, localisationFlag = name, languageCode = code };
+	}
+
+	// Trick and event ids the code and the obstacles trigger; a goal or mask names a trick by its index here.
+	static readonly string[] trickIds = { "backflip", "doubleBackflip", "tripleBackflip", "quadrupleBackflip", "proxBackflip", "chasmJump",
+		"rampKicker", "grind", "roofGrind", "grindKiss", "grindBoost", "iceSlide", "rockSmash", "rockBounce", "firepitSmash", "firepitBounce",
+		"wingsuit", "wingsuitProx", "wingsuitLoop", "wingsuitArch" };
+	static readonly int[] trickScores = { 500, 1000, 1500, 2000, 750, 1000, 250, 100, 100, 250, 500, 250, 250, 250, 250, 250, 250, 10, 1000, 500 };
+
+	static int Trick(string id) { return 1 << System.Array.IndexOf(trickIds, id); }
+
+	static void ScoreData(ScoreManager s)
+	{
+		var events = new List<ScoreEvent>();
+		for (int i = 0; i < trickIds.Length; i++)
+			events.Add(new ScoreEvent { name = trickIds[i], id = trickIds[i], type = ScoreEvent.Type.Trick, eventMessage = "score_" + trickIds[i], scoreValue = trickScores[i], scoreIncrementValue = trickScores[i] / 10 });
+		foreach (var id in Arr("elderWake", "elderEscape", "newDay"))
+			events.Add(new ScoreEvent { name = id, id = id, type = ScoreEvent.Type.Event, eventMessage = "score_" + id, scoreValue = id == "elderWake" ? 0 : 1000 });
+		s.scoreEvents = events.ToArray();
+		s.genericFlip = Trick("backflip") | Trick("doubleBackflip") | Trick("tripleBackflip") | Trick("quadrupleBackflip") | Trick("proxBackflip");
+		s.genericGrind = Trick("grind") | Trick("roofGrind");
+		s.genericBounce = Trick("rockBounce") | Trick("firepitBounce");
+		s.genericSmash = Trick("rockSmash") | Trick("firepitSmash");
+		s.wingsuitTrick = Trick("wingsuit") | Trick("wingsuitProx") | Trick("wingsuitLoop") | Trick("wingsuitArch");
+		s.trickChainSounds = Arr("TrickChain");
+		s.trickSingleSound = "TrickSingle";
+		s.trickLandSmallSound = "TrickLandSmall";
+		s.trickLandLargeSound = "TrickLandLarge";
+	}
+
+	// Three levels of three trick goals; the last characters unlock once every level is done.
+	static GoalLevel[] GoalLevels()
+	{
+		var levels = new GoalLevel[3];
+		for (int l = 0; l < levels.Length; l++)
+			levels[l] = new GoalLevel { goals = Arr(
+				TrickGoal(l, 1, "backflip", l + 1),
+				TrickGoal(l, 2, "chasmJump", l + 1),
+				TrickGoal(l, 3, "doubleBackflip", l + 1)) };
+		return levels;
+	}
+
+	static Goal TrickGoal(int level, int n, string trick, int count)
+	{
+		return new Goal { name = trick + " x" + count, localisedFlag = string.Format("goal_{0}_{1}", level + 1, n), type = Goal.Type.TrickPerformed, timeFrame = Goal.TimeFrame.Run, trickIndices = Arr(Trick(trick)), targetValue = count };
+	}
+
+	static void GraphicsData(GraphicsManager g)
+	{
+		g.graphicsLevels = Arr(new GraphicsSettings { description = "Default" });
+	}
+
+	static void BuildAudio(GameObject g)
+	{
+		Add<AudioManager>(g, a => a.activeTrans = Go("Active", g.transform).transform);
+		Make<AudioController>("AudioController", g.transform, c => c.AudioObjectPrefab = Prefab("AudioObject", p => Add<AudioObject>(p)));
+	}
+
+	static void BuildInput(GameObject g)
+	{
+		Add<InputManager>(g);
+	}
+
+	// The three timed power-ups; each one's colour request index is its place here.
+	static void BuildCollectables(GameObject g)
+	{
+		Add<CollectableManager>(g, m => m.timedPowerUps = Arr<TimedPowerUp>(
+			Make<CoinMagnetEffect>("Coin Magnet", g.transform, p => p.effectName = "CoinMagnet"),
+			Make<InvincibilityEffect>("Invincibility", g.transform, p => { p.effectName = "Invincibility"; p.colorRequestPriority = 1; }),
+			Make<LlamaStampedeEffect>("Llama Stampede", g.transform, p =>
+			{
+				p.effectName = "LlamaStampede";
+				p.colorRequestPriority = 2;
+				p.hornSounds = Arr("LlamaHorn");
+				p.stampedeSound = Make<LoopingSound>("Stampede Sound", p.transform);
+			})));
+	}
+
+	// The tutorial: one zone of two slopes, done with a backflip.
+	static void TutorialData(TutorialManager t)
+	{
+		t.tutorialZones = Arr(new TutorialZone
+		{
+			name = "Backflip",
+			failType = TutorialZone.FailType.Loop,
+			keypoints = Arr(Hill(60, -20), Hill(60, -10)),
+			goals = Arr(new Goal { name = "Backflip", localisedFlag = "goal_tutorial", type = Goal.Type.TrickPerformed, trickIndices = Arr(Trick("backflip")) })
+		});
+		t.resetPopupChasm.message = "tutorial_reset_chasm";
+		t.resetPopupCrash.message = "tutorial_reset_crash";
+	}
+
+	static void ShopData(ShopManager s)
+	{
+		s.purchaseSound = "Purchase";
+	}
+}

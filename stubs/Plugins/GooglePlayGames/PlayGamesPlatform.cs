@@ -1,0 +1,73 @@
+// Stand-in for the Google Play Games plug-in (outside library): the platform Social.Active gets, run by the engine's local platform.
+using System;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames.BasicApi;
+
+namespace GooglePlayGames
+{
+	public class PlayGamesPlatform : ISocialPlatform
+	{
+		static PlayGamesPlatform instance;
+		Local local = new Local();
+
+		public static bool DebugLogEnabled { get; set; }
+
+		public static PlayGamesPlatform Instance
+		{
+			get
+			{
+				if (instance == null) instance = new PlayGamesPlatform();
+				return instance;
+			}
+		}
+
+		public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
+
+		public static PlayGamesPlatform Activate()
+		{
+			Social.Active = Instance;
+			return Instance;
+		}
+
+		// A fresh local platform: its user is signed out.
+		public void SignOut() { local = new Local(); }
+
+		public ILocalUser localUser { get { return local.localUser; } }
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { local.ReportProgress(achievementID, progress, callback); }
+		public void ReportScore(long score, string board, Action<bool> callback) { local.ReportScore(score, board, callback); }
+		public void LoadAchievements(Action<IAchievement[]> callback) { local.LoadAchievements(callback); }
+		public ILeaderboard CreateLeaderboard() { return local.CreateLeaderboard(); }
+		public void ShowAchievementsUI() { local.ShowAchievementsUI(); }
+		public void ShowLeaderboardUI() { local.ShowLeaderboardUI(); }
+
+		// Users come back as Play Games profiles whose (blank) avatar has already loaded.
+		public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
+		{
+			local.LoadUsers(userIDs, users => callback(Array.ConvertAll(users,
+				u => (IUserProfile)new PlayGamesUserProfile { userName = u.userName, id = u.id, image = u.image ?? new Texture2D(1, 1) })));
+		}
+	}
+
+	public class PlayGamesUserProfile : IUserProfile
+	{
+		public bool ImageLoading;
+		public string userName { get; internal set; }
+		public string id { get; internal set; }
+		public Texture2D image { get; internal set; }
+	}
+
+	public class PlayGamesLocalUser : PlayGamesUserProfile
+	{
+		public class PlayerStats { }
+	}
+
+	public class TokenClient { }
+}
+
+namespace GooglePlayGames.Native.PInvoke
+{
+	public class PlatformConfiguration { }
+}
+
+namespace GooglePlayGames.OurUtils { }

@@ -1,0 +1,158 @@
+// Stand-in for NGUI (outside library), part: controls (UIButtonColor, UIButton, UIButtonScale, UIToggle, UIProgressBar, UISlider, UIInput).
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButtonColor : MonoBehaviour
+{
+	public enum State { Normal, Hover, Disabled }
+
+	public GameObject tweenTarget;
+	public Color hover = Color.white;
+	public Color disabledColor = Color.gray;
+	[SerializeField] Color mDefaultColor = Color.white;
+	protected State mState;
+	bool mInit;
+
+	public Color defaultColor
+	{
+		get { Init(); return mDefaultColor; }
+		set { Init(); mDefaultColor = value; if (mState == State.Normal) SetState(State.Normal, true); }
+	}
+
+	void Awake() { Init(); }
+
+	void Init()
+	{
+		if (mInit) return;
+		mInit = true;
+		if (tweenTarget == null) tweenTarget = gameObject;
+		UIWidget w = tweenTarget.GetComponent<UIWidget>();
+		if (w != null) mDefaultColor = w.color;
+	}
+
+	public virtual void SetState(State state, bool immediate)
+	{
+		Init();
+		mState = state;
+		UIWidget w = tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null;
+		if (w != null) w.color = state == State.Hover ? hover : state == State.Disabled ? disabledColor : mDefaultColor;
+	}
+}
+
+public class UIButton : UIButtonColor
+{
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+	[SerializeField] string mNormalSprite;
+	[SerializeField] bool mDisabled;
+
+	public string normalSprite
+	{
+		get { return mNormalSprite; }
+		set { mNormalSprite = value; if (mState == State.Normal) SetState(State.Normal, true); }
+	}
+
+	public bool isEnabled
+	{
+		get
+		{
+			if (!enabled || mDisabled) return false;
+			Collider c = GetComponent<Collider>();
+			return c == null || c.enabled;
+		}
+		set
+		{
+			mDisabled = !value;
+			Collider c = GetComponent<Collider>();
+			if (c != null) c.enabled = value;
+			SetState(value ? State.Normal : State.Disabled, true);
+		}
+	}
+
+	public override void SetState(State state, bool immediate)
+	{
+		base.SetState(state, immediate);
+		UISprite sprite = tweenTarget != null ? tweenTarget.GetComponent<UISprite>() : null;
+		if (state == State.Normal && sprite != null && !string.IsNullOrEmpty(mNormalSprite)) sprite.spriteName = mNormalSprite;
+	}
+
+	void OnClick() { if (isEnabled) EventDelegate.Execute(onClick); }
+}
+
+public class UIButtonScale : MonoBehaviour
+{
+	public Transform tweenTarget;
+}
+
+public class UIToggle : MonoBehaviour
+{
+	public static UIToggle current;
+	static readonly List<UIToggle> list = new List<UIToggle>();
+
+	public int group;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	[SerializeField] bool mIsActive;
+
+	public bool value
+	{
+		get { return mIsActive; }
+		set
+		{
+			if (mIsActive == value) return;
+			mIsActive = value;
+			if (value && group != 0)
+				foreach (UIToggle t in list.ToArray()) if (t != null && t != this && t.group == group) t.value = false;
+			UIToggle prev = current;
+			current = this;
+			try { EventDelegate.Execute(onChange); }
+			finally { current = prev; }
+		}
+	}
+
+	void OnEnable() { list.Add(this); }
+	void OnDisable() { list.Remove(this); }
+
+	// A click flips the toggle; in a group, clicking the chosen one keeps it chosen.
+	void OnClick() { if (enabled && (group == 0 || !mIsActive)) value = !mIsActive; }
+}
+
+public class UIProgressBar : MonoBehaviour
+{
+	public static UIProgressBar current;
+
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	[SerializeField] UIWidget mBG;
+	[SerializeField] UIWidget mFG;
+	[SerializeField] float mValue = 1f;
+
+	public UIWidget backgroundWidget { get { return mBG; } set { mBG = value; } }
+	public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; } }
+
+	public float value
+	{
+		get { return mValue; }
+		set
+		{
+			value = Mathf.Clamp01(value);
+			if (mValue == value) return;
+			mValue = value;
+			UIProgressBar prev = current;
+			current = this;
+			try { EventDelegate.Execute(onChange); }
+			finally { current = prev; }
+		}
+	}
+}
+
+public class UISlider : UIProgressBar { }
+
+public class UIInput : MonoBehaviour
+{
+	public UILabel label;
+	[SerializeField] string mDefaultText = "";
+
+	public string defaultText
+	{
+		get { return mDefaultText; }
+		set { mDefaultText = value; if (label != null) label.text = value; }
+	}
+}

@@ -1,0 +1,160 @@
+// Stand-in for NGUI (outside library), part: tweens (UITweener, TweenAlpha, TweenWidth) and RealTime.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class RealTime
+{
+	public static bool useManualDelta;
+	public static float manualDelta;
+
+	public static float time { get { return Time.realtimeSinceStartup; } }
+	public static float deltaTime { get { return useManualDelta ? manualDelta : Time.unscaledDeltaTime; } }
+}
+
+public abstract class UITweener : MonoBehaviour
+{
+	public enum Method { Linear, EaseInOut }
+	public enum Style { Once, Loop, PingPong }
+
+	public static UITweener current;
+
+	public Method method;
+	public Style style;
+	public AnimationCurve animationCurve;
+	public bool ignoreTimeScale = true;
+	public float delay;
+	public float duration = 1f;
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
+
+	bool mStarted;
+	float mStartTime, mFactor;
+	int mDirection = 1;
+
+	// Advances by duration on scaled time, or unscaled (RealTime) when ignoreTimeScale.
+	void Update()
+	{
+		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
+		float time = ignoreTimeScale ? RealTime.time : Time.time;
+		if (!mStarted) { mStarted = true; mStartTime = time + delay; }
+		if (time < mStartTime) return;
+
+		mFactor += (duration > 0f ? 1f / duration : 1000f) * mDirection * delta;
+		if (style == Style.Loop) { if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor); }
+		else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
+		{
+			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
+			mDirection = -mDirection;
+		}
+
+		if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
+		{
+			mFactor = Mathf.Clamp01(mFactor);
+			Sample(mFactor, true);
+			enabled = false;
+			UITweener prev = current;
+			current = this;
+			try { EventDelegate.Execute(onFinished); }
+			finally { current = prev; }
+		}
+		else Sample(mFactor, false);
+	}
+
+	public void Sample(float factor, bool isFinished)
+	{
+		float val = Mathf.Clamp01(factor);
+		if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
+		OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
+	}
+
+	protected abstract void OnUpdate(float factor, bool isFinished);
+
+	public void Play(bool forward)
+	{
+		mDirection = forward ? 1 : -1;
+		enabled = true;
+	}
+
+	public void PlayForward() { Play(true); }
+	public void PlayReverse() { Play(false); }
+
+	public void ResetToBeginning()
+	{
+		mStarted = false;
+		mFactor = mDirection < 0 ? 1f : 0f;
+		Sample(mFactor, false);
+	}
+
+	// Gets or adds the tween on `go` and starts it afresh, forward, once, from 0.
+	public static T Begin<T>(GameObject go, float duration) where T : UITweener
+	{
+		T comp = go.GetComponent<T>();
+		if (comp == null) comp = go.AddComponent<T>();
+		comp.mStarted = false;
+		comp.mFactor = 0f;
+		comp.mDirection = 1;
+		comp.duration = duration;
+		comp.delay = 0f;
+		comp.style = Style.Once;
+		comp.method = Method.Linear;
+		comp.animationCurve = null;
+		comp.onFinished.Clear();
+		comp.enabled = true;
+		return comp;
+	}
+}
+
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+
+	UIRect rect
+	{
+		get
+		{
+			UIRect r = GetComponent<UIRect>();
+			return r != null ? r : GetComponentInChildren<UIRect>();
+		}
+	}
+
+	public float value
+	{
+		get { UIRect r = rect; return r != null ? r.alpha : 1f; }
+		set { UIRect r = rect; if (r != null) r.alpha = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
+
+	public static TweenAlpha Begin(GameObject go, float duration, float alpha, float delay = 0f)
+	{
+		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
+		comp.from = comp.value;
+		comp.to = alpha;
+		comp.delay = delay;
+		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
+		return comp;
+	}
+}
+
+public class TweenWidth : UITweener
+{
+	public int from = 100;
+	public int to = 100;
+
+	public int value
+	{
+		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.width : 0; }
+		set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.width = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
+
+	public static TweenWidth Begin(UIWidget widget, float duration, int width)
+	{
+		TweenWidth comp = Begin<TweenWidth>(widget.gameObject, duration);
+		comp.from = widget.width;
+		comp.to = width;
+		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
+		return comp;
+	}
+}

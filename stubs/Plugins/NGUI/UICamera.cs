@@ -1,0 +1,143 @@
+// Stand-in for NGUI (outside library), part: UICamera (input state, Notify, the typed `click` command and the `screen` part).
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public class UICamera : MonoBehaviour
+{
+	public enum ControlScheme { Touch, Controller }
+
+	public delegate void OnCustomInput();
+
+	public class MouseOrTouch
+	{
+		public GameObject current;
+		public GameObject last;
+		public GameObject pressed;
+		public Vector2 delta;
+		public bool pressStarted;
+	}
+
+	static readonly List<UICamera> list = new List<UICamera>();
+	static GameObject mHover;
+
+	public static UICamera current;
+	public static MouseOrTouch currentTouch;
+	public static MouseOrTouch controller = new MouseOrTouch();
+	public static OnCustomInput onCustomInput;
+
+	public bool useMouse = true;
+	public bool useTouch = true;
+	public bool useKeyboard = true;
+	public bool useController = true;
+	public float touchDragThreshold = 40f;
+	public float touchClickThreshold = 40f;
+	public KeyCode cancelKey1 = KeyCode.Escape;
+
+	// The first enabled UICamera handles the events.
+	public static UICamera eventHandler { get { foreach (UICamera cam in list) if (cam != null) return cam; return null; } }
+	public static ControlScheme currentScheme { get; set; }
+	public static Camera mainCamera { get { UICamera h = eventHandler; return h != null ? h.GetComponent<Camera>() : null; } }
+	public static GameObject controllerNavigationObject { get { return hoveredObject; } }
+	public static bool isOverUI { get { return false; } }
+
+	public static GameObject hoveredObject
+	{
+		get { return mHover; }
+		set
+		{
+			if (mHover == value) return;
+			GameObject old = mHover;
+			mHover = value;
+			Notify(old, "OnHover", false);
+			Notify(value, "OnHover", true);
+		}
+	}
+
+	void OnEnable() { list.Add(this); }
+	void OnDisable() { list.Remove(this); }
+
+	void Update()
+	{
+		if (this != eventHandler || onCustomInput == null) return;
+		current = this;
+		try { onCustomInput(); }
+		finally { current = null; currentTouch = null; }
+	}
+
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (go != null && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public void ProcessTouch(bool pressed, bool released) { Touch(pressed, released); }
+
+	// A press and/or release of currentTouch on currentTouch.current, as a finger on that widget.
+	static void Touch(bool pressed, bool released)
+	{
+		MouseOrTouch touch = currentTouch;
+		if (pressed)
+		{
+			touch.pressStarted = true;
+			touch.pressed = touch.current;
+			Notify(touch.pressed, "OnPress", true);
+		}
+		if (!released) return;
+		GameObject go = touch.pressed;
+		touch.pressStarted = false;
+		touch.pressed = null;
+		Notify(go, "OnPress", false);
+		if (go != null && go == touch.current) Notify(go, "OnClick", null);
+	}
+
+	public static void RegisterCommands()
+	{
+		Action<string[]> previous;
+		EngineHost.Commands.TryGetValue("click", out previous);
+		EngineHost.Commands["click"] = args =>
+		{
+			string name = string.Join(" ", args);
+			GameObject go = GameObject.Find(name);
+			if (go == null) { if (previous != null) previous(args); return; }
+			Collider col = go.GetComponent<Collider>();
+			UIButton button = go.GetComponent<UIButton>();
+			if ((col != null && !col.enabled) || (button != null && button.enabled && !button.isEnabled)) Console.Out.WriteLine("Disabled: " + name);
+			else if (eventHandler == null && Object.FindObjectOfType<UICamera>() != null) Console.Out.WriteLine("UI input is off: " + name);
+			else Click(go);
+		};
+		EngineHost.ScreenParts.Add(Describe);
+	}
+
+	static void Click(GameObject go)
+	{
+		UICamera prevCamera = current;
+		MouseOrTouch prevTouch = currentTouch;
+		current = eventHandler;
+		currentTouch = new MouseOrTouch { current = go, last = go };
+		currentScheme = ControlScheme.Touch;
+		try { Touch(true, true); }
+		finally { current = prevCamera; currentTouch = prevTouch; }
+	}
+
+	static void Describe(StringBuilder sb)
+	{
+		foreach (UIRoot root in Object.FindObjectsOfType<UIRoot>())
+		{
+			Transform parent = root.transform.parent;
+			if (parent == null || NGUITools.FindInParents<UIRoot>(parent.gameObject) == null) Describe(root.transform, sb);
+		}
+	}
+
+	static void Describe(Transform t, StringBuilder sb)
+	{
+		if (!t.gameObject.activeSelf) return;
+		foreach (UILabel label in t.GetComponents<UILabel>())
+			if (label.enabled && !string.IsNullOrEmpty(label.text))
+				sb.AppendLine("label: " + label.text.Replace("\r\n", " / ").Replace("\n", " / ").Replace("\r", " / "));
+		UIButton button = t.GetComponent<UIButton>();
+		if (button != null && button.enabled) sb.AppendLine("button: " + t.name);
+		foreach (Transform child in t) Describe(child, sb);
+	}
+}

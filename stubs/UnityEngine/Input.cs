@@ -1,0 +1,119 @@
+// Stand-in for Unity's engine (UnityEngine), part: Input, Touch, TouchPhase, KeyCode (fed by the typed commands).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Comma = 44, Minus = 45, Period = 46,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, Equals = 61,
+        LeftBracket = 91, RightBracket = 93,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
+        Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+    }
+
+    public static class Input
+    {
+        static readonly Queue<Action> pending = new Queue<Action>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static bool touching, mouseHeld, mouseDown, mouseUp;
+        static Touch touch;
+        static Vector2 pointer = new Vector2(640, 360);
+
+        public static Vector3 mousePosition { get { return pointer; } }
+        public static int touchCount { get { return touching ? 1 : 0; } }
+        public static Touch[] touches { get { return touching ? new[] { touch } : new Touch[0]; } }
+        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
+        public static bool anyKey { get { return held.Count > 0 || mouseHeld; } }
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetKey(string name) { return held.Contains(Key(name)); }
+        public static bool GetKeyDown(string name) { return down.Contains(Key(name)); }
+        public static bool GetKeyUp(string name) { return up.Contains(Key(name)); }
+
+        internal static KeyCode Key(string name)
+        {
+            string n = name.Trim().ToLowerInvariant();
+            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
+            switch (n)
+            {
+                case "up": return KeyCode.UpArrow;
+                case "down": return KeyCode.DownArrow;
+                case "left": return KeyCode.LeftArrow;
+                case "right": return KeyCode.RightArrow;
+                case "enter": return KeyCode.Return;
+                case "left shift": return KeyCode.LeftShift;
+                case "right shift": return KeyCode.RightShift;
+                case "=": return KeyCode.Equals;
+                case "-": return KeyCode.Minus;
+                case ",": return KeyCode.Comma;
+                case ".": return KeyCode.Period;
+                case "[": return KeyCode.LeftBracket;
+                case "]": return KeyCode.RightBracket;
+            }
+            KeyCode k;
+            if (Enum.TryParse(n.Replace(" ", ""), true, out k)) return k;
+            throw new ArgumentException("Input Key named: " + name + " is unknown");
+        }
+
+        internal static void Reset()
+        {
+            pending.Clear(); held.Clear(); down.Clear(); up.Clear();
+            touching = mouseHeld = mouseDown = mouseUp = false;
+            pointer = new Vector2(640, 360);
+        }
+        internal static void QueuePress(Vector2 p) { pending.Enqueue(() => Press(p)); }
+        internal static void QueueRelease() { pending.Enqueue(Release); }
+        internal static void QueueKey(KeyCode k, bool press)
+        {
+            pending.Enqueue(() => { if (press) { held.Add(k); down.Add(k); } else if (held.Remove(k)) up.Add(k); });
+        }
+        static void Press(Vector2 p)
+        {
+            if (touching && touch.phase != TouchPhase.Ended)
+            {
+                touch = new Touch { position = p, phase = p == touch.position ? TouchPhase.Stationary : TouchPhase.Moved };
+            }
+            else
+            {
+                touching = true;
+                touch = new Touch { position = p, phase = TouchPhase.Began };
+                mouseHeld = mouseDown = true;
+            }
+            pointer = p;
+        }
+        static void Release()
+        {
+            if (!touching || touch.phase == TouchPhase.Ended) return;
+            touch = new Touch { position = touch.position, phase = TouchPhase.Ended };
+            mouseHeld = false;
+            mouseUp = true;
+        }
+        internal static void BeginFrame()
+        {
+            down.Clear(); up.Clear();
+            mouseDown = mouseUp = false;
+            if (touching)
+            {
+                if (touch.phase == TouchPhase.Ended) touching = false;
+                else touch = new Touch { position = touch.position, phase = TouchPhase.Stationary };
+            }
+            if (pending.Count > 0) pending.Dequeue()();
+        }
+    }
+}

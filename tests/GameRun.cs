@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs a fresh copy of the game, as a new process would (its own statics, its own GAME_DATA), starts
+// it as Program does and drives it with the typed commands; the log is what the game printed.
+sealed class GameRun : IDisposable
+{
+    sealed class Context : AssemblyLoadContext
+    {
+        public Context() : base("game", true) { }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return (name.Name == "Game" || name.Name == "UnityEngine") && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+        }
+    }
+
+    readonly Context context = new Context();
+    readonly Assembly game, engine;
+    readonly TextWriter stdout = Console.Out;
+    readonly StringWriter log = new StringWriter();
+    public readonly string DataPath;
+
+    public GameRun(string dataPath = null, Action<GameRun> beforeStart = null)
+    {
+        DataPath = dataPath ?? Directory.CreateTempSubdirectory("game").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA", DataPath);
+        game = context.LoadFromAssemblyName(new AssemblyName("Game"));
+        engine = context.LoadFromAssemblyName(new AssemblyName("UnityEngine"));
+        Console.SetOut(log);
+        beforeStart?.Invoke(this);
+        Type("Program").GetMethod("Start").Invoke(null, null);
+    }
+
+    public string Log => log.ToString();
+
+    public Type Type(string name) => game.GetType(name) ?? engine.GetType(name) ?? throw new ArgumentException(name);
+
+    // Runs the commands and returns what the game printed meanwhile.
+    public string Do(params string[] commands)
+    {
+        int from = log.GetStringBuilder().Length;
+        MethodInfo execute = Type("UnityEngine.EngineHost").GetMethod("Execute");
+        foreach (string command in commands)
+        {
+            execute.Invoke(null, new object[] { command });
+        }
+        return log.GetStringBuilder().ToString(from, log.GetStringBuilder().Length - from);
+    }
+
+    public string Screen() => Do("screen");
+
+    public dynamic Static(string type, string member)
+    {
+        const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+        Type t = Type(type);
+        return (object)t.GetProperty(member, flags)?.GetValue(null) ?? t.GetField(member, flags)?.GetValue(null);
+    }
+
+    public dynamic Instance(string type) => Static(type, "Instance");
+
+    public void Dispose()
+    {
+        Console.SetOut(stdout);
+        context.Unload();
+    }
+}

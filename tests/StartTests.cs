@@ -1,0 +1,32 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+public class StartTests
+{
+    // The start builds the scene; GameManager.Awake spawns its manager prefabs, each of which is then
+    // its singleton's one Instance.
+    [Fact]
+    public void GameManagerSpawnsEachManagerOnce()
+    {
+        using var game = new GameRun();
+        game.Do("frames 1");
+        Type singleton = game.Type("Singleton`1");
+        MethodInfo findAll = game.Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) });
+        MethodInfo components = game.Type("UnityEngine.GameObject").GetMethod("GetComponents").MakeGenericMethod(game.Type("UnityEngine.MonoBehaviour"));
+        int managers = 0;
+        foreach (dynamic prefab in game.Instance("GameManager").managerPrefabs)
+        {
+            foreach (object component in (Array)components.Invoke(prefab.instance, null))
+            {
+                Type type = component.GetType();
+                if (type.BaseType == null || !type.BaseType.IsGenericType || type.BaseType.GetGenericTypeDefinition() != singleton) continue;
+                Assert.Same(component, game.Instance(type.Name));
+                Assert.Single((Array)findAll.Invoke(null, new object[] { type }));
+                managers++;
+            }
+        }
+        Assert.True(managers > 10);
+    }
+}
