@@ -1,5 +1,5 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -29,12 +29,12 @@ public static partial class GameScene
 				ScreenPrefab("Title Screen", BuildTitle),
 				ScreenPrefab("Gameplay", s => Wire(Add<GuiGameplay>(s), GameState.Gameplay)),
 				ScreenPrefab("Pause Menu", s => { Wire(Add<GuiPauseMenu>(s), GameState.Pause, GameState.Menu); Label("Language", s.transform, "language_name"); }),
-				ScreenPrefab("Game Over", s => Wire(Add<GuiGameOver>(ScreenFor(s, GameState.GameOver).gameObject))),
-				ScreenPrefab("Level Up", s => Wire(Add<GuiLevelUp>(ScreenFor(s, GameState.LevelUp).gameObject))),
-				ScreenPrefab("End Of Run", s => Wire(Add<GuiEndOfRun>(ScreenFor(s, GameState.EndOfRun).gameObject))),
-				ScreenPrefab("Shop", s => { ScreenFor(s, GameState.Store); Wire(Add<GuiShop>(ScreenFor(s, GameState.StoreEnd).gameObject)); }),
-				ScreenPrefab("Character Select", s => { ScreenFor(s, GameState.CharacterSelect); Wire(Add<GuiCharacterSelect>(ScreenFor(s, GameState.CharacterSelectEnd).gameObject)); }),
-				ScreenPrefab("Photo Mode", s => Wire(Add<GuiPhotoMode>(ScreenFor(s, GameState.PhotoMode).gameObject))),
+				ScreenPrefab("Game Over", s => Wire(Add<GuiGameOver>(Screens(s, GameState.GameOver)))),
+				ScreenPrefab("Level Up", s => Wire(Add<GuiLevelUp>(Screens(s, GameState.LevelUp)))),
+				ScreenPrefab("End Of Run", s => Wire(Add<GuiEndOfRun>(Screens(s, GameState.EndOfRun)))),
+				ScreenPrefab("Shop", s => Wire(Add<GuiShop>(Screens(s, GameState.Store, GameState.StoreEnd)))),
+				ScreenPrefab("Character Select", s => Wire(Add<GuiCharacterSelect>(Screens(s, GameState.CharacterSelect, GameState.CharacterSelectEnd)))),
+				ScreenPrefab("Photo Mode", s => Wire(Add<GuiPhotoMode>(Screens(s, GameState.PhotoMode)))),
 				ScreenPrefab("Dialog", BuildDialog));
 		});
 	}
@@ -58,17 +58,24 @@ public static partial class GameScene
 		});
 	}
 
-	static UILabel Label(string name, Transform parent, string key, Vector3 position = default(Vector3))
+	// A screen for each state on g; only the last one hides g on Awake, so that every one of them wakes and registers.
+	static GameObject Screens(GameObject g, params GameState[] states)
 	{
-		var l = Make<UILabel>(name, parent, null, position);
+		for (int i = 0; i < states.Length; i++) ScreenFor(g, states[i]).disableOnAwake = i == states.Length - 1;
+		return g;
+	}
+
+	static UILabel Label(string name, Transform parent, string key)
+	{
+		var l = Make<UILabel>(name, parent);
 		if (key != null) Add<UILocalize>(l.gameObject, k => k.key = key);
 		return l;
 	}
 
 	// An NGUI button: sprite, collider, UIButton and a localised label child.
-	static GameObject Button(string name, Transform parent, string key, Vector3 position = default(Vector3))
+	static GameObject Button(string name, Transform parent, string key)
 	{
-		var b = Make<UISprite>(name, parent, null, position).gameObject;
+		var b = Make<UISprite>(name, parent).gameObject;
 		Add<BoxCollider>(b);
 		Add<UIButton>(b);
 		Add<ButtonSound>(b, s => s.onClick = "UI Tap");
@@ -96,7 +103,6 @@ public static partial class GameScene
 		{
 			a.guiAnimations = new GuiAnimation[count];
 			for (int i = 0; i < count; i++) a.guiAnimations[i] = new GuiAnimation { name = "Animation " + i, obj = g, animationDuration = 0.5f };
-			Defaults(a, new System.Collections.Generic.HashSet<Type>());
 		});
 	}
 
@@ -187,6 +193,18 @@ public static partial class GameScene
 		});
 	}
 
+	// A list row (goals, stats, scores, credits): a label and a sub-label.
+	static GameObject RowPrefab()
+	{
+		return Prefab("Row", g => Add<UIRow>(g, r =>
+		{
+			r.obj = g;
+			r.trans = g.transform;
+			r.label = Make<UILabel>("Label", g.transform);
+			r.subLabel = Make<UILabel>("Sub Label", g.transform);
+		}));
+	}
+
 	static void BuildScoreMessages(GameObject g)
 	{
 		Add<ScoreMessageManager>(g, m =>
@@ -203,12 +221,13 @@ public static partial class GameScene
 	}
 
 	// The screens for `states` on the script's object, and a child widget for every widget field the script leaves
-	// unset (UIElement and UIList groups, and a goal list, get a child of their own). A script whose OnEnable would
+	// unset (UIElement and UIList groups, a goal list and a language list get a child of their own; lists get the row
+	// prefab). A script whose OnEnable would
 	// act at spawn (share screenshot, promotion, product modules, photo camera) and whose instance is only used while
 	// shown is added after its GuiScreen, so it first wakes when shown.
 	static void Wire(MonoBehaviour script, params GameState[] states)
 	{
-		foreach (var state in states) ScreenFor(script.gameObject, state);
+		Screens(script.gameObject, states);
 		WireFields(script, script.transform);
 	}
 
@@ -216,7 +235,7 @@ public static partial class GameScene
 	{
 		foreach (var f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
-			if (f.IsNotSerialized || f.DeclaringType.Assembly == typeof(Object).Assembly || f.DeclaringType == typeof(MonoBehaviour)) continue;
+			if (f.IsNotSerialized || f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
 			Type t = f.FieldType;
 			object v = f.GetValue(o);
 			if (t.IsArray && Widget(t.GetElementType(), f.Name))
@@ -229,6 +248,7 @@ public static partial class GameScene
 			else if (Widget(t, f.Name) && v as Object == null) f.SetValue(o, NewWidget(t, f.Name, parent));
 			else if (v != null && (t == typeof(UIElement) || t == typeof(UIList))) WireFields(v, Go(f.Name, parent).transform);
 			else if (t == typeof(GuiScreen) && v as Object == null) f.SetValue(o, parent.GetComponent<GuiScreen>());
+			else if (f.Name == "rowPrefab" && v as Object == null) f.SetValue(o, RowPrefab());
 			else if ((t == typeof(GoalList) || t == typeof(GuiLanguageSelect)) && v as Object == null)
 			{
 				var c = (Component)NewWidget(t, f.Name, parent);
@@ -252,11 +272,11 @@ public static partial class GameScene
 	{
 		var g = Go(name, parent);
 		if (t == typeof(GameObject)) return g;
-		if (t == typeof(Transform)) return g.transform;
+		if (t == typeof(Transform)) return Add<UIWidget>(g).transform;
 		if (t == typeof(Collider)) return Add<BoxCollider>(g);
 		if (t == typeof(GuiAnimateObject)) return Animate(g, 2);
 		var c = g.AddComponent(t);
-		Defaults(c, new System.Collections.Generic.HashSet<Type>());
+		Defaults(c, new HashSet<Type>());
 		return c;
 	}
 }

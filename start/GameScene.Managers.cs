@@ -1,14 +1,17 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The persistent managers: GameManager spawns them once per process, in this order (their Awake runs in it).
+// The persistent managers: GameManager spawns them once per process, in this order (their Awake and Start run in it,
+// so the localisation table is loaded before the game state manager first reads it).
 public static partial class GameScene
 {
 	static ManagerPrefab[] Managers()
 	{
 		return Arr(
 			M("TimeManager", g => Add<TimeManager>(g)),
-			M("GraphicsManager", g => Add<GraphicsManager>(g, GraphicsData)),
+			M("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Default" }))),
+			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g)),
+			M("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
 			M("AudioManager", BuildAudio),
 			M("StatsManager", g => Add<StatsManager>(g)),
 			M("GoalManager", g => Add<GoalManager>(g, m => m.pressGoalLevels = m.releaseGoalLevels = GoalLevels())),
@@ -16,11 +19,9 @@ public static partial class GameScene
 			M("TutorialManager", g => Add<TutorialManager>(g, TutorialData)),
 			M("SaveManager", g => Add<SaveManager>(g)),
 			M("GameStateManager", g => Add<GameStateManager>(g, m => m.permittedStatePaths = StatePaths())),
-			M("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
-			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g)),
-			M("InputManager", BuildInput),
+			M("InputManager", g => Add<InputManager>(g)),
 			M("CollectableManager", BuildCollectables),
-			M("ShopManager", g => Add<ShopManager>(g, ShopData)),
+			M("ShopManager", g => Add<ShopManager>(g, m => m.purchaseSound = "Purchase")),
 			M("SocialManager", g => Add<SocialManager>(g)),
 			M("AchievementManager", g => Add<AchievementManager>(g)),
 			M("LeaderboardManager", g => Add<LeaderboardManager>(g)),
@@ -115,20 +116,10 @@ public static partial class GameScene
 		return new Goal { name = trick + " x" + count, localisedFlag = string.Format("goal_{0}_{1}", level + 1, n), type = Goal.Type.TrickPerformed, timeFrame = Goal.TimeFrame.Run, trickIndices = Arr(Trick(trick)), targetValue = count };
 	}
 
-	static void GraphicsData(GraphicsManager g)
-	{
-		g.graphicsLevels = Arr(new GraphicsSettings { description = "Default" });
-	}
-
 	static void BuildAudio(GameObject g)
 	{
 		Add<AudioManager>(g, a => a.activeTrans = Go("Active", g.transform).transform);
 		Make<AudioController>("AudioController", g.transform, c => c.AudioObjectPrefab = Prefab("AudioObject", p => Add<AudioObject>(p)));
-	}
-
-	static void BuildInput(GameObject g)
-	{
-		Add<InputManager>(g);
 	}
 
 	// The three timed power-ups; each one's colour request index is its place here.
@@ -158,10 +149,5 @@ public static partial class GameScene
 		});
 		t.resetPopupChasm.message = "tutorial_reset_chasm";
 		t.resetPopupCrash.message = "tutorial_reset_crash";
-	}
-
-	static void ShopData(ShopManager s)
-	{
-		s.purchaseSound = "Purchase";
 	}
 }

@@ -45,7 +45,7 @@ public static partial class GameScene
 		var g = Go("Main Camera", null, new Vector3(25, 6, -60));
 		g.tag = "MainCamera";
 		Add<Camera>(g);
-		var blur = Add<Blur>(g, b => { b.blurRequests = new Blur.BlurRequest[8]; for (int i = 0; i < 8; i++) b.blurRequests[i] = new Blur.BlurRequest(null); });
+		var blur = Add<Blur>(g, b => b.blurRequests = new Blur.BlurRequest[8]);
 		var cam = Add<CameraScript>(g, c =>
 		{
 			c.blur = blur;
@@ -133,7 +133,6 @@ public static partial class GameScene
 			c.glowFlare = Tint("Glow Flare", g.transform);
 			c.globalScale = 1;
 			c.colorRequests = new PlayerColor.ColorRequest[7];
-			for (int i = 0; i < 7; i++) c.colorRequests[i] = new PlayerColor.ColorRequest();
 		});
 		var body = Add<Rigidbody2D>(g, r => r.isKinematic = true);
 		var smooth = Go("SmoothBuffer", g.transform);
@@ -158,7 +157,7 @@ public static partial class GameScene
 		sonic.colorTint = new Color(1, 1, 1, 0);
 		player.sonicBoomSprite = sonic;
 		player.sonicBoomTrans = sonic.transform;
-		player.snowboardObject = Thrown("Snowboard", rotate.transform, false);
+		player.snowboardObject = Thrown(Go("Snowboard", rotate.transform));
 		var pickaxe = Sprite("Pickaxe", rotate.transform);
 		player.pickaxeObject = pickaxe.gameObject;
 		player.pickaxeThrow = Thrown(pickaxe.gameObject);
@@ -189,12 +188,6 @@ public static partial class GameScene
 	}
 
 	// A prop that is thrown off the rider (board, pickaxe, helmet): it rests on its holder with a kinematic body.
-	static ThrowObject Thrown(string name, Transform parent, bool withSprite)
-	{
-		var g = withSprite ? Sprite(name, parent).gameObject : Go(name, parent);
-		return Thrown(g);
-	}
-
 	static ThrowObject Thrown(GameObject g)
 	{
 		Add<Rigidbody2D>(g, r => r.isKinematic = true);
@@ -286,7 +279,6 @@ public static partial class GameScene
 		s.bodyScales = new Vector2[frames];
 		s.scarfPositions = new Vector2[frames];
 		s.pickaxePositions = new Vector2[frames];
-		s.pickaxeRotations = new float[frames];
 		for (int i = 0; i < frames; i++)
 		{
 			s.bodyStateFrameIndices[i] = i;
@@ -317,11 +309,10 @@ public static partial class GameScene
 			startClearance = startClearance,
 			itemName = name,
 			autoSpawn = autoSpawn,
-			prefabs = Arr(new Item.Prefab { prefab = prefab, placements = new Item.Placement[0] }),
+			prefabs = Arr(new Item.Prefab { prefab = prefab }),
 			placements = Arr(new Item.Placement(new MinRangeVector3(false, Vector3.up * 1.5f, Vector3.zero), new MinRangeVector3(false, Vector3.zero, Vector3.zero))),
 			spacing = spacing,
-			chainLength = new MinRangeInt(true, 3, 5),
-			itemsToExclude = new Item.Exclude[0]
+			chainLength = new MinRangeInt(true, 3, 5)
 		};
 	}
 
@@ -332,14 +323,14 @@ public static partial class GameScene
 		Add<Collectable>(p, c => { c.type = type; c.powerUpName = powerUp; c.collectSound = type == Collectable.Type.Coin ? "Coin" : "PowerUp"; });
 	}
 
-	static Keypoint Hill(float width, float height, HillShape shape = HillShape.SineInOut)
+	static Keypoint Hill(float width, float height)
 	{
-		return new Keypoint { width = width, height = height, shape = shape };
+		return new Keypoint { width = width, height = height };
 	}
 
 	static Keypoint Chasm(float width, float height)
 	{
-		return new Keypoint { width = width, height = height, isChasm = true, chasmActive = true, chasmHasWarningSign = false, chasmUsesSlowmo = true };
+		return new Keypoint { width = width, height = height, isChasm = true, chasmActive = true, chasmUsesSlowmo = true };
 	}
 
 	// The title hills put a flat ledge at y -5 from x -10 to 30; the rider sits at its end (x 26), where the run drops downhill.

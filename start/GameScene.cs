@@ -93,8 +93,8 @@ public static partial class GameScene
 		}
 		if (t == typeof(AnimationCurve)) return v ?? new AnimationCurve();
 		if (t == typeof(Gradient)) return v ?? new Gradient();
-		if (t.IsPrimitive || t.IsEnum || t.IsAbstract || open.Contains(t) || t.Assembly == typeof(Object).Assembly || t.Assembly == typeof(object).Assembly
-			|| !t.IsDefined(typeof(SerializableAttribute), false)) return v;
+		if (t.IsPrimitive || t.IsEnum || t.IsAbstract || open.Contains(t) || typeof(Object).IsAssignableFrom(t) || t.Assembly == typeof(Object).Assembly
+			|| t.Assembly == typeof(object).Assembly || !t.IsDefined(typeof(SerializableAttribute), false)) return v;
 		if (v == null) v = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 			? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		Defaults(v, open);

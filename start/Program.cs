@@ -12,6 +12,8 @@ public static class Program
 
     public static void Start()
     {
+        // The device's storage folder, where SocialManager writes its pictures.
+        System.IO.Directory.CreateDirectory("/mnt/sdcard");
         UICamera.RegisterCommands();
         InControl.InputManager.RegisterCommands();
         EngineHost.Boot(GameScene.Build);

@@ -30,3 +30,27 @@ public class StartTests
         Assert.True(managers > 10);
     }
 }
+
+public class TitleTests
+{
+    // The intro plays and the title screen shows its start button.
+    [Fact]
+    public void StartReachesTheTitleScreen()
+    {
+        using var game = new GameRun();
+        game.Do("seconds 16");
+        Assert.Equal("TitleScreen", game.Static("GameStateManager", "currentGameState").ToString());
+        Assert.Contains("button: StartButton", game.Screen());
+    }
+
+    // The back key on the title asks to exit; its confirm quits.
+    [Fact]
+    public void BackKeyOnTheTitleAsksToExitAndConfirmQuits()
+    {
+        using var game = new GameRun();
+        game.Do("seconds 16", "key Escape", "frames 3");
+        Assert.Contains("button: ConfirmButton", game.Screen());
+        Assert.Contains("[InputManager] Quit", game.Do("click ConfirmButton", "frames 1"));
+        Assert.True((bool)game.Static("UnityEngine.EngineHost", "QuitRequested"));
+    }
+}
