@@ -171,7 +171,7 @@ public class TutorialManager : Singleton<TutorialManager> {
 		// The recoveringPlayer flag stops a second RecoverPlayer from starting while one is still
 		// running. Positions at x 10 or less are excluded.
 		if (Singleton<Player>.Instance.thisTrans.position.x > 10 && !recoveringPlayer) {
-			if (Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.falling || Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.boarding) {
+			if (Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.falling || Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.sitting) {
 				StartCoroutine(RecoverPlayer());
 			}
 		}

@@ -27,14 +27,14 @@ public static partial class GameScene
 			m.fadeToBlack = ScreenFor(fade.gameObject, GameState.Equip);
 			m.screenPrefabs = Arr(
 				ScreenPrefab("Title Screen", BuildTitle),
-				ScreenPrefab("Gameplay", s => Wire(Add<GuiGameplay>(s), GameState.Gameplay)),
-				ScreenPrefab("Pause Menu", s => { Wire(Add<GuiPauseMenu>(s), GameState.Pause, GameState.Menu); Label("Language", s.transform, "language_name"); }),
-				ScreenPrefab("Game Over", s => Wire(Add<GuiGameOver>(Screens(s, GameState.GameOver)))),
+				ScreenPrefab("Gameplay", BuildGameplay),
+				ScreenPrefab("Pause Menu", s => { BuildPauseMenu(s); Label("Language", s.transform, "language_name"); }),
+				ScreenPrefab("Game Over", BuildGameOver),
 				ScreenPrefab("Level Up", s => Wire(Add<GuiLevelUp>(Screens(s, GameState.LevelUp)))),
-				ScreenPrefab("End Of Run", s => Wire(Add<GuiEndOfRun>(Screens(s, GameState.EndOfRun)))),
-				ScreenPrefab("Shop", s => Wire(Add<GuiShop>(Screens(s, GameState.Store, GameState.StoreEnd)))),
-				ScreenPrefab("Character Select", s => Wire(Add<GuiCharacterSelect>(Screens(s, GameState.CharacterSelect, GameState.CharacterSelectEnd)))),
-				ScreenPrefab("Photo Mode", s => Wire(Add<GuiPhotoMode>(Screens(s, GameState.PhotoMode)))),
+				ScreenPrefab("End Of Run", BuildEndOfRun),
+				ScreenPrefab("Shop", BuildShop),
+				ScreenPrefab("Character Select", BuildCharacterSelect),
+				ScreenPrefab("Photo Mode", BuildPhotoMode),
 				ScreenPrefab("Dialog", BuildDialog));
 		});
 	}
@@ -122,6 +122,7 @@ public static partial class GameScene
 		title.menuButton = StateButton("MenuButton", s.transform, "title_menu", GameState.TitleScreen, GameState.Menu);
 		title.workshopButton = StateButton("WorkshopButton", s.transform, "title_workshop", GameState.TitleScreen, GameState.Store);
 		title.characterSelectButton = StateButton("CharacterSelectButton", s.transform, "title_characters", GameState.TitleScreen, GameState.CharacterSelect);
+		MoreGamesButton(s.transform);
 		var zenStart = CallButton("ZenStartButton", zen.transform, "title_zen", title, "ZenModeStart");
 		title.zenMessageStartButton = Make<BoxCollider>("ZenMessageStartButton", message.transform).gameObject;
 		Add<GUIOnClick>(title.zenMessageStartButton, c => c.onClick = Call(title, "ZenModeStart"));
@@ -183,6 +184,7 @@ public static partial class GameScene
 				p.obj = g;
 				p.box = Make<UISprite>("Box", g.transform);
 				Add<BoxCollider>(p.box.gameObject);
+				Add<UIButton>(p.box.gameObject, b => b.onClick.Add(Call(p, "HideDebug")));
 				p.messageLabel = Make<UILabel>("Message", g.transform);
 				p.arrow = Make<UISprite>("Arrow", g.transform);
 				p.dismissLabel = Make<UILabel>("Dismiss", g.transform);

@@ -21,9 +21,10 @@ public static partial class GameScene
 			M("GameStateManager", g => Add<GameStateManager>(g, m => m.permittedStatePaths = StatePaths())),
 			M("InputManager", g => Add<InputManager>(g)),
 			M("CollectableManager", BuildCollectables),
-			M("ShopManager", g => Add<ShopManager>(g, m => m.purchaseSound = "Purchase")),
+			M("ShopManager", g => Add<ShopManager>(g, ShopData)),
+			M("NoodleAdManager", g => Add<NoodleAdManager>(g)),
 			M("SocialManager", g => Add<SocialManager>(g)),
-			M("AchievementManager", g => Add<AchievementManager>(g)),
+			M("AchievementManager", g => Add<AchievementManager>(g, AchievementData)),
 			M("LeaderboardManager", g => Add<LeaderboardManager>(g)),
 			M("DebugManager", g => Disabled(Add<DebugManager>(g, d => d.originalWidth = 1024))),
 			M("GUI", BuildGui));
@@ -133,21 +134,8 @@ public static partial class GameScene
 				p.effectName = "LlamaStampede";
 				p.colorRequestPriority = 2;
 				p.hornSounds = Arr("LlamaHorn");
+				p.llamaItem.index = Llama;
 				p.stampedeSound = Make<LoopingSound>("Stampede Sound", p.transform);
 			})));
-	}
-
-	// The tutorial: one zone of two slopes, done with a backflip.
-	static void TutorialData(TutorialManager t)
-	{
-		t.tutorialZones = Arr(new TutorialZone
-		{
-			name = "Backflip",
-			failType = TutorialZone.FailType.Loop,
-			keypoints = Arr(Hill(60, -20), Hill(60, -10)),
-			goals = Arr(new Goal { name = "Backflip", localisedFlag = "goal_tutorial", type = Goal.Type.TrickPerformed, trickIndices = Arr(Trick("backflip")) })
-		});
-		t.resetPopupChasm.message = "tutorial_reset_chasm";
-		t.resetPopupCrash.message = "tutorial_reset_crash";
 	}
 }

@@ -23,7 +23,7 @@ public static partial class GameScene
 			m.physicsMaterial = new PhysicsMaterial2D();
 			m.materialStripes = m.materialShared = new Material((Shader)null);
 		});
-		Make<ItemZoneManager>("ItemZoneManager", null, z => z.distanceBetweenZones = new MinRangeFloat(500, 500));
+		Make<ItemZoneManager>("ItemZoneManager", null, z => { z.distanceBetweenZones = new MinRangeFloat(500, 500); RunZones(z); });
 		Make<ItemManager>("ItemManager", null, ItemData);
 		Make<ItemPoolManager>("ItemPoolManager", null);
 		Make<ElderManager>("ElderManager", null, e =>
@@ -55,7 +55,7 @@ public static partial class GameScene
 			c.audioListener = Go("Audio Listener", null, new Vector3(25, 6, -7)).transform;
 			c.offsetCam = Disabled(Add<Camera>(Go("Offset Camera")));
 		});
-		Disabled(Add<PhotoModeCamera>(g));
+		Disabled(Add<PhotoModeCamera>(g, p => p.zoomSound = Add<AudioSource>(g)));
 		Disabled(Add<ScreenshotMovie>(g));
 		return cam;
 	}
@@ -125,7 +125,7 @@ public static partial class GameScene
 	static Player BuildPlayer()
 	{
 		var material = new Material((Shader)null);
-		var g = Go("Player", null, new Vector3(26, -4.5f, 0));
+		var g = Go("Player", null, new Vector3(6, -4.5f, 0));
 		g.tag = "Player";
 		Make<PlayerColor>("PlayerColor", null, c =>
 		{
@@ -138,7 +138,8 @@ public static partial class GameScene
 		var smooth = Go("SmoothBuffer", g.transform);
 		var rotate = Go("Rotate", smooth.transform);
 		rotate.tag = "Player";
-		Add<BoxCollider2D>(rotate, b => b.size = new Vector2(1, 2));
+		// The box is the boarding sprite's plane (MovementSnowboard's thisSize): its bottom is the rider's feet.
+		Add<BoxCollider2D>(rotate);
 		var player = Add<Player>(g, p =>
 		{
 			p.thisTrans = g.transform;
@@ -272,7 +273,7 @@ public static partial class GameScene
 
 	static CharacterStats Stats(string name, int unlockLevel)
 	{
-		var s = new CharacterStats { name = name, unlockLevelPress = unlockLevel, unlockLevelRelease = unlockLevel, profileSpriteName = name, description = "character_" + name.ToLowerInvariant() };
+		var s = new CharacterStats { name = name, unlockLevelPress = unlockLevel, unlockLevelRelease = unlockLevel, profileSpriteName = name, description = "character_" + name.ToLowerInvariant(), gcAchievementName = "player" + name };
 		int frames = Enum.GetValues(typeof(CharacterManager.BodyState)).Length;
 		s.bodyStateFrameIndices = new int[frames];
 		s.headPositions = new Vector2[frames];
@@ -289,6 +290,7 @@ public static partial class GameScene
 		}
 		s.headStateFrameIndices = new int[] { 0, 1, 2, 3, 4 };
 		s.canDoubleJump = name == "Maya";
+		s.backflipSpeed = 2;
 		return s;
 	}
 
@@ -300,6 +302,7 @@ public static partial class GameScene
 			Item("Llama Horn", false, Prefab("Llama Horn", p => Pickup(p, Collectable.Type.PowerUp, "LlamaStampede")), new MinRangeInt(true, 200, 100), 40));
 		m.llamaHornItem.index = 1;
 		m.coin.index = 0;
+		RunItems(m);
 	}
 
 	static Item Item(string name, bool autoSpawn, GameObject prefab, MinRangeInt spacing, float startClearance)
@@ -347,10 +350,10 @@ public static partial class GameScene
 				new HillType { name = "Slope", size = new MinRangeVector2(new Vector2(40, -25), new Vector2(40, 15)), scale = new MinRangeFloat(1, 0.5f), segmentScale = 1 },
 				new HillType { name = "Bump", size = new MinRangeVector2(new Vector2(30, 2), new Vector2(20, 6)), scale = new MinRangeFloat(1, 0.5f), segmentScale = 1 })
 		});
-		t.customSequences = Arr(new CustomSequence { sequenceName = "Chasm", removeObstacles = true, keypoints = Arr(Hill(40, -10), Chasm(25, -5), Hill(40, -15)) });
 		t.sequenceSpacing = new MinRangeFloat(300, 300);
 		t.terrainLayerMask = 1 << TerrainLayer;
 		t.terrainGrindLayerMask = (1 << TerrainLayer) | (1 << GrindLayer);
+		RunTerrain(t);
 	}
 
 	// "Start Scene": the goal flag and the title with its zen icon, looked up by name from the title screen.

@@ -45,9 +45,10 @@ namespace UnityEngine
                 if (!File.Exists(FilePath)) return prefs;
                 using (var doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
                 {
-                    foreach (var p in doc.RootElement.GetProperty("ints").EnumerateObject()) prefs[p.Name] = p.Value.GetInt32();
-                    foreach (var p in doc.RootElement.GetProperty("floats").EnumerateObject()) prefs[p.Name] = p.Value.GetSingle();
-                    foreach (var p in doc.RootElement.GetProperty("strings").EnumerateObject()) prefs[p.Name] = p.Value.GetString();
+                    JsonElement e;
+                    if (doc.RootElement.TryGetProperty("ints", out e)) foreach (var p in e.EnumerateObject()) prefs[p.Name] = p.Value.GetInt32();
+                    if (doc.RootElement.TryGetProperty("floats", out e)) foreach (var p in e.EnumerateObject()) prefs[p.Name] = p.Value.GetSingle();
+                    if (doc.RootElement.TryGetProperty("strings", out e)) foreach (var p in e.EnumerateObject()) prefs[p.Name] = p.Value.GetString();
                 }
                 return prefs;
             }

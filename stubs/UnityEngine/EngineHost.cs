@@ -67,6 +67,7 @@ namespace UnityEngine
                 sb.AppendLine("--- end ---");
                 Console.Out.Write(sb.ToString());
             };
+            Commands["pause"] = a => SendToAll("OnApplicationPause", a.Length == 0 || a[0] != "off");
             Commands["quit"] = a => Application.Quit();
         }
 
@@ -131,7 +132,7 @@ namespace UnityEngine
         {
             if (quitDone) return;
             quitDone = true;
-            foreach (var b in behaviours.ToArray()) if (!b.m_Destroyed && b.m_GameObject.live) Call(b, "OnApplicationQuit", null, 0);
+            SendToAll("OnApplicationQuit", null);
             PlayerPrefs.Save();
         }
 
@@ -153,7 +154,12 @@ namespace UnityEngine
                 if (!g.m_Destroyed && !g.isPrefab && ReferenceEquals(g.m_Transform.m_Parent, null) && !g.dontDestroyOnLoad) DestroyNow(g);
             BuildScene();
             Time.m_LevelLoad = Time.m_Time;
-            foreach (var b in behaviours.ToArray()) if (!b.m_Destroyed && b.m_GameObject.live) Call(b, "OnLevelWasLoaded", level, 1);
+            SendToAll("OnLevelWasLoaded", level);
+        }
+
+        static void SendToAll(string message, object arg)
+        {
+            foreach (var b in behaviours.ToArray()) if (!b.m_Destroyed && b.m_GameObject.live) Call(b, message, arg, arg != null ? 1 : 0);
         }
 
         static void Step()
@@ -251,6 +257,9 @@ namespace UnityEngine
             {
                 if (!g.live) return;
                 b.awoken = true;
+                // Start and the updates follow the order of the Awakes.
+                behaviours.Remove(b);
+                behaviours.Add(b);
                 Call(b, "Awake", null, 0);
                 if (b.m_Destroyed) return;
             }

@@ -59,7 +59,7 @@ namespace UnityEngine
             }
             set { this = Euler(value); }
         }
-        static float Deg(float rad) { float d = rad * Mathf.Rad2Deg % 360f; if (d < 0f) d += 360f; return d > 359.999f ? 0f : d; }
+        static float Deg(float rad) { float d = rad * Mathf.Rad2Deg % 360f; if (d < 0f) d += 360f; return d > 359.999f ? 0f : d + 0f; }
 
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -67,7 +67,7 @@ namespace UnityEngine
             Vector3 f = forward.normalized;
             if (f.sqrMagnitude < 1E-10f) return identity;
             Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1E-10f) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f);
+            if (r.sqrMagnitude < 1E-10f) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : new Vector3(0f, 0f, f.y > 0f ? -1f : 1f), f);
             r = r.normalized;
             Vector3 u = Vector3.Cross(f, r);
             return FromBasis(r, u, f);

@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plug-in (outside library): the platform Social.Active gets, run by the engine's local platform.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames.BasicApi;
@@ -36,7 +37,17 @@ namespace GooglePlayGames
 		public ILocalUser localUser { get { return local.localUser; } }
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { local.ReportProgress(achievementID, progress, callback); }
 		public void ReportScore(long score, string board, Action<bool> callback) { local.ReportScore(score, board, callback); }
-		public void LoadAchievements(Action<IAchievement[]> callback) { local.LoadAchievements(callback); }
+		// Every achievement of the game (the plug-in's generated GPGSIds) is listed, besides those with progress reported.
+		public void LoadAchievements(Action<IAchievement[]> callback)
+		{
+			local.LoadAchievements(reported =>
+			{
+				var all = new List<IAchievement>(reported);
+				foreach (var f in typeof(GPGSIds).GetFields())
+					if (f.Name.StartsWith("achievement_") && !all.Exists(a => a.id == (string)f.GetValue(null))) all.Add(new PlayGamesAchievement { id = (string)f.GetValue(null) });
+				callback(all.ToArray());
+			});
+		}
 		public ILeaderboard CreateLeaderboard() { return local.CreateLeaderboard(); }
 		public void ShowAchievementsUI() { local.ShowAchievementsUI(); }
 		public void ShowLeaderboardUI() { local.ShowLeaderboardUI(); }
@@ -55,6 +66,13 @@ namespace GooglePlayGames
 		public string userName { get; internal set; }
 		public string id { get; internal set; }
 		public Texture2D image { get; internal set; }
+	}
+
+	public class PlayGamesAchievement : IAchievement
+	{
+		public string id { get; set; }
+		public double percentCompleted { get; set; }
+		public bool completed { get { return percentCompleted >= 100; } }
 	}
 
 	public class PlayGamesLocalUser : PlayGamesUserProfile

@@ -11,9 +11,27 @@ public class EventDelegate
 
 	public static EventDelegate current;
 
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+	}
+
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters;
 	[NonSerialized] Callback mCallback;
+
+	// The arguments of the target method, one a parameter, sized from its signature.
+	public Parameter[] parameters
+	{
+		get
+		{
+			if (mParameters == null || mParameters.Length == 0)
+				mParameters = Array.ConvertAll(mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetParameters(), p => new Parameter());
+			return mParameters;
+		}
+	}
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
@@ -25,10 +43,11 @@ public class EventDelegate
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
 		for (Type t = mTarget.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			int n = mParameters != null ? mParameters.Length : 0;
+			MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), x => x.Name == mMethodName && x.GetParameters().Length == n);
 			if (m == null) continue;
-			if (m.ReturnType == typeof(void)) ((Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, m))();
-			else m.Invoke(mTarget, null);
+			if (m.ReturnType == typeof(void) && n == 0) ((Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, m))();
+			else m.Invoke(mTarget, n == 0 ? null : Array.ConvertAll(mParameters, p => (object)p.obj));
 			return true;
 		}
 		Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType());

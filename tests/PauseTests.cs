@@ -1,0 +1,105 @@
+using System.IO;
+using Xunit;
+
+public class PauseTests
+{
+    // A player past the tutorial, on the title screen.
+    static GameRun Title()
+    {
+        var game = new GameRun(beforeStart: g => File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"),
+            "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1}}"));
+        game.Do("seconds 3", "tap", "seconds 2");
+        return game;
+    }
+
+    static GameRun Paused()
+    {
+        var game = Title();
+        game.Do("click StartButton", "seconds 4", "click PauseButton", "seconds 1");
+        return game;
+    }
+
+    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
+
+    static float TimeScale(GameRun game) => (float)game.Static("UnityEngine.Time", "timeScale");
+
+    // The pause button stops time and shows the pause menu; resume counts down 3-2-1 on stopped time, then time
+    // runs again. The back key and the app going to the background pause too.
+    [Fact]
+    public void PauseStopsTimeAndResumeRestartsItAfterTheCountdown()
+    {
+        using var game = Paused();
+        Assert.Equal("Pause", State(game));
+        Assert.Equal(0f, TimeScale(game));
+        Assert.Contains("button: ResumeButton", game.Screen());
+        game.Do("click ResumeButton", "frames 40");
+        Assert.Equal("Gameplay", State(game));
+        Assert.Equal(0f, TimeScale(game));
+        Assert.Contains("label: 2", game.Screen());
+        game.Do("seconds 2");
+        Assert.Equal(1f, TimeScale(game));
+        game.Do("key Escape", "frames 2");
+        Assert.Equal("Pause", State(game));
+        game.Do("key Escape", "seconds 3", "pause on", "frames 2");
+        Assert.Equal("Pause", State(game));
+        Assert.Equal(0f, TimeScale(game));
+    }
+
+    // Home from pause drops the run and goes back to the title.
+    [Fact]
+    public void HomeFromPauseReturnsToTheTitle()
+    {
+        using var game = Paused();
+        game.Do("click HomeButton", "seconds 3");
+        Assert.Equal("TitleScreen", State(game));
+        Assert.Equal(1f, TimeScale(game));
+        Assert.Contains("button: StartButton", game.Screen());
+    }
+
+    // In zen mode a bad landing crashes the rider, and the run goes on with no game over.
+    [Fact]
+    public void ZenModeCrashGivesNoGameOver()
+    {
+        using var game = Title();
+        game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "press", "seconds 0.8", "release", "seconds 3");
+        Assert.True((bool)game.Instance("GameStateManager").zenModeActive);
+        Assert.Equal(1, (int)game.Instance("StatsManager").statsProfile.badLandings);
+        Assert.Equal("Gameplay", State(game));
+    }
+
+    // The zen pause button opens photo mode; a one-finger drag pans the camera, and the photo taken is shared as a
+    // PNG in the device's storage folder.
+    [Fact]
+    public void PhotoModePansAndSharesThePhotoAsAPng()
+    {
+        File.Delete("/mnt/sdcard/altophoto.png");
+        using var game = Title();
+        game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "click PauseButton", "frames 40");
+        Assert.Equal("PhotoMode", State(game));
+        float x = (float)game.Instance("CameraScript").transform.position.x;
+        game.Do("press 640 360", "frames 2", "press 400 360", "frames 2", "release", "frames 30");
+        Assert.True((float)game.Instance("CameraScript").transform.position.x > x + 1);
+        game.Do("click TakePhotoButton", "frames 60");
+        Assert.Contains("[Etcetera] share /mnt/sdcard/altophoto.png", game.Do("click ShareButton", "frames 30"));
+        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes("/mnt/sdcard/altophoto.png")[..4]);
+    }
+
+    // The menu opens on the stats page; a page title turns to its page, a bumper to the one before, a credit
+    // opens its link, and the back key returns to the title.
+    [Fact]
+    public void MenuPagesTurnByTitleAndBumperAndBackReturnsToTheTitle()
+    {
+        using var game = Title();
+        game.Do("click MenuButton", "frames 40");
+        Assert.Contains("label: Flips landed", game.Screen());
+        game.Do("click 5 Credits", "frames 60");
+        string credits = game.Screen();
+        Assert.Contains("button: Credit 0: Music", credits);
+        Assert.DoesNotContain("label: Flips landed", credits);
+        Assert.Contains("OpenURL: https://example.com/music", game.Do("click Credit 0: Music", "frames 1"));
+        game.Do("pad LeftBumper", "frames 60", "pad LeftBumper", "frames 60");
+        Assert.Contains("label: Sign in to see scores", game.Screen());
+        game.Do("key Escape", "frames 40");
+        Assert.Equal("TitleScreen", State(game));
+    }
+}
