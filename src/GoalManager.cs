@@ -206,8 +206,9 @@ public class GoalManager : Singleton<GoalManager> {
 		int[] progress = {profile.goal1Progress, profile.goal2Progress, profile.goal3Progress};
 		for (int i = 0; i < progress.Length && i < currentGoalLevel.goals.Length; i++) {
 			Goal goal = currentGoalLevel.goals[i];
+			goal.ResetGoal();
 			goal.complete = progress[i] < 0;
-			goal.addedToLevel = false;
+			goal.addedToLevel = goal.complete;
 			goal.progressValue = Mathf.Max(progress[i], 0);
 		}
 	}

@@ -40,9 +40,8 @@ public class TutorialManager : Singleton<TutorialManager> {
 
 	private bool skipContinueWait {
 		get {
-			// Recovery stops waiting once the player is boarding clear of a chasm, meaning they
-			// got going again on their own.
-			if (Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.boarding && !TerrainManager.InChasm(Singleton<Player>.Instance.currentPosition.x, 10)) {
+			// Recovery stops waiting once the player sits crashed clear of a chasm.
+			if (Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.sitting && !TerrainManager.InChasm(Singleton<Player>.Instance.currentPosition.x, 10)) {
 				return true;
 			}
 			return false;
@@ -127,7 +126,7 @@ public class TutorialManager : Singleton<TutorialManager> {
 		if (enable) {
 			wingsuitTutorialComplete = false;
 			wingsuitTutorialActive = true;
-			wingsuitTutorialComplete = false;
+			Singleton<StatsManager>.Instance.statsProfile.wingsuitTutorialComplete = 0;
 			for (int i=0; i<wingsuitTutorialPopups.Length; i++) {
 				wingsuitTutorialPopups[i].triggered = false;
 				wingsuitTutorialPopups[i].currentStep = 0;
@@ -232,11 +231,11 @@ public class TutorialManager : Singleton<TutorialManager> {
 
 		Singleton<Player>.Instance.snowboard.preventJump = 100;
 		float wait = 0.5f;
-		// Counts down only while crashed in a chasm or crawling below speed 6. Any faster movement
-		// resets the wait to 0.7 s, so a brief slowdown does not trigger recovery.
+		// Counts down only while crashed in a chasm or sitting below speed 6. Any faster movement
+		// resets the wait to 0.7 s, so the player settles before recovery.
 		while (!skipContinueWait && wait > 0) {
 			if (Singleton<Player>.Instance.snowboard.crashedInChasm ||
-				(Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.boarding && Singleton<Player>.Instance.currentMagnitude < 6)) {
+				(Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.sitting && Singleton<Player>.Instance.currentMagnitude < 6)) {
 				wait -= Time.unscaledDeltaTime;
 			} else {
 				wait = 0.7f;

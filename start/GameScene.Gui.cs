@@ -30,12 +30,13 @@ public static partial class GameScene
 				ScreenPrefab("Gameplay", BuildGameplay),
 				ScreenPrefab("Pause Menu", s => { BuildPauseMenu(s); Label("Language", s.transform, "language_name"); }),
 				ScreenPrefab("Game Over", BuildGameOver),
-				ScreenPrefab("Level Up", s => Wire(Add<GuiLevelUp>(Screens(s, GameState.LevelUp)))),
+				ScreenPrefab("Level Up", BuildLevelUp),
 				ScreenPrefab("End Of Run", BuildEndOfRun),
 				ScreenPrefab("Shop", BuildShop),
 				ScreenPrefab("Character Select", BuildCharacterSelect),
 				ScreenPrefab("Photo Mode", BuildPhotoMode),
 				ScreenPrefab("Dialog", BuildDialog));
+			Navigation(m.screenPrefabs);
 		});
 	}
 
@@ -166,13 +167,7 @@ public static partial class GameScene
 		d.verifyMessageLabel = Label("Message", vt, null);
 		d.verifyButtonCancelObj = CallButton("VerifyCancelButton", vt, null, d, "ResponseNegative");
 		d.verifyButtonCancelLabel = Label("Label", d.verifyButtonCancelObj.transform, null);
-		d.verifyButtons = new GameObject[4];
-		d.verifyIcons = new GameObject[4];
-		for (int i = 0; i < 4; i++)
-		{
-			d.verifyButtons[i] = Button("VerifyButton" + (i + 1), vt, null);
-			d.verifyIcons[i] = Make<UISprite>("Icon", d.verifyButtons[i].transform).gameObject;
-		}
+		VerifyButtons(d, vt);
 	}
 
 	static GameObject PopupPrefab()

@@ -9,12 +9,12 @@ public static partial class GameScene
 	{
 		return Arr(
 			M("TimeManager", g => Add<TimeManager>(g)),
-			M("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Default" }))),
+			M("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Low", framerate = 30, playerTrailParticles = 50, enableShadows = false }, new GraphicsSettings { description = "High" }))),
 			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g)),
 			M("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
 			M("AudioManager", BuildAudio),
 			M("StatsManager", g => Add<StatsManager>(g)),
-			M("GoalManager", g => Add<GoalManager>(g, m => m.pressGoalLevels = m.releaseGoalLevels = GoalLevels())),
+			M("GoalManager", BuildGoals),
 			M("ScoreManager", g => Add<ScoreManager>(g, ScoreData)),
 			M("TutorialManager", g => Add<TutorialManager>(g, TutorialData)),
 			M("SaveManager", g => Add<SaveManager>(g)),
@@ -26,7 +26,7 @@ public static partial class GameScene
 			M("SocialManager", g => Add<SocialManager>(g)),
 			M("AchievementManager", g => Add<AchievementManager>(g, AchievementData)),
 			M("LeaderboardManager", g => Add<LeaderboardManager>(g)),
-			M("DebugManager", g => Disabled(Add<DebugManager>(g, d => d.originalWidth = 1024))),
+			M("DebugManager", BuildDebug),
 			M("GUI", BuildGui));
 	}
 
@@ -53,6 +53,7 @@ public static partial class GameScene
 		to[(int)GameState.StoreEnd] = Arr(GameState.EndOfRun);
 		to[(int)GameState.CharacterSelectEnd] = Arr(GameState.EndOfRun);
 		to[(int)GameState.PhotoMode] = Arr(GameState.Gameplay, GameState.Pause);
+		to[(int)GameState.Capture] = Arr(GameState.Debug);
 		var paths = new GameStateManager.StatePath[17];
 		for (int i = 0; i < paths.Length; i++) paths[i].permittedStates = new List<GameState>(to[i] ?? new GameState[0]);
 		return paths;
@@ -98,23 +99,6 @@ public static partial class GameScene
 		s.trickSingleSound = "TrickSingle";
 		s.trickLandSmallSound = "TrickLandSmall";
 		s.trickLandLargeSound = "TrickLandLarge";
-	}
-
-	// Three levels of three trick goals; the last characters unlock once every level is done.
-	static GoalLevel[] GoalLevels()
-	{
-		var levels = new GoalLevel[3];
-		for (int l = 0; l < levels.Length; l++)
-			levels[l] = new GoalLevel { goals = Arr(
-				TrickGoal(l, 1, "backflip", l + 1),
-				TrickGoal(l, 2, "chasmJump", l + 1),
-				TrickGoal(l, 3, "doubleBackflip", l + 1)) };
-		return levels;
-	}
-
-	static Goal TrickGoal(int level, int n, string trick, int count)
-	{
-		return new Goal { name = trick + " x" + count, localisedFlag = string.Format("goal_{0}_{1}", level + 1, n), type = Goal.Type.TrickPerformed, timeFrame = Goal.TimeFrame.Run, trickIndices = Arr(Trick(trick)), targetValue = count };
 	}
 
 	static void BuildAudio(GameObject g)

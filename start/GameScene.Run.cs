@@ -121,7 +121,23 @@ public static partial class GameScene
 		});
 	}
 
-	// Custom sequences: a chasm with a warning sign and a ramp at its lip, and a flat stretch under a grind rail.
+	// The power-ups' pulses, found by name: magnet and stampede flash and fade out (then hide); the invincibility glow
+	// follows the rider's height and hides once faded.
+	static void PowerUpPulses(Transform parent)
+	{
+		foreach (var name in Arr("MagnetPulse", "LlamaPulse")) PulseObject(name, parent).color = Fade(1, 0);
+		var hover = PulseObject("InvincibilityPulse", parent);
+		hover.color = Fade(0, 1);
+		hover.animateColor = false;
+		hover.loop = true;
+	}
+
+	static Gradient Fade(float from, float to)
+	{
+		return new Gradient { alphaKeys = Arr(new GradientAlphaKey { alpha = from }, new GradientAlphaKey { alpha = to, time = 1 }) };
+	}
+
+	// Custom sequences: a chasm, one with a warning sign and a ramp at its lip, and a flat stretch under a grind rail.
 	static void RunTerrain(TerrainManager t)
 	{
 		var chasm = Chasm(25, -5);
@@ -132,13 +148,11 @@ public static partial class GameScene
 		var rail = new ItemPattern { type = ItemPattern.Type.Single, position = new Vector3(30, 2.5f, 0), item = new Item.Selector { index = Rail } };
 		flat.itemPatterns = new ItemPatternEmbed { type = ItemPatternEmbed.Type.New, patterns = Arr(rail) };
 		t.customSequences = Arr(
-			new CustomSequence { sequenceName = "Chasm", removeObstacles = true, keypoints = Arr(Hill(40, -10), chasm, Hill(40, -15)) },
+			new CustomSequence { sequenceName = "Chasm", removeObstacles = true, keypoints = Arr(Hill(40, -10), Chasm(25, -5), Hill(40, -15)) },
+			new CustomSequence { sequenceName = "Ramp Chasm", removeObstacles = true, keypoints = Arr(Hill(40, -10), chasm, Hill(40, -15)) },
 			new CustomSequence { sequenceName = "Rail", removeObstacles = true, keypoints = Arr(Hill(40, -15), flat, Hill(40, -15)) });
 	}
-}
 
-public static partial class GameScene
-{
 	// The HUD: distance, score, llamas and coins of the run, the wingsuit button (live while charged) and the
 	// slow-motion button, which slows time while held.
 	static void BuildGameplay(GameObject s)
@@ -155,6 +169,7 @@ public static partial class GameScene
 		g.wingsuitCollider = wingsuit.GetComponent<Collider>();
 		g.wingsuitRoot = wingsuit.GetComponent<UISprite>();
 		var slow = Button("SlowMotionButton", s.transform, "hud_slow_motion");
+		Handedness(g, wingsuit.transform);
 		Wire(g, GameState.Gameplay);
 		Add<SlowDownButton>(slow, b => b.pausePanel = g.pauseButton);
 	}

@@ -4,18 +4,23 @@ using UnityEngine;
 // buttons, reset buttons) and the HUD's handed sides.
 public static partial class GameScene
 {
-	// The tutorial: a jump over a small chasm (flips held back), then a backflip; each zone shows its lesson's popup.
+	// The tutorial: a jump over a small chasm (flips held back), then any backflip, on slopes free of rocks. Each lesson's
+	// popup shows at a distance from the start (the rider sits at x 6; the zones follow the title hills at x 90): just
+	// before the chasm, and at the top of the backflip's slope. It slows time until a tap on it makes the rider jump. The
+	// hint after a fall into the chasm passes by itself; the one after a crash waits for the tap that gets the rider up.
 	static void TutorialData(TutorialManager t)
 	{
+		int flips = Trick("backflip") | Trick("doubleBackflip") | Trick("tripleBackflip") | Trick("quadrupleBackflip") | Trick("proxBackflip");
 		t.tutorialZones = Arr(
-			Zone("Jump", true, "tutorial_jump", 100, Trick("chasmJump"), Hill(40, -15), Chasm(8, -2), Hill(60, -25)),
-			Zone("Backflip", false, "tutorial_backflip", 204, Trick("backflip"), Hill(80, -30), Hill(60, -20)));
-		t.resetPopupChasm.message = "tutorial_reset_chasm";
-		t.resetPopupCrash.message = "tutorial_reset_crash";
+			Zone("Jump", true, "tutorial_jump", 100, Trick("chasmJump"), Hill(40, -15), Chasm(8, -8), Hill(120, -40)),
+			Zone("Backflip", false, "tutorial_backflip", 262, flips, Hill(160, -60)));
+		t.resetPopupChasm = new PopupNotification.Settings { message = "tutorial_reset_chasm", interaction = PopupNotification.InteractionType.Timer, autoDismissTime = 3 };
+		t.resetPopupCrash = new PopupNotification.Settings { message = "tutorial_reset_crash", interaction = PopupNotification.InteractionType.Dismiss };
 	}
 
 	static TutorialZone Zone(string name, bool preventJump, string lesson, int distance, int trick, params Keypoint[] keypoints)
 	{
+		for (int i = 0; i < keypoints.Length; i++) keypoints[i].excludeItems = 1 << Rock;
 		return new TutorialZone
 		{
 			name = name,
@@ -34,13 +39,103 @@ public static partial class GameScene
 		};
 	}
 
-	static GameScene()
+	const string HandednessKey = "handedness";
+
+	// The settings page of the menu: the sound and music sliders, the wingsuit tips toggle, the handedness switch, a
+	// button for each language and the reset buttons.
+	static partial void SettingsWidgets(GuiPauseMenu menu, Transform table)
 	{
-		EngineHost.Commands["dbg"] = a =>
+		menu.soundSlider = Volume("Sound", table, GuiVolumeChange.Catagory.Sounds);
+		menu.musicSlider = Volume("Music", table, GuiVolumeChange.Catagory.Music);
+		menu.wingsuitTipObject = Go("Wingsuit Tips", table);
+		Label("Label", menu.wingsuitTipObject.transform, "settings_wingsuit_tips");
+		var tips = menu.wingsuitTipToggle = Make<UIToggle>("WingsuitTipsToggle", menu.wingsuitTipObject.transform);
+		Add<BoxCollider>(tips.gameObject);
+		tips.onChange.Add(Pass(Add<GuiWingsuitTipsToggle>(tips.gameObject), "OnValueChange", tips));
+		menu.icloudObject = Go("iCloud", table);
+		menu.icloudToggle = Make<UIToggle>("iCloudToggle", menu.icloudObject.transform);
+		HandednessSwitch(table);
+		menu.languageSelect = LanguageButtons(table);
+		Add<GuiResetTutorialButton>(Button("ResetTutorialButton", table, "settings_reset_tutorial"));
+		Add<GuiResetProgressButton>(Button("ResetProgressButton", table, "settings_reset_progress_button"));
+	}
+
+	// A delegate that calls target's method with the control's current value (a slider's or a toggle's).
+	static EventDelegate Pass(MonoBehaviour target, string method, Object control)
+	{
+		var d = Call(target, method);
+		d.parameters[0].obj = control;
+		d.parameters[0].field = "value";
+		return d;
+	}
+
+	static UISlider Volume(string name, Transform parent, GuiVolumeChange.Catagory category)
+	{
+		Label(name, parent, "settings_" + name.ToLowerInvariant());
+		var slider = Make<UISlider>(name + "Slider", parent);
+		Add<BoxCollider>(slider.gameObject);
+		slider.onChange.Add(Pass(Add<GuiVolumeChange>(slider.gameObject, v => v.category = category), "OnValueChange", slider));
+		return slider;
+	}
+
+	// Left (0) or right (1): dragging the switch's slider saves the side under HandednessKey.
+	static void HandednessSwitch(Transform parent)
+	{
+		var g = Go("Handedness", parent);
+		Label("Label", g.transform, "settings_handedness");
+		var s = Add<GuiSliderSwitch>(g, w => { w.prefKey = HandednessKey; w.toggleSound = "UI Tap"; w.width = 200; w.height = 40; });
+		s.labels = Arr(Label("Left", g.transform, "settings_left"), Label("Right", g.transform, "settings_right"));
+		s.slider = Make<UISlider>("HandednessSlider", g.transform);
+		Add<BoxCollider>(s.slider.gameObject);
+		s.slider.onChange.Add(Pass(s, "ChangeValue", s.slider));
+	}
+
+	// One button for each language LocalisationManager lists, named and labelled as GuiLanguageSelect.GenerateButtons
+	// names and labels them.
+	static GuiLanguageSelect LanguageButtons(Transform parent)
+	{
+		Label("Language Title", parent, "settings_language");
+		var select = Make<GuiLanguageSelect>("Languages", parent);
+		select.buttonParent = select.transform;
+		select.buttonGrid = Add<UIGrid>(select.gameObject);
+		var languages = Languages();
+		select.buttonList = new ChangeLanguage[languages.Length];
+		for (int i = 0; i < languages.Length; i++)
 		{
-			var p = Singleton<Player>.Instance; var tm = Singleton<TutorialManager>.Instance;
-			System.Console.WriteLine("DBG x=" + p.thisTrans.position + " state=" + p.currentPlayerState + " mag=" + p.currentMagnitude + " zone=" + tm.currentZoneIndex + " active=" + tm.tutorialActive + " complete=" + tm.tutorialComplete
-				+ " start=" + tm.currentZone.startPosition + " end=" + tm.currentZone.endPosition + " m=" + Singleton<StatsManager>.Instance.currentRun.metersTravelled + " ts=" + Time.timeScale + " chasm=" + p.inChasm + " ang=" + p.playerAngle + " rot=" + p.rotateTrans.localEulerAngles.z + " below=" + p.colliderBelow.angle + " found=" + p.colliderBelow.found);
-		};
+			var b = Button(string.Format("{0:D2} {1}", i, languages[i].name), select.transform, null);
+			select.buttonList[i] = Add<ChangeLanguage>(b, c =>
+			{
+				c.languageToSet = i;
+				c.buttonCollider = b.GetComponent<Collider>();
+				c.label = Make<UILabel>("Label", b.transform, l => l.text = languages[i].localisedName);
+			});
+		}
+		return select;
+	}
+
+	// The reset dialog's four buttons; each icon shows the button's turn in DialogBox.requiredSteps, and a click hands
+	// the button to VerfiyButtonPressed.
+	static void VerifyButtons(DialogBox d, Transform parent)
+	{
+		d.verifyButtons = new GameObject[4];
+		d.verifyIcons = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			var b = d.verifyButtons[i] = Button("VerifyButton" + (i + 1), parent, null);
+			d.verifyIcons[i] = Make<UILabel>("Icon", b.transform, l => l.text = (System.Array.IndexOf(d.requiredSteps, i) + 1).ToString()).gameObject;
+			var press = Call(d, "VerfiyButtonPressed");
+			press.parameters[0].obj = b;
+			b.GetComponent<UIButton>().onClick.Add(press);
+		}
+	}
+
+	// The HUD's wingsuit button shows its icon, with the charge fill, on the left or the right side as the handedness
+	// switch chose; GuiHandedness reads the choice each time the HUD shows.
+	static void Handedness(GuiGameplay hud, Transform wingsuit)
+	{
+		var left = Make<UISprite>("Left Icon", wingsuit);
+		var right = Make<UISprite>("Right Icon", wingsuit);
+		hud.wingsuitFill = Arr(Make<UISprite>("Fill", left.transform), Make<UISprite>("Fill", right.transform));
+		Add<GuiHandedness>(hud.gameObject, h => { h.prefKey = HandednessKey; h.left = Arr(left.gameObject); h.right = Arr(right.gameObject); });
 	}
 }

@@ -16,7 +16,7 @@ public static partial class GameScene
 		var player = BuildPlayer();
 		cam.player = player;
 		cam.playerTrans = player.transform;
-		Make<DifficultyManager>("DifficultyManager", null, d => { d.obstacleSpacingStart = new MinRangeInt(12, 8); d.obstacleSpacingEnd = new MinRangeInt(5, 4); d.distanceRange = 5000; });
+		Make<DifficultyManager>("DifficultyManager", null, d => { d.obstacleSpacingStart = new MinRangeInt(40, 20); d.obstacleSpacingEnd = new MinRangeInt(15, 10); d.distanceRange = 5000; });
 		Make<MeshGenerator>("MeshGenerator", null, m =>
 		{
 			m.terrainObjectCount = 5;
@@ -38,6 +38,7 @@ public static partial class GameScene
 		Make<BirdPerchManager>("BirdPerchManager", null);
 		Make<TerrainManager>("TerrainManager", null, TerrainData);
 		BuildStartScene();
+		BuildDevices();
 	}
 
 	static CameraScript BuildCamera()
@@ -51,7 +52,7 @@ public static partial class GameScene
 			c.blur = blur;
 			c.trackingScale = 1;
 			c.trackingEase = c.pauseEase = LeanTweenType.easeInOutQuad;
-			c.trackingTrans = Go("Camera Tracking", null, new Vector3(25, 6, 0)).transform;
+			c.trackingTrans = Go("Tracking Sphere", null, new Vector3(25, 6, 0)).transform;
 			c.audioListener = Go("Audio Listener", null, new Vector3(25, 6, -7)).transform;
 			c.offsetCam = Disabled(Add<Camera>(Go("Offset Camera")));
 		});
@@ -86,6 +87,7 @@ public static partial class GameScene
 			l.lightningActiveDuration = new MinRangeFloat(0.2f, 0.2f);
 			l.lightningWaitDuration = new MinRangeFloat(5, 10);
 			l.weatherSystems = Arr(Weather("Clear", false), Weather("Snow", false), Weather("Storm", true));
+			WeatherGrids(l);
 			var c = l.components;
 			c.thisTrans = g.transform;
 			c.skyRotate = Go("Sky Rotate", g.transform).transform;
@@ -153,12 +155,14 @@ public static partial class GameScene
 		player.snowboard = Add<MovementSnowboard>(g, m => m.spriteObject = rotate);
 		player.wingsuit = Disabled(Add<MovementWingsuit>(g, m => { m.spriteObject = rotate; m.torsoTrans = rotate.transform; }));
 		player.pulse = PulseObject("Pulse", g.transform);
-		foreach (var name in Arr("MagnetPulse", "InvincibilityPulse", "LlamaPulse")) PulseObject(name, g.transform);
+		PowerUpPulses(g.transform);
 		var sonic = Sprite("Sonic Boom", rotate.transform);
 		sonic.colorTint = new Color(1, 1, 1, 0);
 		player.sonicBoomSprite = sonic;
 		player.sonicBoomTrans = sonic.transform;
 		player.snowboardObject = Thrown(Go("Snowboard", rotate.transform));
+		// A thin board, thrown from under the rider's feet when the wingsuit opens, leaves the rider's box untouched.
+		player.snowboardObject.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 0.2f);
 		var pickaxe = Sprite("Pickaxe", rotate.transform);
 		player.pickaxeObject = pickaxe.gameObject;
 		player.pickaxeThrow = Thrown(pickaxe.gameObject);
@@ -336,7 +340,8 @@ public static partial class GameScene
 		return new Keypoint { width = width, height = height, isChasm = true, chasmActive = true, chasmUsesSlowmo = true };
 	}
 
-	// The title hills put a flat ledge at y -5 from x -10 to 30; the rider sits at its end (x 26), where the run drops downhill.
+	// The title hills put a flat ledge at y -5 from x -10 to 30, where the run drops downhill; the rider sits on it at x 6,
+	// short of x 10, past which the tutorial takes a sitting rider for a crashed one (TutorialManager.TutorialUpdate).
 	static void TerrainData(TerrainManager t)
 	{
 		t.keypointOrigin = new Vector2(-60, 15);
@@ -361,6 +366,7 @@ public static partial class GameScene
 	{
 		var scene = Go("Start Scene", null, new Vector3(20, 0, 0));
 		Add<GoalFlag>(scene, f => f.levelLabel = Make<UILabel>("Flag Label", scene.transform));
+		BuildGoalList("Start Goal List", scene.transform, false);
 		var title = Go("Title", scene.transform, new Vector3(5, 12, 0));
 		Make<UIPanel>("Title GUI", title.transform);
 		var zen = Go("Zen GUI", title.transform);

@@ -45,26 +45,35 @@ public class PauseTests
         Assert.Equal(0f, TimeScale(game));
     }
 
-    // Home from pause drops the run and goes back to the title.
+    // Home from pause, before any goal has changed, drops the run and goes back to the title.
     [Fact]
     public void HomeFromPauseReturnsToTheTitle()
     {
-        using var game = Paused();
+        using var game = Title();
+        game.Do("click StartButton", "seconds 2", "click PauseButton", "seconds 1");
+        Assert.Equal("Pause", State(game));
         game.Do("click HomeButton", "seconds 3");
         Assert.Equal("TitleScreen", State(game));
         Assert.Equal(1f, TimeScale(game));
         Assert.Contains("button: StartButton", game.Screen());
     }
 
-    // In zen mode a bad landing crashes the rider, and the run goes on with no game over.
+    // In zen mode the rider rides into a rock and stops, with no game over and no stat counted; a tap and the rider
+    // goes on.
     [Fact]
     public void ZenModeCrashGivesNoGameOver()
     {
         using var game = Title();
-        game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "press", "seconds 0.8", "release", "seconds 3");
+        game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 3");
+        for (int i = 0; i < 30 && game.Instance("Player").currentPlayerState.ToString() != "sitting"; i++) game.Do("seconds 1");
         Assert.True((bool)game.Instance("GameStateManager").zenModeActive);
-        Assert.Equal(1, (int)game.Instance("StatsManager").statsProfile.badLandings);
+        Assert.Equal("sitting", game.Instance("Player").currentPlayerState.ToString());
+        game.Do("seconds 2");
         Assert.Equal("Gameplay", State(game));
+        Assert.Equal(0, (int)game.Instance("StatsManager").statsProfile.rocksHit);
+        float x = (float)game.Instance("Player").thisTrans.position.x;
+        game.Do("tap", "seconds 2");
+        Assert.True((float)game.Instance("Player").thisTrans.position.x > x + 20);
     }
 
     // The zen pause button opens photo mode; a one-finger drag pans the camera, and the photo taken is shared as a

@@ -76,7 +76,7 @@ namespace UnityEngine.SocialPlatforms
             public string userName { get { return "Player"; } }
             public string id { get { return "local"; } }
             public Texture2D image { get { return null; } }
-            public bool authenticated { get; private set; }
+            public bool authenticated { get; set; }
             public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
         }
 
@@ -101,12 +101,9 @@ namespace UnityEngine.SocialPlatforms
             public UserScope userScope { get; set; }
             public TimeScope timeScope { get; set; }
             public bool loading { get { return false; } }
-            public IScore[] scores { get; private set; } = new IScore[0];
-            public void LoadScores(Action<bool> callback)
-            {
-                scores = platform.scores.FindAll(s => s.board == id).ToArray();
-                callback?.Invoke(true);
-            }
+            // No round trip: the board reads the platform's kept scores as they stand.
+            public IScore[] scores { get { return platform.scores.FindAll(s => s.board == id).ToArray(); } }
+            public void LoadScores(Action<bool> callback) { callback?.Invoke(true); }
         }
 
         readonly User user = new User();
@@ -114,6 +111,7 @@ namespace UnityEngine.SocialPlatforms
         readonly List<Score> scores = new List<Score>();
 
         public ILocalUser localUser { get { return user; } }
+        public void SignOut() { user.authenticated = false; }
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {

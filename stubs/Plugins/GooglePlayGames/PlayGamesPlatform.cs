@@ -10,7 +10,7 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform : ISocialPlatform
 	{
 		static PlayGamesPlatform instance;
-		Local local = new Local();
+		readonly Local local = new Local();
 
 		public static bool DebugLogEnabled { get; set; }
 
@@ -31,8 +31,8 @@ namespace GooglePlayGames
 			return Instance;
 		}
 
-		// A fresh local platform: its user is signed out.
-		public void SignOut() { local = new Local(); }
+		// The user is signed out; the reported scores and progress stay with the service.
+		public void SignOut() { local.SignOut(); }
 
 		public ILocalUser localUser { get { return local.localUser; } }
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { local.ReportProgress(achievementID, progress, callback); }

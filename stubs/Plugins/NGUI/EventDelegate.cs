@@ -15,6 +15,18 @@ public class EventDelegate
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
+		public string field;
+
+		// The argument: obj, or the value of obj's field or property named `field`.
+		public object value
+		{
+			get
+			{
+				if (string.IsNullOrEmpty(@field)) return obj;
+				FieldInfo f = obj.GetType().GetField(@field);
+				return f != null ? f.GetValue(obj) : obj.GetType().GetProperty(@field).GetValue(obj, null);
+			}
+		}
 	}
 
 	[SerializeField] MonoBehaviour mTarget;
@@ -47,7 +59,7 @@ public class EventDelegate
 			MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), x => x.Name == mMethodName && x.GetParameters().Length == n);
 			if (m == null) continue;
 			if (m.ReturnType == typeof(void) && n == 0) ((Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, m))();
-			else m.Invoke(mTarget, n == 0 ? null : Array.ConvertAll(mParameters, p => (object)p.obj));
+			else m.Invoke(mTarget, n == 0 ? null : Array.ConvertAll(mParameters, p => p.value));
 			return true;
 		}
 		Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType());

@@ -1,4 +1,4 @@
-// Stand-in for NGUI (outside library), part: UICamera (input state, Notify, the typed `click` command and the `screen` part).
+// Stand-in for NGUI (outside library), part: UICamera (input state, Notify, the typed `click`, `press`, `release` and `slide` commands and the `screen` part).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -43,9 +43,10 @@ public class UICamera : MonoBehaviour
 	public static GameObject controllerNavigationObject { get { return hoveredObject; } }
 	public static bool isOverUI { get { return false; } }
 
+	// A hidden or destroyed widget holds no hover.
 	public static GameObject hoveredObject
 	{
-		get { return mHover; }
+		get { return mHover != null && mHover.activeInHierarchy ? mHover : null; }
 		set
 		{
 			if (mHover == value) return;
@@ -92,32 +93,58 @@ public class UICamera : MonoBehaviour
 		if (go != null && go == touch.current) Notify(go, "OnClick", null);
 	}
 
+	static MouseOrTouch held;
+
+	// `click NAME` taps a widget; `press NAME` holds a touch on it until `release`.
 	public static void RegisterCommands()
 	{
+		Widget("click", go => Click(new MouseOrTouch { current = go, last = go }, true, true));
+		Widget("press", go => Click(held = new MouseOrTouch { current = go, last = go }, true, false));
+		Action<string[]> release;
+		EngineHost.Commands.TryGetValue("release", out release);
+		EngineHost.Commands["release"] = args =>
+		{
+			MouseOrTouch touch = held;
+			held = null;
+			if (touch != null) Click(touch, false, true);
+			else if (release != null) release(args);
+		};
+		// `slide NAME VALUE` drags a slider's thumb to VALUE (0 to 1).
+		EngineHost.Commands["slide"] = args =>
+		{
+			GameObject go = args.Length > 1 ? GameObject.Find(string.Join(" ", args, 0, args.Length - 1)) : null;
+			UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+			if (slider == null) Console.Out.WriteLine("No slider: " + string.Join(" ", args));
+			else slider.value = float.Parse(args[args.Length - 1], System.Globalization.CultureInfo.InvariantCulture);
+		};
+		EngineHost.ScreenParts.Add(Describe);
+	}
+
+	static void Widget(string command, Action<GameObject> act)
+	{
 		Action<string[]> previous;
-		EngineHost.Commands.TryGetValue("click", out previous);
-		EngineHost.Commands["click"] = args =>
+		EngineHost.Commands.TryGetValue(command, out previous);
+		EngineHost.Commands[command] = args =>
 		{
 			string name = string.Join(" ", args);
-			GameObject go = GameObject.Find(name);
+			GameObject go = args.Length > 0 ? GameObject.Find(name) : null;
 			if (go == null) { if (previous != null) previous(args); return; }
 			Collider col = go.GetComponent<Collider>();
 			UIButton button = go.GetComponent<UIButton>();
 			if ((col != null && !col.enabled) || (button != null && button.enabled && !button.isEnabled)) Console.Out.WriteLine("Disabled: " + name);
 			else if (eventHandler == null && Object.FindObjectOfType<UICamera>() != null) Console.Out.WriteLine("UI input is off: " + name);
-			else Click(go);
+			else act(go);
 		};
-		EngineHost.ScreenParts.Add(Describe);
 	}
 
-	static void Click(GameObject go)
+	static void Click(MouseOrTouch touch, bool pressed, bool released)
 	{
 		UICamera prevCamera = current;
 		MouseOrTouch prevTouch = currentTouch;
 		current = eventHandler;
-		currentTouch = new MouseOrTouch { current = go, last = go };
+		currentTouch = touch;
 		currentScheme = ControlScheme.Touch;
-		try { Touch(true, true); }
+		try { Touch(pressed, released); }
 		finally { current = prevCamera; currentTouch = prevTouch; }
 	}
 
@@ -137,7 +164,12 @@ public class UICamera : MonoBehaviour
 			if (label.enabled && !string.IsNullOrEmpty(label.text))
 				sb.AppendLine("label: " + label.text.Replace("\r\n", " / ").Replace("\n", " / ").Replace("\r", " / "));
 		UIButton button = t.GetComponent<UIButton>();
-		if (button != null && button.enabled) sb.AppendLine("button: " + t.name);
+		// With a controller, the hovered button is the one that shows its focus.
+		if (button != null && button.enabled) sb.AppendLine("button: " + t.name + (currentScheme == ControlScheme.Controller && t.gameObject == mHover ? " (focused)" : ""));
+		UISlider slider = t.GetComponent<UISlider>();
+		if (slider != null) sb.AppendLine("slider: " + t.name + " " + slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		UIToggle toggle = t.GetComponent<UIToggle>();
+		if (toggle != null) sb.AppendLine("toggle: " + t.name + (toggle.value ? " on" : " off"));
 		foreach (Transform child in t) Describe(child, sb);
 	}
 }

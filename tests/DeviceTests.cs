@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using Xunit;
+
+public class DeviceTests
+{
+    const string PastTutorial = "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1}}";
+
+    // On the title screen; `profile` is the saved PlayerPrefs, `variant` a start switch set to 1 for this start only.
+    static GameRun Title(string profile, string variant = null)
+    {
+        GameRun game;
+        try
+        {
+            game = new GameRun(beforeStart: g =>
+            {
+                if (profile != null) File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"), profile);
+                if (variant != null) Environment.SetEnvironmentVariable(variant, "1");
+            });
+        }
+        finally
+        {
+            if (variant != null) Environment.SetEnvironmentVariable(variant, null);
+        }
+        game.Do("seconds 3", "tap", "seconds 2");
+        return game;
+    }
+
+    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
+
+    // With a pad the D-pad moves the focus from the start button to the menu button, Action1 opens the menu, the
+    // D-pad turns its pages and the back button returns to the title; there Action1 starts a run and then jumps.
+    [Fact]
+    public void PadMovesThroughTheTitleAndMenuAndAction1StartsARunAndJumps()
+    {
+        using var game = Title(PastTutorial);
+        game.Do("pad DPadLeft", "frames 2");
+        Assert.Contains("button: MenuButton (focused)", game.Screen());
+        game.Do("pad Action1", "frames 40");
+        Assert.Equal("Menu", State(game));
+        Assert.Contains("button: 2 Stats (focused)", game.Screen());
+        game.Do("pad DPadRight", "frames 40");
+        Assert.Contains("button: 3 Scores (focused)", game.Screen());
+        game.Do("pad Command", "frames 40");
+        Assert.Equal("TitleScreen", State(game));
+        Assert.Contains("button: StartButton (focused)", game.Screen());
+        game.Do("pad Action1", "seconds 4");
+        Assert.Equal("Gameplay", State(game));
+        game.Do("pad Action1", "frames 2");
+        Assert.Equal("jumping", game.Instance("Player").currentPlayerState.ToString());
+    }
+
+    // A new player's title hides the menu button: the D-pad leaves the focus on the start button, so Action1 still
+    // starts the run.
+    [Fact]
+    public void HiddenTitleButtonTakesNoFocus()
+    {
+        using var game = Title(null);
+        game.Do("seconds 12", "pad DPadLeft", "frames 2");
+        Assert.Contains("button: StartButton (focused)", game.Screen());
+        game.Do("pad Action1", "frames 30");
+        Assert.Equal("Gameplay", State(game));
+    }
+
+    // The hidden debug button opens the debug menu; its "Show Device FPS" and "Disable Game Over" switches stay on
+    // after "x" closes it, and the overlay then shows the device and its frame rate.
+    [Fact]
+    public void DebugMenuTurnsOnTheFpsOverlayAndTurnsGameOverOff()
+    {
+        using var game = Title(PastTutorial);
+        game.Do("click DebugButton", "frames 40");
+        Assert.Equal("Debug", State(game));
+        game.Do("click >", "frames 1", "click >", "frames 1", "click >", "frames 1", "click >", "frames 1");
+        Assert.Contains("imgui label: <color=black><size=35>Debug Settings</size></color>", game.Do("frames 1", "screen"));
+        game.Do("click Show Device FPS", "frames 1", "click Disable Game Over", "frames 1", "click x", "seconds 2");
+        Assert.Equal("TitleScreen", State(game));
+        Assert.Contains("imgui label: Headless Android device 60 fps", game.Screen());
+        Assert.True((bool)game.Instance("DebugManager").disableGameOver);
+    }
+
+    // Holding r records a frame a frame and o takes a screenshot; the PNGs land in the device's data folder.
+    [Fact]
+    public void CaptureKeysWriteFrames()
+    {
+        using var game = Title(PastTutorial);
+        game.Do("keydown r", "frames 5", "keyup r", "frames 1", "key o", "frames 1");
+        Assert.Equal(5, Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length);
+        Assert.Single(Directory.GetFiles(Path.Combine(game.DataPath, "ScreenshotMovieOutput", "Screenshots"), "shot *.png"));
+    }
+
+    // The trailer start plays its scripted events in the Capture state (the intro does not take over) and records them.
+    [Fact]
+    public void TrailerPlaysInTheCaptureStateAndRecords()
+    {
+        using var game = Title(null, "GAME_TRAILER");
+        Assert.Equal("Capture", State(game));
+        Assert.Contains("Not permitted to transition from Capture to Intro", game.Log);
+        Assert.True(Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length > 60);
+        Assert.Equal(2, (int)game.Instance("LightingManager").currentWeatherIndex);
+    }
+
+    // The demo start plays the demo profile (past the tutorial, with coins) and saves nothing: after a finished run
+    // and quit, no profile is stored.
+    [Fact]
+    public void DemoRunSavesNothing()
+    {
+        using var game = Title(null, "GAME_DEMO");
+        Assert.Equal(12240, (int)game.Instance("StatsManager").statsProfile.coins);
+        game.Do("click StartButton");
+        for (int i = 0; i < 60 && State(game) != "GameOver"; i++) game.Do("seconds 1");
+        game.Do("seconds 2", "click NextButton", "seconds 3");
+        Assert.Equal("EndOfRun", State(game));
+        game.Do("quit");
+        Assert.DoesNotContain("Save.StatProfile", File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
+    }
+}

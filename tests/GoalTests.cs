@@ -1,0 +1,124 @@
+using System.IO;
+using System.Text;
+using System.Text.Json;
+using Xunit;
+
+public class GoalTests
+{
+    // A player past the tutorial, with the given extra profile ints, on the title screen.
+    static GameRun Title(string profile = "")
+    {
+        var game = new GameRun(beforeStart: g => File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"),
+            "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1" + profile + "}}"));
+        game.Do("seconds 3", "tap", "seconds 2");
+        return game;
+    }
+
+    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
+
+    static dynamic Goal(GameRun game, int i) => game.Instance("GoalManager").currentGoalLevel.goals[i];
+
+    static int Pref(GameRun game, string name)
+    {
+        using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
+        return prefs.RootElement.GetProperty("ints").GetProperty("Save.StatProfile." + name).GetInt32();
+    }
+
+    // A run from the start button with `taps` jumps, ridden into a rock, then past game over; returns the log, with the
+    // screens seen every half second of the run.
+    static string Run(GameRun game, int taps)
+    {
+        var seen = new StringBuilder();
+        game.Do("click StartButton");
+        for (int i = 0; i < 6; i++) seen.Append(game.Do("frames 30", "screen"));
+        for (int i = 0; i < taps; i++) seen.Append(game.Do("tap", "seconds 1", "screen"));
+        for (int i = 0; i < 120 && State(game) != "GameOver"; i++) seen.Append(game.Do("frames 30", "screen"));
+        return seen.Append(game.Do("seconds 3", "click NextButton", "seconds 2")).ToString();
+    }
+
+    // The first level's goals (50 m, two jumps, five coins) are met in a plain run, each shown as it is met; the
+    // level up screen ticks them off, unlocks Maya (an achievement for a signed-in player), shows level 2 and its goals;
+    // the new level is saved.
+    [Fact]
+    public void CompletingTheLevelsGoalsInARunLevelsUpAndSavesIt()
+    {
+        using var game = Title(",\"Save.StatProfile.useGameCenter\":1");
+        string run = Run(game, 2);
+        Assert.Contains("label:      Collect 5 coins in one run", run);
+        Assert.Contains("label:      Jump 2 times in one run", run);
+        Assert.Contains("label:      Travel 50 m in one run", run);
+        Assert.Contains("Social: achievement YOUR_ACHIEVEMENT_ID_01 at 100%", run);
+        string goals = game.Screen();
+        Assert.Equal("LevelUp", State(game));
+        Assert.Contains("label: Level 1", goals);
+        Assert.Equal(3, goals.Split("label: Done").Length - 1);
+        game.Do("seconds 2");
+        Assert.Contains("label: New character unlocked! Meet her:", game.Screen());
+        game.Do("click LevelUpNextButton", "seconds 2");
+        string level = game.Screen();
+        Assert.Contains("label: Level 2", level);
+        Assert.Contains("label: Land a backflip", level);
+        game.Do("click LevelUpNextButton", "seconds 1");
+        Assert.Equal("EndOfRun", State(game));
+        game.Do("quit");
+        Assert.Equal(1, Pref(game, "currentGoalLevel"));
+    }
+
+    // Without a jump the jump goal is left; its skip button with fewer coins than the price offers a video for coins
+    // and leaves the coins and the goal as they were.
+    [Fact]
+    public void SkipWithTooFewCoinsOffersTheVideoInstead()
+    {
+        using var game = Title();
+        Run(game, 0);
+        dynamic profile = game.Instance("StatsManager").statsProfile;
+        int coins = profile.coins;
+        Assert.True(coins < 1000);
+        game.Do("click SkipGoal2", "seconds 1");
+        Assert.Contains("label: Not enough coins to skip. Watch a video for coins?", game.Screen());
+        Assert.Equal(coins, (int)profile.coins);
+        Assert.False((bool)Goal(game, 1).complete);
+    }
+
+    // With enough coins the skip takes the price and completes the goal, and the level is up.
+    [Fact]
+    public void SkipWithEnoughCoinsPaysAndCompletesTheGoal()
+    {
+        using var game = Title(",\"Save.StatProfile.coins\":1000");
+        Run(game, 0);
+        dynamic profile = game.Instance("StatsManager").statsProfile;
+        int coins = profile.coins;
+        game.Do("click SkipGoal2", "seconds 3");
+        Assert.Equal(coins - 1000, (int)profile.coins);
+        Assert.Equal(1, (int)game.Instance("GoalManager").currentLevel);
+        Assert.Contains("label: New character unlocked! Meet her:", game.Screen());
+    }
+
+    // Level 3's distance goal counts across runs: its progress, saved at the end of a run, is what the next start shows
+    // and counts on from. A goal completed in an earlier session stays complete and shown: a run that adds nothing
+    // goes on to the end of run.
+    [Fact]
+    public void GoalProgressSavedToTheProfileIsLoadedBackByTheNextStart()
+    {
+        int saved;
+        string data;
+        using (var game = Title(",\"Save.StatProfile.currentGoalLevel\":2,\"Save.StatProfile.goal2Progress\":-1,\"Save.StatProfile.goal3Progress\":100"))
+        {
+            Run(game, 0);
+            Assert.Equal("EndOfRun", State(game));
+            game.Do("quit");
+            saved = Pref(game, "goal3Progress");
+            Assert.True(saved > 100);
+            Assert.Equal(-1, Pref(game, "goal2Progress"));
+            data = game.DataPath;
+        }
+        using var again = new GameRun(data);
+        again.Do("seconds 3", "tap", "seconds 2", "click MenuButton", "seconds 1", "click 1 Goals", "seconds 1");
+        string page = again.Screen();
+        Assert.Contains("label: Level 3", page);
+        Assert.Contains($"label: Travel 2000 m in total ({saved * 100 / 2000}%)", page);
+        Assert.True((bool)Goal(again, 1).complete);
+        again.Do("key Escape", "seconds 1", "click StartButton", "frames 30");
+        Assert.Equal(saved, (int)Goal(again, 2).progressValue);
+    }
+}

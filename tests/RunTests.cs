@@ -1,0 +1,148 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+using Xunit;
+
+public class RunTests
+{
+    // A player past the tutorial, on the title screen, with the given extra profile ints.
+    static GameRun Title(string profile = "")
+    {
+        var game = new GameRun(beforeStart: g => File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"),
+            "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1" + profile + "}}"));
+        game.Do("seconds 3", "tap", "seconds 2");
+        return game;
+    }
+
+    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
+
+    static string PlayerState(GameRun game) => game.Instance("Player").currentPlayerState.ToString();
+
+    // Runs frame by frame until `done`, at most `seconds`.
+    static void Until(GameRun game, Func<bool> done, int seconds)
+    {
+        for (int f = 0; f < seconds * 60 && !done(); f++) game.Do("frames 1");
+        Assert.True(done());
+    }
+
+    // A player who taps to jump each rock that comes near, until `done`.
+    static void JumpRocksUntil(GameRun game, Func<bool> done, int seconds)
+    {
+        var find = game.Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) });
+        object[] obstacle = { game.Type("Obstacle") };
+        dynamic player = game.Instance("Player");
+        Until(game, () =>
+        {
+            float x = player.transform.position.x;
+            foreach (dynamic rock in (Array)find.Invoke(null, obstacle))
+                { float d = (float)rock.transform.position.x - x; if (d > 6 && d < 12 && PlayerState(game) == "boarding") game.Do("tap"); }
+            return done();
+        }, seconds);
+    }
+
+    static int Meters(GameRun game) => game.Instance("StatsManager").currentRun.metersTravelled;
+
+    // After game over: the level-up screen, shown when a goal changed, is passed with its next button once it is live.
+    static void PastLevelUp(GameRun game)
+    {
+        for (int i = 0; i < 20 && State(game) == "LevelUp"; i++) game.Do("seconds 1", "click LevelUpNextButton");
+        game.Do("seconds 1");
+        Assert.Equal("EndOfRun", State(game));
+    }
+
+    // The start button begins a run; the HUD shows the distance; without a jump the rider crashes, game over offers
+    // next, and the end of run shows the totals, which are saved and loaded back by the next start.
+    [Fact]
+    public void RunFromTheStartEndsInGameOverThenEndOfRunAndSavesTheProfile()
+    {
+        string data;
+        int meters, coins;
+        using (var game = Title(",\"Save.StatProfile.coins\":7"))
+        {
+            game.Do("click StartButton", "seconds 3");
+            Assert.Equal("Gameplay", State(game));
+            Assert.Matches("label: Distance: [1-9][0-9]* m", game.Screen());
+            Until(game, () => State(game) == "GameOver", 60);
+            game.Do("seconds 3");
+            Assert.Contains("button: NextButton", game.Screen());
+            game.Do("click NextButton", "seconds 1");
+            PastLevelUp(game);
+            meters = Meters(game);
+            coins = 7 + game.Instance("StatsManager").currentRun.coinsCollected;
+            Assert.True(meters > 0);
+            Assert.Contains("label: Distance: " + meters.ToString("n0", CultureInfo.InvariantCulture) + " m", game.Screen());
+            game.Do("quit");
+            data = game.DataPath;
+        }
+        using (var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json"))))
+        {
+            JsonElement ints = prefs.RootElement.GetProperty("ints");
+            Assert.Equal(meters, ints.GetProperty("Save.StatProfile.bestDistance").GetInt32());
+            Assert.Equal(meters, ints.GetProperty("Save.StatProfile.metersTravelled").GetInt32());
+            Assert.Equal(coins, ints.GetProperty("Save.StatProfile.coins").GetInt32());
+        }
+        using (var again = new GameRun(data))
+        {
+            again.Do("frames 2");
+            Assert.Equal(meters, (int)again.Instance("StatsManager").statsProfile.bestDistance);
+        }
+    }
+
+    // A press on the board jumps and, held, flips the rider backwards; released once the rider faces the slope again,
+    // the landing banks the flip's points.
+    [Fact]
+    public void BackflipLandedCleanlyBanksItsChainScore()
+    {
+        using var game = Title();
+        dynamic player = game.Instance("Player"), score = game.Instance("ScoreManager");
+        game.Do("click StartButton", "seconds 3");
+        Until(game, () => PlayerState(game) == "boarding", 3);
+        game.Do("press");
+        Until(game, () => score.currentTrickPoints > 0, 3);
+        int points = score.currentTrickPoints;
+        Until(game, () => Math.Abs(((player.playerAngle - player.colliderBelow.angle) % 360 + 540) % 360 - 180) < 20, 2);
+        game.Do("release");
+        Until(game, () => PlayerState(game) == "boarding", 3);
+        Assert.Equal("Gameplay", State(game));
+        Assert.Equal(points, (int)score.currentScore);
+        Assert.Equal(points, (int)game.Instance("StatsManager").currentRun.bestChainScore);
+        Assert.Equal(1, (int)game.Instance("StatsManager").currentRun.flipsLanded);
+    }
+
+    // A coin touched on the way adds to the run's coins and to the profile's.
+    [Fact]
+    public void CollectedCoinAddsToTheRunsCoins()
+    {
+        using var game = Title(",\"Save.StatProfile.coins\":100");
+        dynamic stats = game.Instance("StatsManager");
+        game.Do("click StartButton");
+        Until(game, () => stats.currentRun.coinsCollected > 0, 20);
+        Assert.Equal(100 + (int)stats.currentRun.coinsCollected, (int)stats.statsProfile.coins);
+        int coins = stats.currentRun.coinsCollected;
+        game.Do("frames 15");
+        Assert.Contains("label: Coins: " + coins, game.Screen());
+    }
+
+    // After 500 m and a few crashes game over offers a continue; with fewer than 1500 coins its coin button refuses
+    // and the coins stay; the offer runs out, on to the end of run.
+    [Fact]
+    public void ContinueWithTooFewCoinsIsRefused()
+    {
+        using var game = Title(",\"Save.StatProfile.coins\":100,\"Save.StatProfile.badLandings\":3");
+        dynamic stats = game.Instance("StatsManager");
+        game.Do("click StartButton", "seconds 2");
+        JumpRocksUntil(game, () => Meters(game) >= 500 || State(game) != "Gameplay", 60);
+        Until(game, () => State(game) == "GameOver", 60);
+        Assert.True(Meters(game) >= 500);
+        game.Do("seconds 2");
+        Assert.Contains("button: SpendCoinsButton", game.Screen());
+        int coins = stats.statsProfile.coins;
+        Assert.Contains("Disabled: SpendCoinsButton", game.Do("click SpendCoinsButton", "frames 2"));
+        Assert.Equal("GameOver", State(game));
+        Assert.Equal(coins, (int)stats.statsProfile.coins);
+        game.Do("seconds 8");
+        PastLevelUp(game);
+        Assert.Equal(coins, (int)stats.statsProfile.coins);
+    }
+}
