@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
-using System.Text;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -38,6 +36,18 @@ sealed class GameRun : IDisposable
         Console.SetOut(log);
         beforeStart?.Invoke(this);
         Type("Program").GetMethod("Start").Invoke(null, null);
+    }
+
+    // A player past the tutorial (more profile ints may follow, as ",\"Save.StatProfile.coins\":250"), on the
+    // title screen; with `dataPath`, a start again on the data saved there.
+    public static GameRun PastTutorial(string profile = "", string dataPath = null)
+    {
+        var game = new GameRun(dataPath, g =>
+        {
+            if (dataPath == null) File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"), "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1" + profile + "}}");
+        });
+        game.Do("seconds 3", "tap", "seconds 2");
+        return game;
     }
 
     public string Log => log.ToString();

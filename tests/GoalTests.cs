@@ -6,13 +6,7 @@ using Xunit;
 public class GoalTests
 {
     // A player past the tutorial, with the given extra profile ints, on the title screen.
-    static GameRun Title(string profile = "")
-    {
-        var game = new GameRun(beforeStart: g => File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"),
-            "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1" + profile + "}}"));
-        game.Do("seconds 3", "tap", "seconds 2");
-        return game;
-    }
+    static GameRun Title(string profile = "") => GameRun.PastTutorial(profile);
 
     static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
 

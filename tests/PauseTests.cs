@@ -4,13 +4,7 @@ using Xunit;
 public class PauseTests
 {
     // A player past the tutorial, on the title screen.
-    static GameRun Title()
-    {
-        var game = new GameRun(beforeStart: g => File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"),
-            "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1}}"));
-        game.Do("seconds 3", "tap", "seconds 2");
-        return game;
-    }
+    static GameRun Title() => GameRun.PastTutorial();
 
     static GameRun Paused()
     {

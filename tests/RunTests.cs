@@ -7,13 +7,7 @@ using Xunit;
 public class RunTests
 {
     // A player past the tutorial, on the title screen, with the given extra profile ints.
-    static GameRun Title(string profile = "")
-    {
-        var game = new GameRun(beforeStart: g => File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"),
-            "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1" + profile + "}}"));
-        game.Do("seconds 3", "tap", "seconds 2");
-        return game;
-    }
+    static GameRun Title(string profile = "") => GameRun.PastTutorial(profile);
 
     static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
 

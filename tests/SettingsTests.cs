@@ -7,11 +7,8 @@ public class SettingsTests
     // A player past the tutorial with 250 coins, on the settings page of the menu; `data` starts again on saved data.
     static GameRun Settings(string data = null)
     {
-        var game = new GameRun(data, g =>
-        {
-            if (data == null) File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"), "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1,\"Save.StatProfile.coins\":250}}");
-        });
-        game.Do("seconds 3", "tap", "seconds 2", "click MenuButton", "seconds 2", "click 4 Settings", "seconds 1");
+        var game = GameRun.PastTutorial(",\"Save.StatProfile.coins\":250", data);
+        game.Do("click MenuButton", "seconds 2", "click 4 Settings", "seconds 1");
         return game;
     }
 

@@ -4,13 +4,7 @@ using Xunit;
 public class ShopTests
 {
     // A player past the tutorial, at goal level 2, with `coins`, on the title screen.
-    static GameRun Title(int coins)
-    {
-        var game = new GameRun(beforeStart: g => File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"),
-            "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1,\"Save.StatProfile.currentGoalLevel\":1,\"Save.StatProfile.coins\":" + coins + "}}"));
-        game.Do("seconds 3", "tap", "seconds 2");
-        return game;
-    }
+    static GameRun Title(int coins) => GameRun.PastTutorial(",\"Save.StatProfile.currentGoalLevel\":1,\"Save.StatProfile.coins\":" + coins);
 
     static GameRun Shop(int coins)
     {

@@ -4,15 +4,7 @@ using Xunit;
 public class SocialTests
 {
     // A player past the tutorial on the title screen of a start on `data` (a new one when null).
-    static GameRun Title(string data = null)
-    {
-        var game = new GameRun(data, g =>
-        {
-            if (data == null) File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"), "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1}}");
-        });
-        game.Do("seconds 3", "tap", "seconds 2");
-        return game;
-    }
+    static GameRun Title(string data = null) => GameRun.PastTutorial(dataPath: data);
 
     static dynamic Profile(GameRun game) => game.Instance("StatsManager").statsProfile;
 
