@@ -1,21 +1,20 @@
 using System;
 using UnityEngine;
 
-// Developer and device parts: the debug manager and its hidden debug menu, the capture tools, the demo manager, and
+// Developer and device parts: the debug manager and its hidden debug button, the capture tools, the demo manager, and
 // the pad's navigation targets. Like a scene's build variants, the demo manager is active and the scripted trailer
 // plays only when the start's environment switch GAME_DEMO or GAME_TRAILER is 1.
 public static partial class GameScene
 {
-	// The hidden debug menu: a hotspot with no sprite (nothing drawn, not listed on `screen`) that opens the debug
+	// The hidden debug button: a hotspot with no sprite (nothing drawn, not listed on `screen`) that opens the debug
 	// menu's state; DebugManager's IMGUI menu has 19 pages. The message list shows the terrain selectors' messages.
 	static void BuildDebug(GameObject g)
 	{
 		Add<MessageList>(g);
-		var menu = Go("Hidden Debug Menu", g.transform);
-		var open = Go("DebugButton", menu.transform);
+		var open = Go("DebugButton", g.transform);
 		Add<BoxCollider>(open);
 		Add<ChangeGameState>(open, c => c.changeToState = GameState.Debug);
-		Disabled(Add<DebugManager>(g, d => { d.originalWidth = 1024; d.totalPages = 19; d.hiddenDebugMenu = menu; d.debugMenuButtons = Arr(open); }));
+		Disabled(Add<DebugManager>(g, d => { d.originalWidth = 1024; d.totalPages = 19; }));
 	}
 
 	static bool Switch(string name) { return Environment.GetEnvironmentVariable(name) == "1"; }
@@ -141,10 +140,6 @@ public static partial class GameScene
 	// Passes the hover to `to` while it is shown: GuiPassSelection.OnHover with `to`'s activeInHierarchy as its argument.
 	static EventDelegate HoverTo(GameObject to)
 	{
-		var pass = to.GetComponent<GuiPassSelection>() ?? Add<GuiPassSelection>(to, p => p.target = to);
-		var call = Call(pass, "OnHover");
-		call.parameters[0].obj = to;
-		call.parameters[0].field = "activeInHierarchy";
-		return call;
+		return Call(to.GetComponent<GuiPassSelection>() ?? Add<GuiPassSelection>(to, p => p.target = to), "OnHover", to, "activeInHierarchy");
 	}
 }

@@ -11,12 +11,12 @@ public static partial class GameScene
 	static void BuildGui(GameObject g)
 	{
 		var root = Make<UIRoot>("UI Root", g.transform);
-		var cam = Add<Camera>(Go("Camera", root.transform));
+		var cam = Make<Camera>("Camera", root.transform);
 		var ui = Add<UICamera>(cam.gameObject);
 		Make<OverscanManager>("Overscan", root.transform);
 		var fade = Make<UIPanel>("Fade To Black", root.transform);
 		Make<UISprite>("Black", fade.transform, s => { s.color = Color.black; s.SetDimensions(4000, 4000); });
-		var popups = Add<UIPanel>(Go("Popups", root.transform));
+		var popups = Make<UIPanel>("Popups", root.transform);
 		Add<PopupNotificationManager>(popups.gameObject, p => { p.popupPrefab = PopupPrefab(); p.poolParent = popups.gameObject; });
 		BuildScoreMessages(Go("Score Messages", root.transform));
 		Add<GUIManager>(g, m =>
@@ -28,7 +28,7 @@ public static partial class GameScene
 			m.screenPrefabs = Arr(
 				ScreenPrefab("Title Screen", BuildTitle),
 				ScreenPrefab("Gameplay", BuildGameplay),
-				ScreenPrefab("Pause Menu", s => { BuildPauseMenu(s); Label("Language", s.transform, "language_name"); }),
+				ScreenPrefab("Pause Menu", BuildPauseMenu),
 				ScreenPrefab("Game Over", BuildGameOver),
 				ScreenPrefab("Level Up", BuildLevelUp),
 				ScreenPrefab("End Of Run", BuildEndOfRun),
@@ -55,8 +55,13 @@ public static partial class GameScene
 			var t = s.screenTransition;
 			t.obj = g;
 			t.preventsGameStateChange = state != GameState.Equip;
-			t.animationComponents = Arr(new GuiAnimationComponent { type = GuiAnimationComponent.Type.Opacity, panels = Arr(g.GetComponent<UIPanel>()), opacity = new MinMaxFloat(0, 1) });
+			t.animationComponents = Opacity(g.GetComponent<UIPanel>());
 		});
+	}
+
+	static GuiAnimationComponent[] Opacity(UIPanel panel)
+	{
+		return Arr(new GuiAnimationComponent { type = GuiAnimationComponent.Type.Opacity, panels = Arr(panel), opacity = new MinMaxFloat(0, 1) });
 	}
 
 	// A screen for each state on g; only the last one hides g on Awake, so that every one of them wakes and registers.
@@ -98,15 +103,6 @@ public static partial class GameScene
 		return b;
 	}
 
-	static GuiAnimateObject Animate(GameObject g, int count)
-	{
-		return Add<GuiAnimateObject>(g, a =>
-		{
-			a.guiAnimations = new GuiAnimation[count];
-			for (int i = 0; i < count; i++) a.guiAnimations[i] = new GuiAnimation { name = "Animation " + i, obj = g, animationDuration = 0.5f };
-		});
-	}
-
 	static void BuildTitle(GameObject s)
 	{
 		var title = Add<GuiTitleScreen>(s);
@@ -134,9 +130,9 @@ public static partial class GameScene
 		title.standardModeWidget = standard;
 		title.zenModeWidget = zen;
 		title.zenSwipeWidget = swipe;
-		title.zenSwipeAnimation = Animate(swipe.gameObject, 2);
+		title.zenSwipeAnimation = Animations(swipe.gameObject, "Show", "Press");
 		title.zenMessage = message;
-		title.zenMessageAnimation = Animate(message.gameObject, 1);
+		title.zenMessageAnimation = Animations(message.gameObject, "Show");
 	}
 
 	static void BuildDialog(GameObject s)
@@ -145,7 +141,6 @@ public static partial class GameScene
 		d.dialogScreen = ScreenFor(s, GameState.Equip);
 		d.dialogPanel = s.GetComponent<UIPanel>();
 		d.panelObj = s;
-		d.dialogFadeSpeed = 0.3f;
 		d.boxSprite = Make<UISprite>("Box", s.transform);
 		d.standardDialog = Go("Standard", s.transform);
 		var st = d.standardDialog.transform;
@@ -190,16 +185,16 @@ public static partial class GameScene
 		});
 	}
 
-	// A list row (goals, stats, scores, credits): a label and a sub-label.
-	static GameObject RowPrefab()
+	// A list row (stats, scores, credits): a label and a sub-label.
+	static UIRow Row(GameObject g)
 	{
-		return Prefab("Row", g => Add<UIRow>(g, r =>
+		return Add<UIRow>(g, r =>
 		{
 			r.obj = g;
 			r.trans = g.transform;
 			r.label = Make<UILabel>("Label", g.transform);
 			r.subLabel = Make<UILabel>("Sub Label", g.transform);
-		}));
+		});
 	}
 
 	static void BuildScoreMessages(GameObject g)
@@ -219,9 +214,8 @@ public static partial class GameScene
 
 	// The screens for `states` on the script's object, and a child widget for every widget field the script leaves
 	// unset (UIElement and UIList groups, a goal list and a language list get a child of their own; lists get the row
-	// prefab). A script whose OnEnable would
-	// act at spawn (share screenshot, promotion, product modules, photo camera) and whose instance is only used while
-	// shown is added after its GuiScreen, so it first wakes when shown.
+	// prefab). A script whose OnEnable would act at spawn and whose instance is only used while shown is added after
+	// its GuiScreen, so it first wakes when shown.
 	static void Wire(MonoBehaviour script, params GameState[] states)
 	{
 		Screens(script.gameObject, states);
@@ -245,7 +239,7 @@ public static partial class GameScene
 			else if (Widget(t, f.Name) && v as Object == null) f.SetValue(o, NewWidget(t, f.Name, parent));
 			else if (v != null && (t == typeof(UIElement) || t == typeof(UIList))) WireFields(v, Go(f.Name, parent).transform);
 			else if (t == typeof(GuiScreen) && v as Object == null) f.SetValue(o, parent.GetComponent<GuiScreen>());
-			else if (f.Name == "rowPrefab" && v as Object == null) f.SetValue(o, RowPrefab());
+			else if (f.Name == "rowPrefab" && v as Object == null) f.SetValue(o, Prefab("Row", g => Row(g)));
 			else if ((t == typeof(GoalList) || t == typeof(GuiLanguageSelect)) && v as Object == null)
 			{
 				var c = (Component)NewWidget(t, f.Name, parent);
@@ -271,7 +265,7 @@ public static partial class GameScene
 		if (t == typeof(GameObject)) return g;
 		if (t == typeof(Transform)) return Add<UIWidget>(g).transform;
 		if (t == typeof(Collider)) return Add<BoxCollider>(g);
-		if (t == typeof(GuiAnimateObject)) return Animate(g, 2);
+		if (t == typeof(GuiAnimateObject)) return Animations(g, "Show", "Hide");
 		var c = g.AddComponent(t);
 		Defaults(c, new HashSet<Type>());
 		return c;

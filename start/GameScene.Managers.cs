@@ -54,7 +54,7 @@ public static partial class GameScene
 		to[(int)GameState.CharacterSelectEnd] = Arr(GameState.EndOfRun);
 		to[(int)GameState.PhotoMode] = Arr(GameState.Gameplay, GameState.Pause);
 		to[(int)GameState.Capture] = Arr(GameState.Debug);
-		var paths = new GameStateManager.StatePath[17];
+		var paths = new GameStateManager.StatePath[to.Length];
 		for (int i = 0; i < paths.Length; i++) paths[i].permittedStates = new List<GameState>(to[i] ?? new GameState[0]);
 		return paths;
 	}
@@ -80,7 +80,15 @@ public static partial class GameScene
 		"wingsuit", "wingsuitProx", "wingsuitLoop", "wingsuitArch" };
 	static readonly int[] trickScores = { 500, 1000, 1500, 2000, 750, 1000, 250, 100, 100, 250, 500, 250, 250, 250, 250, 250, 250, 10, 1000, 500 };
 
-	static int Trick(string id) { return 1 << System.Array.IndexOf(trickIds, id); }
+	static readonly string[] flips = { "backflip", "doubleBackflip", "tripleBackflip", "quadrupleBackflip", "proxBackflip" };
+
+	// The mask of the named tricks.
+	static int Trick(params string[] ids)
+	{
+		int mask = 0;
+		foreach (var id in ids) mask |= 1 << System.Array.IndexOf(trickIds, id);
+		return mask;
+	}
 
 	static void ScoreData(ScoreManager s)
 	{
@@ -90,11 +98,11 @@ public static partial class GameScene
 		foreach (var id in Arr("elderWake", "elderEscape", "newDay"))
 			events.Add(new ScoreEvent { name = id, id = id, type = ScoreEvent.Type.Event, eventMessage = "score_" + id, scoreValue = id == "elderWake" ? 0 : 1000 });
 		s.scoreEvents = events.ToArray();
-		s.genericFlip = Trick("backflip") | Trick("doubleBackflip") | Trick("tripleBackflip") | Trick("quadrupleBackflip") | Trick("proxBackflip");
-		s.genericGrind = Trick("grind") | Trick("roofGrind");
-		s.genericBounce = Trick("rockBounce") | Trick("firepitBounce");
-		s.genericSmash = Trick("rockSmash") | Trick("firepitSmash");
-		s.wingsuitTrick = Trick("wingsuit") | Trick("wingsuitProx") | Trick("wingsuitLoop") | Trick("wingsuitArch");
+		s.genericFlip = Trick(flips);
+		s.genericGrind = Trick("grind", "roofGrind");
+		s.genericBounce = Trick("rockBounce", "firepitBounce");
+		s.genericSmash = Trick("rockSmash", "firepitSmash");
+		s.wingsuitTrick = Trick("wingsuit", "wingsuitProx", "wingsuitLoop", "wingsuitArch");
 		s.trickChainSounds = Arr("TrickChain");
 		s.trickSingleSound = "TrickSingle";
 		s.trickLandSmallSound = "TrickLandSmall";

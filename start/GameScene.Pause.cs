@@ -4,9 +4,6 @@ using UnityEngine;
 // pages sorted by name), the photo mode screen and the HUD's pause button.
 public static partial class GameScene
 {
-	// Issue 13's file may fill the settings page: its widgets go under the settings table.
-	static partial void SettingsWidgets(GuiPauseMenu menu, Transform table);
-
 	static void BuildPauseMenu(GameObject s)
 	{
 		var menu = Add<GuiPauseMenu>(s, m =>
@@ -57,14 +54,13 @@ public static partial class GameScene
 		var credits = Page(menu, "5 Credits", "menu_credits");
 		menu.credits.rowPrefab = Prefab("Credit Row", g =>
 		{
-			var r = Add<UIRow>(g, w => { w.obj = g; w.trans = g.transform; });
-			r.label = Make<UILabel>("Label", g.transform);
-			r.subLabel = Make<UILabel>("Sub Label", g.transform);
+			var r = Row(g);
 			Add<BoxCollider>(g);
 			r.button = Add<UIButton>(g, b => b.onClick.Add(Call(r, "OpenUrl")));
 		});
 		WireFields(menu.credits, credits);
 		Wire(menu, GameState.Pause, GameState.Menu);
+		Label("Language", s.transform, "language_name");
 	}
 
 	static GameObject SocialButton(string name, Transform parent, string key, GuiSocialOverlayButton.Type type)
@@ -72,11 +68,6 @@ public static partial class GameScene
 		var b = Button(name, parent, key);
 		Add<GuiSocialOverlayButton>(b, o => o.type = type);
 		return b;
-	}
-
-	static GuiAnimation Fade(string name, UIPanel panel)
-	{
-		return new GuiAnimation { name = name, obj = panel.gameObject, animationComponents = Arr(new GuiAnimationComponent { type = GuiAnimationComponent.Type.Opacity, panels = Arr(panel), opacity = new MinMaxFloat(0, 1) }) };
 	}
 
 	static GuiPauseMenu.StatRow Stat(string variable, string suffix)
@@ -89,9 +80,7 @@ public static partial class GameScene
 	static Transform Page(GuiPauseMenu menu, string name, string key)
 	{
 		var title = Button(name, menu.titleContainerTrans, key);
-		var click = Call(menu, "TitleClick");
-		click.parameters[0].obj = title;
-		title.GetComponent<UIButton>().onClick.Add(click);
+		title.GetComponent<UIButton>().onClick.Add(Call(menu, "TitleClick", title));
 		var page = Make<MenuPage>(name, menu.pauseMenuPageGrid.transform, p => p.showOnPlatform = Platform.ALL);
 		page.rootTransform = page.transform;
 		page.titleTransform = title.transform;
@@ -125,7 +114,7 @@ public static partial class GameScene
 		p.homeButton = Button("PhotoHomeButton", cam, "pause_home");
 		Add<GuiHomeButton>(p.homeButton, h => h.requiredState = GameState.PhotoMode);
 		var share = Make<UIPanel>("Share", s.transform);
-		p.shareAnimation = Add<GuiAnimateObject>(share.gameObject, a => a.guiAnimations = Arr(Fade("Show", share), Fade("Hide", share)));
+		p.shareAnimation = Add<GuiAnimateObject>(share.gameObject, a => a.guiAnimations = System.Array.ConvertAll(Arr("Show", "Hide"), n => new GuiAnimation { name = n, obj = share.gameObject, animationComponents = Opacity(share) }));
 		p.photoSprite = Make<UITexture>("Photo", share.transform);
 		var buttons = Make<UITable>("Share Buttons", share.transform).transform;
 		foreach (var action in Arr(GuiSocialShareButton.Action.Share, GuiSocialShareButton.Action.Save))

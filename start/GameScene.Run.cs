@@ -6,20 +6,25 @@ public static partial class GameScene
 {
 	const int Rock = 2, Llama = 3, ChasmEdge = 6, ChasmFog = 7, Ramp = 8, Rail = 9;
 
-	// Items after the coin (0) and the llama horn (1); an item that the code places itself does not spawn on its own.
-	static void RunItems(ItemManager m)
+	// Items: 0 the coin, 1 the llama horn power-up (spawned only once bought), then those of a run; an item that the code
+	// places itself does not spawn on its own.
+	static void ItemData(ItemManager m)
 	{
+		var coin = Item("Coin", true, Prefab("Coin", p => Pickup(p, Collectable.Type.Coin, null)), new MinRangeInt(true, 10, 10), 40);
+		var horn = Item("Llama Horn", false, Prefab("Llama Horn", p => Pickup(p, Collectable.Type.PowerUp, "LlamaStampede")), new MinRangeInt(true, 200, 100), 40);
 		var rock = Spawned("Rock", Prefab("Rock", RockPrefab), new MinRangeInt(0, 0), 150, 0.5f);
 		rock.isObstacle = rock.useObstacleSpacing = true;
 		var llama = Spawned("Llama", Prefab("Llama", LlamaPrefab), new MinRangeInt(40, 40), 150, 0.5f);
 		llama.autoSpawn = false;
-		m.terrainItems = Arr(m.terrainItems[0], m.terrainItems[1], rock, llama,
+		m.terrainItems = Arr(coin, horn, rock, llama,
 			Spawned("Coin Magnet", Prefab("Coin Magnet", p => Pickup(p, Collectable.Type.PowerUp, "CoinMagnet")), new MinRangeInt(100, 100), 300, 1.5f),
 			Spawned("Invincibility", Prefab("Invincibility", p => Pickup(p, Collectable.Type.PowerUp, "Invincibility")), new MinRangeInt(100, 100), 400, 1.5f),
 			Placed("Chasm Edge", Prefab("Chasm Edge", p => { }), 0),
 			Placed("Chasm Fog", Prefab("Chasm Fog", p => { p.tag = "Chasm"; Add<BoxCollider2D>(p, b => b.isTrigger = true); }), -30),
 			Placed("Ramp", Prefab("Ramp", p => Surface(p, "Ramp", TerrainLayer, new Vector2(-8, 0), new Vector2(0, 2))), 0),
 			Placed("Rail", Prefab("Rail", RailPrefab), 0));
+		m.coin.index = 0;
+		m.llamaHornItem.index = 1;
 		m.chasmLeft.index = m.chasmRight.index = m.warningSign.index = ChasmEdge;
 		m.chasmFog.index = ChasmFog;
 		m.ramp.index = Ramp;
@@ -158,12 +163,12 @@ public static partial class GameScene
 	static void BuildGameplay(GameObject s)
 	{
 		var g = Add<GuiGameplay>(s, PauseButton);
-		g.distanceAnimation = Animate(Go("Distance", s.transform), 1);
+		g.distanceAnimation = Animations(Go("Distance", s.transform), "Show");
 		StatLabel(g.distanceAnimation.transform, StatValue.Type.Distance, "hud_distance", "hud_meters");
-		g.scoreAnimation = Animate(Go("Score", s.transform), 1);
-		g.scoreLabel = StatLabel(g.scoreAnimation.transform, StatValue.Type.Score, "hud_score", "").gameObject;
-		g.llamas = StatLabel(s.transform, StatValue.Type.Llamas, "hud_llamas", "").gameObject;
-		StatLabel(s.transform, StatValue.Type.Coins, "hud_coins", "");
+		g.scoreAnimation = Animations(Go("Score", s.transform), "Show");
+		g.scoreLabel = StatLabel(g.scoreAnimation.transform, StatValue.Type.Score, "hud_score").gameObject;
+		g.llamas = StatLabel(s.transform, StatValue.Type.Llamas, "hud_llamas").gameObject;
+		StatLabel(s.transform, StatValue.Type.Coins, "hud_coins");
 		var wingsuit = Button("WingsuitButton", s.transform, "hud_wingsuit");
 		Add<ToggleWingsuit>(wingsuit);
 		g.wingsuitCollider = wingsuit.GetComponent<Collider>();
@@ -201,10 +206,10 @@ public static partial class GameScene
 	{
 		var e = Add<GuiEndOfRun>(Screens(s, GameState.EndOfRun));
 		StatLabel(s.transform, StatValue.Type.Distance, "hud_distance", "hud_meters");
-		StatLabel(s.transform, StatValue.Type.Coins, "hud_coins", "");
-		StatLabel(s.transform, StatValue.Type.Llamas, "hud_llamas", "");
-		StatLabel(s.transform, StatValue.Type.Score, "hud_score", "");
-		StatLabel(s.transform, StatValue.Type.TotalScore, "end_total", "");
+		StatLabel(s.transform, StatValue.Type.Coins, "hud_coins");
+		StatLabel(s.transform, StatValue.Type.Llamas, "hud_llamas");
+		StatLabel(s.transform, StatValue.Type.Score, "hud_score");
+		StatLabel(s.transform, StatValue.Type.TotalScore, "end_total");
 		e.newHighScoreAnim = Animations(Go("New High Score", s.transform), "New High Score");
 		Label("Label", e.newHighScoreAnim.transform, "end_high_score");
 		Add<ChangeGameState>(Button("PlayAgainButton", s.transform, "end_play_again"), c =>
@@ -214,15 +219,16 @@ public static partial class GameScene
 			c.resetToTitle = true;
 			c.fadeOutSpeed = 0.5f;
 		});
-		Add<GuiHomeButton>(Button("HomeButton", s.transform, "end_home"), h => { h.requiredState = GameState.EndOfRun; h.fadeOutSpeed = 0.5f; });
+		Add<GuiHomeButton>(Button("HomeButton", s.transform, "pause_home"), h => { h.requiredState = GameState.EndOfRun; h.fadeOutSpeed = 0.5f; });
 		Wire(e);
 	}
 
-	// A label showing a stat of the run, refreshed while shown; prefix and suffix are localisation keys.
-	static UILabel StatLabel(Transform parent, StatValue.Type type, string prefix, string suffix)
+	// A label showing a stat (of the run unless its scope is changed), refreshed while shown; prefix and suffix are
+	// localisation keys.
+	static StatValueLabel StatLabel(Transform parent, StatValue.Type type, string prefix, string suffix = "")
 	{
 		var l = Make<UILabel>(type.ToString(), parent);
-		Add<StatValueLabel>(l.gameObject, v =>
+		return Add<StatValueLabel>(l.gameObject, v =>
 		{
 			v.stat.type = type;
 			v.labels = Arr(l);
@@ -231,10 +237,9 @@ public static partial class GameScene
 			v.frequency = StatValueLabel.Frequency.OnUpdate;
 			v.updateInterval = 0.2f;
 		});
-		return l;
 	}
 
-	// GUI animations played by name.
+	// GUI animations on g, played by name or by index.
 	static GuiAnimateObject Animations(GameObject g, params string[] names)
 	{
 		return Add<GuiAnimateObject>(g, a => a.guiAnimations = System.Array.ConvertAll(names, n => new GuiAnimation { name = n, obj = g, animationDuration = 0.3f }));

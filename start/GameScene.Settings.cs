@@ -10,10 +10,9 @@ public static partial class GameScene
 	// hint after a fall into the chasm passes by itself; the one after a crash waits for the tap that gets the rider up.
 	static void TutorialData(TutorialManager t)
 	{
-		int flips = Trick("backflip") | Trick("doubleBackflip") | Trick("tripleBackflip") | Trick("quadrupleBackflip") | Trick("proxBackflip");
 		t.tutorialZones = Arr(
 			Zone("Jump", true, "tutorial_jump", 100, Trick("chasmJump"), Hill(40, -15), Chasm(8, -8), Hill(120, -40)),
-			Zone("Backflip", false, "tutorial_backflip", 262, flips, Hill(160, -60)));
+			Zone("Backflip", false, "tutorial_backflip", 262, Trick(flips), Hill(160, -60)));
 		t.resetPopupChasm = new PopupNotification.Settings { message = "tutorial_reset_chasm", interaction = PopupNotification.InteractionType.Timer, autoDismissTime = 3 };
 		t.resetPopupCrash = new PopupNotification.Settings { message = "tutorial_reset_crash", interaction = PopupNotification.InteractionType.Dismiss };
 	}
@@ -43,7 +42,7 @@ public static partial class GameScene
 
 	// The settings page of the menu: the sound and music sliders, the wingsuit tips toggle, the handedness switch, a
 	// button for each language and the reset buttons.
-	static partial void SettingsWidgets(GuiPauseMenu menu, Transform table)
+	static void SettingsWidgets(GuiPauseMenu menu, Transform table)
 	{
 		menu.soundSlider = Volume("Sound", table, GuiVolumeChange.Catagory.Sounds);
 		menu.musicSlider = Volume("Music", table, GuiVolumeChange.Catagory.Music);
@@ -51,7 +50,7 @@ public static partial class GameScene
 		Label("Label", menu.wingsuitTipObject.transform, "settings_wingsuit_tips");
 		var tips = menu.wingsuitTipToggle = Make<UIToggle>("WingsuitTipsToggle", menu.wingsuitTipObject.transform);
 		Add<BoxCollider>(tips.gameObject);
-		tips.onChange.Add(Pass(Add<GuiWingsuitTipsToggle>(tips.gameObject), "OnValueChange", tips));
+		tips.onChange.Add(Call(Add<GuiWingsuitTipsToggle>(tips.gameObject), "OnValueChange", tips, "value"));
 		menu.icloudObject = Go("iCloud", table);
 		menu.icloudToggle = Make<UIToggle>("iCloudToggle", menu.icloudObject.transform);
 		HandednessSwitch(table);
@@ -60,21 +59,12 @@ public static partial class GameScene
 		Add<GuiResetProgressButton>(Button("ResetProgressButton", table, "settings_reset_progress_button"));
 	}
 
-	// A delegate that calls target's method with the control's current value (a slider's or a toggle's).
-	static EventDelegate Pass(MonoBehaviour target, string method, Object control)
-	{
-		var d = Call(target, method);
-		d.parameters[0].obj = control;
-		d.parameters[0].field = "value";
-		return d;
-	}
-
 	static UISlider Volume(string name, Transform parent, GuiVolumeChange.Catagory category)
 	{
 		Label(name, parent, "settings_" + name.ToLowerInvariant());
 		var slider = Make<UISlider>(name + "Slider", parent);
 		Add<BoxCollider>(slider.gameObject);
-		slider.onChange.Add(Pass(Add<GuiVolumeChange>(slider.gameObject, v => v.category = category), "OnValueChange", slider));
+		slider.onChange.Add(Call(Add<GuiVolumeChange>(slider.gameObject, v => v.category = category), "OnValueChange", slider, "value"));
 		return slider;
 	}
 
@@ -87,7 +77,7 @@ public static partial class GameScene
 		s.labels = Arr(Label("Left", g.transform, "settings_left"), Label("Right", g.transform, "settings_right"));
 		s.slider = Make<UISlider>("HandednessSlider", g.transform);
 		Add<BoxCollider>(s.slider.gameObject);
-		s.slider.onChange.Add(Pass(s, "ChangeValue", s.slider));
+		s.slider.onChange.Add(Call(s, "ChangeValue", s.slider, "value"));
 	}
 
 	// One button for each language LocalisationManager lists, named and labelled as GuiLanguageSelect.GenerateButtons
@@ -123,9 +113,7 @@ public static partial class GameScene
 		{
 			var b = d.verifyButtons[i] = Button("VerifyButton" + (i + 1), parent, null);
 			d.verifyIcons[i] = Make<UILabel>("Icon", b.transform, l => l.text = (System.Array.IndexOf(d.requiredSteps, i) + 1).ToString()).gameObject;
-			var press = Call(d, "VerfiyButtonPressed");
-			press.parameters[0].obj = b;
-			b.GetComponent<UIButton>().onClick.Add(press);
+			b.GetComponent<UIButton>().onClick.Add(Call(d, "VerfiyButtonPressed", b));
 		}
 	}
 

@@ -26,23 +26,17 @@ public static partial class GameScene
 	static void BuildShop(GameObject s)
 	{
 		Screens(s, GameState.Store, GameState.StoreEnd);
-		var coins = Make<UILabel>("Coins", s.transform);
-		Add<StatValueLabel>(coins.gameObject, v =>
-		{
-			v.stat = new StatValue { scope = StatValue.Scope.AllTime, type = StatValue.Type.Coins };
-			v.labels = Arr(coins);
-			v.prefix = "shop_coins";
-			v.suffix = "";
-			v.frequency = StatValueLabel.Frequency.OnUpdate;
-		});
+		var coins = StatLabel(s.transform, StatValue.Type.Coins, "hud_coins");
+		coins.stat.scope = StatValue.Scope.AllTime;
+		coins.updateInterval = 0;
 		Add<WatchVideoForCoinsButton>(Button("WatchVideoButton", s.transform, "video_dialog_user_title"));
 		var view = Make<UIScrollView>("Products", s.transform, v => v.movement = UIScrollView.Movement.Vertical);
 		var grid = Make<UIGrid>("Grid", view.transform, g => g.arrangement = UIGrid.Arrangement.Vertical);
+		Add<UIPanel>(view.gameObject);
 		Add<GuiShop>(s, g =>
 		{
 			g.productModulePrefab = Prefab("Product", ShopModule);
 			g.productGrid = new UIElement { obj = grid.gameObject, trans = grid.transform };
-			g.productPanel = Add<UIPanel>(view.gameObject);
 			g.productScrollView = view;
 			g.grid = grid;
 		});
@@ -61,7 +55,7 @@ public static partial class GameScene
 			s.title = Make<UILabel>("Title", g.transform);
 			s.labelLowFunds = Label("Low Funds", g.transform, "purchase_no_funds_title").gameObject;
 		});
-		m.equipButton = null;
+		m.equipButton = null; // nothing reads it: no child for it
 		WireFields(m, g.transform);
 	}
 

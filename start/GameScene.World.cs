@@ -35,7 +35,6 @@ public static partial class GameScene
 		});
 		Make<GrindManager>("GrindManager", null);
 		Make<WaypointManager>("WaypointManager", null, w => w.waypointPrefab = Prefab("Waypoint", p => Make<UILabel>("Label", p.transform)));
-		Make<BirdPerchManager>("BirdPerchManager", null);
 		Make<TerrainManager>("TerrainManager", null, TerrainData);
 		BuildStartScene();
 		BuildDevices();
@@ -298,17 +297,6 @@ public static partial class GameScene
 		return s;
 	}
 
-	// Items: 0 the coin, 1 the llama horn power-up (spawned only once bought).
-	static void ItemData(ItemManager m)
-	{
-		m.terrainItems = Arr(
-			Item("Coin", true, Prefab("Coin", p => Pickup(p, Collectable.Type.Coin, null)), new MinRangeInt(true, 10, 10), 40),
-			Item("Llama Horn", false, Prefab("Llama Horn", p => Pickup(p, Collectable.Type.PowerUp, "LlamaStampede")), new MinRangeInt(true, 200, 100), 40));
-		m.llamaHornItem.index = 1;
-		m.coin.index = 0;
-		RunItems(m);
-	}
-
 	static Item Item(string name, bool autoSpawn, GameObject prefab, MinRangeInt spacing, float startClearance)
 	{
 		return new Item
@@ -371,6 +359,6 @@ public static partial class GameScene
 		Make<UIPanel>("Title GUI", title.transform);
 		var zen = Go("Zen GUI", title.transform);
 		var icon = Make<UIWidget>("Zen Icon", zen.transform);
-		Animate(icon.gameObject, 1);
+		Animations(icon.gameObject, "Show");
 	}
 }

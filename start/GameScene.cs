@@ -62,7 +62,17 @@ public static partial class GameScene
 
 	static T[] Arr<T>(params T[] items) { return items; }
 
-	static EventDelegate Call(MonoBehaviour target, string method) { return new EventDelegate(target, method); }
+	// A call of target's method; with an argument, its one parameter is arg (or arg's member named field).
+	static EventDelegate Call(MonoBehaviour target, string method, Object arg = null, string field = null)
+	{
+		var d = new EventDelegate(target, method);
+		if (arg != null)
+		{
+			d.parameters[0].obj = arg;
+			d.parameters[0].field = field;
+		}
+		return d;
+	}
 
 	// What the inspector gives a new component: null strings, arrays, lists and [Serializable] objects become empty
 	// values, so the code finds them as the scene file would hold them. A type that contains itself stays null.

@@ -4,9 +4,9 @@ using System;
 namespace UnityEngine
 {
     public abstract class PropertyAttribute : Attribute { }
-    public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    public class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute(float height) { this.height = height; } }
+    public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height) { } }
     public sealed class HideInInspector : Attribute { }
     public sealed class SerializeField : Attribute { }
     public sealed class ExecuteInEditMode : Attribute { }

@@ -1,21 +1,15 @@
-// Stand-in for Unity's Camera: kept settings plus real orthographic/perspective projection between world, viewport and screen points.
+// Stand-in for Unity's Camera: kept settings plus real perspective projection between world, viewport and screen points.
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum TransparencySortMode { Default, Perspective, Orthographic }
+    public enum TransparencySortMode { Perspective = 1 }
 
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView = 60, orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-        public bool orthographic;
-        public Rect rect = new Rect(0, 0, 1, 1);
+        public float fieldOfView = 60, nearClipPlane = 0.3f;
         public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor;
-        public RenderTexture targetTexture;
         public TransparencySortMode transparencySortMode;
         public Matrix4x4 projectionMatrix = Matrix4x4.identity;
-        float fixedAspect;
         static readonly System.Collections.Generic.List<Camera> all = new System.Collections.Generic.List<Camera>();
         public Camera() { all.Add(this); }
 
@@ -29,18 +23,12 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth { get { return (int)((targetTexture != null ? targetTexture.width : Screen.width) * rect.width); } }
-        public int pixelHeight { get { return (int)((targetTexture != null ? targetTexture.height : Screen.height) * rect.height); } }
-        public float aspect
-        {
-            get { return fixedAspect > 0 ? fixedAspect : pixelHeight > 0 ? pixelWidth / (float)pixelHeight : 1; }
-            set { fixedAspect = value; }
-        }
+        public float aspect { get { return Screen.width / (float)Screen.height; } }
         public void ResetProjectionMatrix() { projectionMatrix = Matrix4x4.identity; }
         public void ResetWorldToCameraMatrix() { }
 
         // Half the height of the view at `depth` along the camera's forward axis.
-        float HalfHeight(float depth) { return orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+        float HalfHeight(float depth) { return depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -57,18 +45,15 @@ namespace UnityEngine
             return transform.position + transform.rotation * p;
         }
 
-        float ScreenX { get { return rect.x * (targetTexture != null ? targetTexture.width : Screen.width); } }
-        float ScreenY { get { return rect.y * (targetTexture != null ? targetTexture.height : Screen.height); } }
-
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(ScreenX + v.x * pixelWidth, ScreenY + v.y * pixelHeight, v.z);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return ViewportToWorldPoint(new Vector3((position.x - ScreenX) / pixelWidth, (position.y - ScreenY) / pixelHeight, position.z));
+            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         }
     }
 }

@@ -24,11 +24,9 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
         public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-        public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
         public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
         public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
-        public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
         public override bool Equals(object o) { return o is Color c && this == c; }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
@@ -45,8 +43,8 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public float width, height;
+        public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
     }
 
     public struct Bounds
@@ -56,8 +54,8 @@ namespace UnityEngine
         public Vector3 center { get { return c; } set { c = value; } }
         public Vector3 extents { get { return e; } set { e = value; } }
         public Vector3 size { get { return e * 2f; } set { e = value * 0.5f; } }
-        public Vector3 min { get { return c - e; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return c + e; } set { SetMinMax(min, value); } }
+        public Vector3 min { get { return c - e; } }
+        public Vector3 max { get { return c + e; } }
         void SetMinMax(Vector3 min, Vector3 max) { e = (max - min) * 0.5f; c = min + e; }
         public bool Contains(Vector3 p)
         {
@@ -88,8 +86,8 @@ namespace UnityEngine
 
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]

@@ -217,7 +217,6 @@ namespace UnityEngine
                 if (!b.m_Destroyed && b.onEnabled && b.started) Call(b, message, null, 0);
         }
 
-        // Objects and their messages
         internal static Component Create(Type type, GameObject g)
         {
             var prev = constructing;
@@ -356,7 +355,6 @@ namespace UnityEngine
             b.m_Destroyed = true;
         }
 
-        // Coroutines
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
             if (routine == null) return null;
@@ -414,7 +412,6 @@ namespace UnityEngine
             foreach (var c in coroutines) if (ReferenceEquals(c.owner, owner) && match(c)) c.done = true;
         }
 
-        // Invoke / InvokeRepeating
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
         {
             invokes.Add(new Invocation { owner = owner, method = method, due = Time.m_Time + time, rate = rate });

@@ -1,7 +1,5 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, styles): calls return their inputs; labels and buttons of each frame are recorded for `screen` and `click`.
-using System;
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -14,14 +12,13 @@ namespace UnityEngine
 
     public sealed class GUIStyle
     {
-        public string name = "";
         public GUIStyleState normal = new GUIStyleState();
-        public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+        public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
 
     public sealed class GUISkin : ScriptableObject
     {
-        public GUIStyle box = new GUIStyle { name = "box" };
+        public GUIStyle box = new GUIStyle();
     }
 
     public class GUIContent

@@ -8,20 +8,16 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
+        public int fingerId { get; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Comma = 44, Minus = 45, Period = 46,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, Equals = 61,
-        LeftBracket = 91, RightBracket = 93,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
-        Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+        None = 0, Return = 13, Escape = 27, Comma = 44, Minus = 45, Period = 46, Alpha0 = 48, Equals = 61,
+        LeftBracket = 91, RightBracket = 93, C = 99, I = 105, O = 111, P = 112, R = 114, T = 116, U = 117, Y = 121,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, RightShift = 303, LeftShift = 304
     }
 
     public static class Input
@@ -40,7 +36,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
         public static bool anyKey { get { return held.Count > 0 || mouseHeld; } }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetKey(string name) { return held.Contains(Key(name)); }
         public static bool GetKeyDown(string name) { return down.Contains(Key(name)); }

@@ -1,11 +1,11 @@
 // Stand-in for Unity's 3D physics components (NGUI hit areas, decorative props): kept state only, no simulation.
 namespace UnityEngine
 {
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum RigidbodyInterpolation { Interpolate = 1 }
 
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool enabled = true;
     }
 
     public sealed class BoxCollider : Collider

@@ -11,10 +11,8 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Vector2 point, normal;
-        public float distance, fraction;
+        public float fraction;
         public Collider2D collider;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public struct ContactPoint2D
@@ -25,17 +23,15 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Rigidbody2D rigidbody;
         public ContactPoint2D[] contacts;
         public Vector2 relativeVelocity;
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity, gravityScale = 1, mass = 1, drag;
+        public float angularVelocity, gravityScale = 1, drag;
         public bool isKinematic;
         public RigidbodyInterpolation2D interpolation;
         Vector2 force;
@@ -47,9 +43,9 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (isKinematic) { force = Vector2.zero; torque = 0; return; }
-            velocity += (Physics2D.gravity * gravityScale + force / mass) * dt;
+            velocity += (Physics2D.gravity * gravityScale + force) * dt;
             velocity *= 1f / (1f + dt * drag);
-            angularVelocity += torque / mass * dt;
+            angularVelocity += torque * dt;
             force = Vector2.zero; torque = 0;
             Transform t = transform;
             t.position += (Vector3)(velocity * dt);
@@ -271,13 +267,11 @@ namespace UnityEngine
 
     public sealed class CircleCollider2D : Collider2D
     {
-        public float radius = 0.5f;
-
         void World(out Vector2 c, out float r)
         {
             Vector3 s = transform.lossyScale;
             c = transform.TransformPoint(offset);
-            r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
+            r = 0.5f * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
         }
 
         internal override void Box(out Vector2 min, out Vector2 max)
@@ -324,7 +318,6 @@ namespace UnityEngine
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Hook() { EngineHost.PhysicsStep = Step; }
 
-        // Live members of a registry (creation order), dropping destroyed ones.
         internal static List<T> Live<T>(List<T> all, Func<T, bool> live) where T : Component
         {
             all.RemoveAll(c => c.m_Destroyed);
@@ -344,7 +337,7 @@ namespace UnityEngine
                 float t; Vector2 n;
                 if (!c.Ray(origin, d, distance, out t, out n) || t >= best) continue;
                 best = t;
-                hit.collider = c; hit.normal = n; hit.point = origin + d * t; hit.distance = t;
+                hit.collider = c; hit.normal = n; hit.point = origin + d * t;
                 hit.fraction = float.IsInfinity(distance) ? 0 : t / distance;
             }
             return hit;
@@ -403,7 +396,7 @@ namespace UnityEngine
                 if (self is EdgeCollider2D) n = -n;
                 arg = new Collision2D
                 {
-                    collider = other, rigidbody = ro,
+                    collider = other,
                     contacts = new[] { new ContactPoint2D { point = p, normal = n } },
                     relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rs != null ? rs.velocity : Vector2.zero)
                 };

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage { Arabic, Chinese, Dutch, English, French, German, Italian, Japanese, Korean, Polish, Portuguese, Russian, Spanish, Swedish, Turkish, ChineseSimplified, ChineseTraditional, Unknown }
+    public enum SystemLanguage { English = 3, French, German, Spanish = 12 }
 
     public static partial class Application
     {

@@ -57,7 +57,6 @@ namespace UnityEngine
                 else { ey = (float)Math.Atan2(-m20, m00); ez = 0f; }
                 return new Vector3(Deg(ex), Deg(ey), Deg(ez));
             }
-            set { this = Euler(value); }
         }
         static float Deg(float rad) { float d = rad * Mathf.Rad2Deg % 360f; if (d < 0f) d += 360f; return d > 359.999f ? 0f : d + 0f; }
 

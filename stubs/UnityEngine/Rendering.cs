@@ -7,9 +7,9 @@ using System.IO.Compression;
 namespace UnityEngine
 {
     public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
+    public enum TextureWrapMode { Repeat }
+    public enum TextureFormat { RGB24 = 3, RGBA32 }
+    public enum RenderTextureFormat { }
 
     public sealed class Mesh : Object
     {
@@ -97,9 +97,8 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
-        Vector3[] positions = new Vector3[0];
-        public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public void SetVertexCount(int count) { }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public sealed class TrailRenderer : Renderer
@@ -107,10 +106,7 @@ namespace UnityEngine
         public float time = 5, startWidth = 1, endWidth = 1;
     }
 
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public sealed class Shader : Object { }
 
     public class Material : Object
     {
@@ -121,14 +117,10 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; props = new Dictionary<string, object>(source.props); }
 
         T Get<T>(string name) { object v; return props.TryGetValue(name, out v) ? (T)v : default(T); }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetColor(string name, Color value) { props[name] = value; }
-        public Color GetColor(string name) { return Get<Color>(name); }
         public void SetFloat(string name, float value) { props[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
         public void SetVector(string name, Vector4 value) { props[name] = value; }
-        public Vector4 GetVector(string name) { return Get<Vector4>(name); }
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name); }
     }
@@ -143,23 +135,13 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        Color[] pixels;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear = false)
         {
             this.width = width; this.height = height;
         }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= width || y >= height) return;
-            if (pixels == null) pixels = new Color[width * height];
-            pixels[y * width + x] = color;
-        }
-        public Color GetPixel(int x, int y)
-        {
-            return pixels == null || x < 0 || y < 0 || x >= width || y >= height ? new Color(0, 0, 0, 0) : pixels[y * width + x];
-        }
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public byte[] EncodeToPNG() { return Png.Blank(width, height); }

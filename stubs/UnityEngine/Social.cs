@@ -17,8 +17,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum UserScope { Global, FriendsOnly }
-    public enum TimeScope { Today, Week, AllTime }
+    public enum UserScope { FriendsOnly = 1 }
+    public enum TimeScope { AllTime = 2 }
 
     public interface IUserProfile
     {

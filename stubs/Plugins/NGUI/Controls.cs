@@ -86,9 +86,7 @@ public class UIButtonScale : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
 	public static UIToggle current;
-	static readonly List<UIToggle> list = new List<UIToggle>();
 
-	public int group;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] bool mIsActive;
 
@@ -99,8 +97,6 @@ public class UIToggle : MonoBehaviour
 		{
 			if (mIsActive == value) return;
 			mIsActive = value;
-			if (value && group != 0)
-				foreach (UIToggle t in list.ToArray()) if (t != null && t != this && t.group == group) t.value = false;
 			UIToggle prev = current;
 			current = this;
 			try { EventDelegate.Execute(onChange); }
@@ -108,11 +104,7 @@ public class UIToggle : MonoBehaviour
 		}
 	}
 
-	void OnEnable() { list.Add(this); }
-	void OnDisable() { list.Remove(this); }
-
-	// A click flips the toggle; in a group, clicking the chosen one keeps it chosen.
-	void OnClick() { if (enabled && (group == 0 || !mIsActive)) value = !mIsActive; }
+	void OnClick() { if (enabled) value = !mIsActive; }
 }
 
 public class UIProgressBar : MonoBehaviour
@@ -124,8 +116,8 @@ public class UIProgressBar : MonoBehaviour
 	[SerializeField] UIWidget mFG;
 	[SerializeField] float mValue = 1f;
 
-	public UIWidget backgroundWidget { get { return mBG; } set { mBG = value; } }
-	public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; } }
+	public UIWidget backgroundWidget { get { return mBG; } }
+	public UIWidget foregroundWidget { get { return mFG; } }
 
 	public float value
 	{

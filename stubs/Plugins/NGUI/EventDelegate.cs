@@ -32,7 +32,6 @@ public class EventDelegate
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
 	[SerializeField] Parameter[] mParameters;
-	[NonSerialized] Callback mCallback;
 
 	// The arguments of the target method, one a parameter, sized from its signature.
 	public Parameter[] parameters
@@ -46,12 +45,10 @@ public class EventDelegate
 	}
 
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
 	public bool Execute()
 	{
-		if (mCallback != null) { mCallback(); return true; }
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
 		for (Type t = mTarget.GetType(); t != null; t = t.BaseType)
 		{
@@ -77,24 +74,5 @@ public class EventDelegate
 			try { del.Execute(); }
 			finally { current = prev; }
 		}
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		list.Clear();
-		return Add(list, callback);
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		foreach (EventDelegate del in list) if (del.mCallback == callback) return del;
-		EventDelegate d = new EventDelegate(callback);
-		list.Add(d);
-		return d;
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		return list.RemoveAll(d => d != null && d.mCallback == callback) > 0;
 	}
 }

@@ -109,20 +109,18 @@ public class UIGrid : MonoBehaviour
 	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement;
-	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
-	// Active children in hierarchy order, one cell each, left to right and top to bottom.
+	// Active children in hierarchy order, one cell each, in one row or one column.
 	public virtual void Reposition()
 	{
 		int i = 0;
 		foreach (Transform child in transform)
 		{
 			if (!child.gameObject.activeSelf) continue;
-			int along = maxPerLine > 0 ? i % maxPerLine : i, across = maxPerLine > 0 ? i / maxPerLine : 0;
 			bool h = arrangement == Arrangement.Horizontal;
-			child.localPosition = new Vector3((h ? along : across) * cellWidth, -(h ? across : along) * cellHeight, child.localPosition.z);
+			child.localPosition = new Vector3(h ? i * cellWidth : 0f, h ? 0f : -i * cellHeight, child.localPosition.z);
 			++i;
 		}
 	}
@@ -130,9 +128,6 @@ public class UIGrid : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-	public int columns;
-	public Vector2 padding;
-
 	public List<Transform> GetChildList()
 	{
 		List<Transform> list = new List<Transform>();
@@ -140,26 +135,15 @@ public class UITable : MonoBehaviour
 		return list;
 	}
 
-	// Active children in order, `columns` a row (0: one row), each cell as large as its widgets plus padding.
+	// Active children in order in one row, each cell as wide as its widgets.
 	public virtual void Reposition()
 	{
-		List<Transform> list = GetChildList();
-		int cols = columns > 0 ? columns : Mathf.Max(1, list.Count);
-		Bounds[] b = new Bounds[list.Count];
-		float[] colWidth = new float[cols], rowHeight = new float[(list.Count + cols - 1) / cols];
-		for (int i = 0; i < list.Count; ++i)
+		float x = 0f;
+		foreach (Transform t in GetChildList())
 		{
-			b[i] = NGUIMath.CalculateRelativeWidgetBounds(list[i]);
-			colWidth[i % cols] = Mathf.Max(colWidth[i % cols], b[i].size.x);
-			rowHeight[i / cols] = Mathf.Max(rowHeight[i / cols], b[i].size.y);
-		}
-		float x = 0f, y = 0f;
-		for (int i = 0; i < list.Count; ++i)
-		{
-			if (i % cols == 0 && i > 0) { x = 0f; y -= rowHeight[i / cols - 1] + padding.y * 2f; }
-			Vector3 pos = list[i].localPosition;
-			list[i].localPosition = new Vector3(x + padding.x - b[i].min.x, y - padding.y - b[i].max.y, pos.z);
-			x += colWidth[i % cols] + padding.x * 2f;
+			Bounds b = NGUIMath.CalculateRelativeWidgetBounds(t);
+			t.localPosition = new Vector3(x - b.min.x, -b.max.y, t.localPosition.z);
+			x += b.size.x;
 		}
 	}
 }

@@ -13,8 +13,6 @@ public static class Localization
 	static string mLanguage;
 	static int mIndex = -1;
 
-	public static string[] knownLanguages { get { return mLanguages; } }
-
 	public static string language
 	{
 		get { return mLanguage ?? PlayerPrefs.GetString("Language", mLanguages.Length > 0 ? mLanguages[0] : ""); }

@@ -68,15 +68,6 @@ public abstract class UITweener : MonoBehaviour
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
-	public void Play(bool forward)
-	{
-		mDirection = forward ? 1 : -1;
-		enabled = true;
-	}
-
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-
 	public void ResetToBeginning()
 	{
 		mStarted = false;

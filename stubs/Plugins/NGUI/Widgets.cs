@@ -11,7 +11,7 @@ public abstract class UIRect : MonoBehaviour
 		public int absolute;
 	}
 
-	public enum AnchorUpdate { OnEnable, OnStart }
+	public enum AnchorUpdate { OnStart = 1 }
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
 	public AnchorPoint rightAnchor = new AnchorPoint();
@@ -25,17 +25,6 @@ public abstract class UIRect : MonoBehaviour
 	public abstract float alpha { get; set; }
 	public abstract Vector3[] worldCorners { get; }
 
-	// The alpha times that of the nearest widget or panel above it.
-	public float finalAlpha
-	{
-		get
-		{
-			Transform p = transform.parent;
-			UIRect parent = p != null ? NGUITools.FindInParents<UIRect>(p.gameObject) : null;
-			return alpha * (parent != null ? parent.finalAlpha : 1f);
-		}
-	}
-
 	public void UpdateAnchors() { }
 
 	protected Vector3[] ToWorld(Vector3[] corners)
@@ -47,7 +36,7 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Top, Left = 3, Center, Right, Bottom = 7, BottomRight }
 
 	[SerializeField] Color mColor = Color.white;
 	[SerializeField] Pivot mPivot = Pivot.Center;
@@ -178,7 +167,7 @@ public class UIPanel : UIRect
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
 	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
-	public Vector2 clipSoftness { get { return mClipSoftness; } set { mClipSoftness = value; } }
+	public Vector2 clipSoftness { get { return mClipSoftness; } }
 	public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
 
 	// The visible area in local space: the clip region when clipped, else the screen at the root's scale.
@@ -261,11 +250,11 @@ public class UIDrawCall : MonoBehaviour
 public class UIAtlas : MonoBehaviour
 {
 	public UIAtlas replacement { get; set; }
-	public Material spriteMaterial { get; set; }
+	public Material spriteMaterial { get; }
 }
 
 public class UIFont : MonoBehaviour
 {
 	public UIFont replacement { get; set; }
-	public Material material { get; set; }
+	public Material material { get; }
 }
