@@ -28,6 +28,7 @@ public static partial class GameScene
 		m.chasmLeft.index = m.chasmRight.index = m.warningSign.index = ChasmEdge;
 		m.chasmFog.index = ChasmFog;
 		m.ramp.index = Ramp;
+		ElderItem(m);
 	}
 
 	// One item zone where llamas graze.

@@ -26,13 +26,7 @@ public static partial class GameScene
 		Make<ItemZoneManager>("ItemZoneManager", null, z => { z.distanceBetweenZones = new MinRangeFloat(500, 500); RunZones(z); });
 		Make<ItemManager>("ItemManager", null, ItemData);
 		Make<ItemPoolManager>("ItemPoolManager", null);
-		Make<ElderManager>("ElderManager", null, e =>
-		{
-			e.difficultyLevels = Arr(new Elder.Difficulty { name = "Elder" });
-			e.elderSequences = Arr(new CustomSequence { sequenceName = "Elder Hill", keypoints = Arr(Hill(80, -30), Hill(60, 10)) });
-			e.elderSpacing = new MinRangeFloat(1500, 1000);
-			e.firstElderInsert = 1500;
-		});
+		Make<ElderManager>("ElderManager", null, ElderData);
 		Make<GrindManager>("GrindManager", null);
 		Make<WaypointManager>("WaypointManager", null, w => w.waypointPrefab = Prefab("Waypoint", p => Make<UILabel>("Label", p.transform)));
 		Make<TerrainManager>("TerrainManager", null, TerrainData);

@@ -139,4 +139,22 @@ public class RunTests
         PastLevelUp(game);
         Assert.Equal(coins, (int)stats.statsProfile.coins);
     }
+
+    // The elder sleeping on his stretch wakes as the rider passes and chases him; with no trick to hold him off he
+    // catches up and swipes: game over with the elder's message.
+    [Fact]
+    public void WokenElderChasesAndCatchesTheRider()
+    {
+        using var game = Title();
+        dynamic elders = game.Instance("ElderManager");
+        game.Do("click StartButton");
+        JumpRocksUntil(game, () => elders.elderChasing || State(game) != "Gameplay", 60);
+        Assert.Contains("label: An elder woke up!", game.Screen());
+        JumpRocksUntil(game, () => State(game) != "Gameplay", 20);
+        game.Do("seconds 1");
+        Assert.Equal("GameOver", State(game));
+        Assert.Contains("label: The elder caught you!", game.Screen());
+        Assert.Equal(1, (int)game.Instance("StatsManager").currentRun.eldersWoken);
+        Assert.DoesNotContain("Exception", game.Log);
+    }
 }
