@@ -108,7 +108,7 @@ public static partial class GameScene
 		var title = Add<GuiTitleScreen>(s);
 		ScreenFor(s, GameState.TitleScreen);
 		var lockAnchor = Make<WorldTransformLock>("Scene Anchor", s.transform, w => { w.position = new Vector3(20, -2, 0); w.scale = Vector3.one; });
-		var drag = Make<UIPanel>("Drag Panel", s.transform);
+		var drag = Make<UIPanel>("Drag Panel", s.transform, p => p.clipping = UIDrawCall.Clipping.SoftClip);
 		Add<UIScrollView>(drag.gameObject, v => v.movement = UIScrollView.Movement.Horizontal);
 		var standard = Make<UIWidget>("Standard", drag.transform);
 		var zen = Make<UIWidget>("Zen", drag.transform);

@@ -26,7 +26,7 @@ public static partial class GameScene
 		StateButton("BackButton", menu.backButtonPanel.transform, "menu_back", GameState.Menu, GameState.TitleScreen);
 		menu.titleContainerPanel = Make<UIPanel>("Titles", s.transform);
 		menu.titleContainerTrans = menu.titlePanelTrans = Go("Title Row", menu.titleContainerPanel.transform).transform;
-		menu.pauseMenuDragPanel = Make<UIPanel>("Drag Panel", s.transform);
+		menu.pauseMenuDragPanel = Make<UIPanel>("Drag Panel", s.transform, p => p.clipping = UIDrawCall.Clipping.SoftClip);
 		menu.contentTrans = menu.pauseMenuDragPanelTran = menu.pauseMenuDragPanel.transform;
 		menu.horzScrollView = Add<UIScrollView>(menu.pauseMenuDragPanel.gameObject);
 		menu.pauseMenuPageGrid = Make<UIGrid>("Pages", menu.pauseMenuDragPanelTran);

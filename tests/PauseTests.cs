@@ -87,6 +87,20 @@ public class PauseTests
         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes("/mnt/sdcard/altophoto.png")[..4]);
     }
 
+    // A swipe to the left on the title turns on zen mode; in photo mode, two fingers spread apart zoom the camera in.
+    [Fact]
+    public void TitleSwipeTurnsOnZenModeAndAPinchZoomsThePhoto()
+    {
+        using var game = Title();
+        Assert.False((bool)game.Instance("GameStateManager").zenModeActive);
+        game.Do("drag Drag Panel -700 0", "frames 30");
+        Assert.True((bool)game.Instance("GameStateManager").zenModeActive);
+        game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "click PauseButton", "frames 40");
+        float fov = (float)game.Static("UnityEngine.Camera", "main").fieldOfView;
+        game.Do("pinch 1.5", "frames 10");
+        Assert.True((float)game.Static("UnityEngine.Camera", "main").fieldOfView < fov - 1);
+    }
+
     // The menu opens on the stats page; a page title turns to its page, a bumper to the one before, a credit
     // opens its link, and the back key returns to the title.
     [Fact]

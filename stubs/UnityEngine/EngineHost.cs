@@ -50,6 +50,7 @@ namespace UnityEngine
             Commands["tap"] = a => { Input.QueuePress(Point(a)); Input.QueueRelease(); };
             Commands["press"] = a => Input.QueuePress(Point(a));
             Commands["release"] = a => Input.QueueRelease();
+            Commands["pinch"] = a => Input.QueuePinch(float.Parse(a[0], CultureInfo.InvariantCulture));
             Commands["key"] = a => { var k = Input.Key(string.Join(" ", a)); Input.QueueKey(k, true); Input.QueueKey(k, false); };
             Commands["keydown"] = a => Input.QueueKey(Input.Key(string.Join(" ", a)), true);
             Commands["keyup"] = a => Input.QueueKey(Input.Key(string.Join(" ", a)), false);

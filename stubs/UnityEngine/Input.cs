@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; }
+        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -26,11 +26,12 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static bool touching, mouseHeld, mouseDown, mouseUp;
         static Touch touch;
+        static Touch[] pair;
         static Vector2 pointer = new Vector2(640, 360);
 
         public static Vector3 mousePosition { get { return pointer; } }
-        public static int touchCount { get { return touching ? 1 : 0; } }
-        public static Touch[] touches { get { return touching ? new[] { touch } : new Touch[0]; } }
+        public static int touchCount { get { return touches.Length; } }
+        public static Touch[] touches { get { return pair ?? (touching ? new[] { touch } : new Touch[0]); } }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
@@ -70,10 +71,23 @@ namespace UnityEngine
         {
             pending.Clear(); held.Clear(); down.Clear(); up.Clear();
             touching = mouseHeld = mouseDown = mouseUp = false;
+            pair = null;
             pointer = new Vector2(640, 360);
         }
         internal static void QueuePress(Vector2 p) { pending.Enqueue(() => Press(p)); }
         internal static void QueueRelease() { pending.Enqueue(Release); }
+        // Two fingers 100 px left and right of the centre, put down, spread to `scale` times that in 5 frames, lifted.
+        internal static void QueuePinch(float scale)
+        {
+            var c = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            for (int i = 0; i < 8; i++)
+            {
+                var d = new Vector2(100f * (1f + (scale - 1f) * Math.Min(i, 5) / 5f), 0f);
+                var phase = i == 0 ? TouchPhase.Began : i < 6 ? TouchPhase.Moved : TouchPhase.Ended;
+                bool lifted = i == 7;
+                pending.Enqueue(() => pair = lifted ? null : new[] { new Touch { fingerId = 1, position = c - d, phase = phase }, new Touch { fingerId = 2, position = c + d, phase = phase } });
+            }
+        }
         internal static void QueueKey(KeyCode k, bool press)
         {
             pending.Enqueue(() => { if (press) { held.Add(k); down.Add(k); } else if (held.Remove(k)) up.Add(k); });

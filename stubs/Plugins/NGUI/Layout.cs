@@ -62,6 +62,16 @@ public class UIScrollView : MonoBehaviour
 		currentMomentum = Vector3.zero;
 	}
 
+	// Moves the content with the current touch's move (screen pixels; the UI camera shows 2 units of screen height),
+	// half as far while it lies past its bounds.
+	public void Drag()
+	{
+		Vector3 d = transform.InverseTransformPoint(UICamera.currentTouch.delta * (2f / Screen.height)) - transform.InverseTransformPoint(Vector3.zero);
+		Bounds b = bounds;
+		float f = iOSDragEmulation && dragEffect == DragEffect.MomentumAndSpring && panel.CalculateConstrainOffset(b.min, b.max).magnitude > 1f ? 0.5f : 1f;
+		MoveRelative(new Vector3(canMoveHorizontally ? d.x * f : 0f, canMoveVertically ? d.y * f : 0f, 0f));
+	}
+
 	public void Press(bool pressed)
 	{
 		if (!pressed && restrictWithinPanel && panel != null && panel.clipping != UIDrawCall.Clipping.None)

@@ -1,6 +1,7 @@
-// Stand-in for NGUI (outside library), part: UICamera (input state, Notify, the typed `click`, `press`, `release` and `slide` commands and the `screen` part).
+// Stand-in for NGUI (outside library), part: UICamera (input state, Notify, the typed `click`, `press`, `drag`, `release` and `slide` commands and the `screen` part).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -95,11 +96,12 @@ public class UICamera : MonoBehaviour
 
 	static MouseOrTouch held;
 
-	// `click NAME` taps a widget; `press NAME` holds a touch on it until `release`.
+	// `click NAME` taps a widget; `press NAME` holds a touch on it until `release`; `drag NAME DX DY` drags it.
 	public static void RegisterCommands()
 	{
-		Widget("click", go => Click(new MouseOrTouch { current = go, last = go }, true, true));
-		Widget("press", go => Click(held = new MouseOrTouch { current = go, last = go }, true, false));
+		Widget("click", (go, a) => Click(new MouseOrTouch { current = go, last = go }, true, true));
+		Widget("press", (go, a) => Click(held = new MouseOrTouch { current = go, last = go }, true, false));
+		Widget("drag", Drag, 2);
 		Action<string[]> release;
 		EngineHost.Commands.TryGetValue("release", out release);
 		EngineHost.Commands["release"] = args =>
@@ -115,36 +117,61 @@ public class UICamera : MonoBehaviour
 			GameObject go = args.Length > 1 ? GameObject.Find(string.Join(" ", args, 0, args.Length - 1)) : null;
 			UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
 			if (slider == null) Console.Out.WriteLine("No slider: " + string.Join(" ", args));
-			else slider.value = float.Parse(args[args.Length - 1], System.Globalization.CultureInfo.InvariantCulture);
+			else slider.value = float.Parse(args[args.Length - 1], CultureInfo.InvariantCulture);
 		};
 		EngineHost.ScreenParts.Add(Describe);
 	}
 
-	static void Widget(string command, Action<GameObject> act)
+	// The command's last `extra` words are its values; the words before them name the widget.
+	static void Widget(string command, Action<GameObject, string[]> act, int extra = 0)
 	{
 		Action<string[]> previous;
 		EngineHost.Commands.TryGetValue(command, out previous);
 		EngineHost.Commands[command] = args =>
 		{
-			string name = string.Join(" ", args);
-			GameObject go = args.Length > 0 ? GameObject.Find(name) : null;
-			if (go == null) { if (previous != null) previous(args); return; }
+			if (args.Length < extra) throw new ArgumentException();
+			string name = string.Join(" ", args[..^extra]);
+			GameObject go = args.Length > extra ? GameObject.Find(name) : null;
+			if (go == null) { if (previous != null) previous(args); else Console.Out.WriteLine("Nothing to " + command + ": " + name); return; }
 			Collider col = go.GetComponent<Collider>();
 			UIButton button = go.GetComponent<UIButton>();
 			if ((col != null && !col.enabled) || (button != null && button.enabled && !button.isEnabled)) Console.Out.WriteLine("Disabled: " + name);
 			else if (eventHandler == null && Object.FindObjectOfType<UICamera>() != null) Console.Out.WriteLine("UI input is off: " + name);
-			else act(go);
+			else act(go, args[^extra..]);
 		};
 	}
 
-	static void Click(MouseOrTouch touch, bool pressed, bool released)
+	// A press on the widget, the touch moved by DX,DY screen pixels in 5 frames (the scroll view that holds the
+	// widget follows it), and the finger lifted away from the widget (no click), each a frame apart.
+	static void Drag(GameObject go, string[] a)
+	{
+		Vector2 step = new Vector2(float.Parse(a[0], CultureInfo.InvariantCulture), float.Parse(a[1], CultureInfo.InvariantCulture)) / 5f;
+		MouseOrTouch touch = new MouseOrTouch { current = go, last = go };
+		UIScrollView view = NGUITools.FindInParents<UIScrollView>(go);
+		if (view != null && !view.enabled) view = null;
+		Click(touch, true, false);
+		for (int i = 0; i < 5; i++)
+		{
+			EngineHost.RunFrames(1);
+			touch.delta = step;
+			if (view != null) As(touch, view.Drag);
+		}
+		EngineHost.RunFrames(1);
+		touch.delta = Vector2.zero;
+		touch.current = null;
+		As(touch, () => { Touch(false, true); if (view != null) view.Press(false); });
+	}
+
+	static void Click(MouseOrTouch touch, bool pressed, bool released) { As(touch, () => Touch(pressed, released)); }
+
+	static void As(MouseOrTouch touch, Action act)
 	{
 		UICamera prevCamera = current;
 		MouseOrTouch prevTouch = currentTouch;
 		current = eventHandler;
 		currentTouch = touch;
 		currentScheme = ControlScheme.Touch;
-		try { Touch(pressed, released); }
+		try { act(); }
 		finally { current = prevCamera; currentTouch = prevTouch; }
 	}
 
