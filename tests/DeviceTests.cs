@@ -26,8 +26,6 @@ public class DeviceTests
         return game;
     }
 
-    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
-
     // With a pad the D-pad moves the focus from the start button to the menu button, Action1 opens the menu, the
     // D-pad turns its pages and the back button returns to the title; there Action1 starts a run and then jumps.
     [Fact]
@@ -37,15 +35,15 @@ public class DeviceTests
         game.Do("pad DPadLeft", "frames 2");
         Assert.Contains("button: MenuButton (focused)", game.Screen());
         game.Do("pad Action1", "frames 40");
-        Assert.Equal("Menu", State(game));
+        Assert.Equal("Menu", game.State);
         Assert.Contains("button: 2 Stats (focused)", game.Screen());
         game.Do("pad DPadRight", "frames 40");
         Assert.Contains("button: 3 Scores (focused)", game.Screen());
         game.Do("pad Command", "frames 40");
-        Assert.Equal("TitleScreen", State(game));
+        Assert.Equal("TitleScreen", game.State);
         Assert.Contains("button: StartButton (focused)", game.Screen());
         game.Do("pad Action1", "seconds 4");
-        Assert.Equal("Gameplay", State(game));
+        Assert.Equal("Gameplay", game.State);
         game.Do("pad Action1", "frames 2");
         Assert.Equal("jumping", game.Instance("Player").currentPlayerState.ToString());
     }
@@ -59,7 +57,7 @@ public class DeviceTests
         game.Do("seconds 12", "pad DPadLeft", "frames 2");
         Assert.Contains("button: StartButton (focused)", game.Screen());
         game.Do("pad Action1", "frames 30");
-        Assert.Equal("Gameplay", State(game));
+        Assert.Equal("Gameplay", game.State);
     }
 
     // The hidden debug button opens the debug menu; its "Show Device FPS" and "Disable Game Over" switches stay on
@@ -69,11 +67,11 @@ public class DeviceTests
     {
         using var game = Title(PastTutorial);
         game.Do("click DebugButton", "frames 40");
-        Assert.Equal("Debug", State(game));
+        Assert.Equal("Debug", game.State);
         game.Do("click >", "frames 1", "click >", "frames 1", "click >", "frames 1", "click >", "frames 1");
         Assert.Contains("imgui label: <color=black><size=35>Debug Settings</size></color>", game.Do("frames 1", "screen"));
         game.Do("click Show Device FPS", "frames 1", "click Disable Game Over", "frames 1", "click x", "seconds 2");
-        Assert.Equal("TitleScreen", State(game));
+        Assert.Equal("TitleScreen", game.State);
         Assert.Contains("imgui label: Headless Android device 60 fps", game.Screen());
         Assert.True((bool)game.Instance("DebugManager").disableGameOver);
     }
@@ -93,7 +91,7 @@ public class DeviceTests
     public void TrailerPlaysInTheCaptureStateAndRecords()
     {
         using var game = Title(null, "GAME_TRAILER");
-        Assert.Equal("Capture", State(game));
+        Assert.Equal("Capture", game.State);
         Assert.Contains("Not permitted to transition from Capture to Intro", game.Log);
         Assert.True(Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length > 60);
         Assert.Equal(2, (int)game.Instance("LightingManager").currentWeatherIndex);
@@ -107,9 +105,9 @@ public class DeviceTests
         using var game = Title(null, "GAME_DEMO");
         Assert.Equal(12240, (int)game.Instance("StatsManager").statsProfile.coins);
         game.Do("click StartButton");
-        for (int i = 0; i < 60 && State(game) != "GameOver"; i++) game.Do("seconds 1");
+        for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
         game.Do("seconds 2", "click NextButton", "seconds 3");
-        Assert.Equal("EndOfRun", State(game));
+        Assert.Equal("EndOfRun", game.State);
         game.Do("quit");
         Assert.DoesNotContain("Save.StatProfile", File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
     }

@@ -52,6 +52,8 @@ sealed class GameRun : IDisposable
 
     public string Log => log.ToString();
 
+    public string State => Static("GameStateManager", "currentGameState").ToString();
+
     public Type Type(string name) => game.GetType(name) ?? engine.GetType(name) ?? throw new ArgumentException(name);
 
     // Runs the commands and returns what the game printed meanwhile.

@@ -8,8 +8,6 @@ public class GoalTests
     // A player past the tutorial, with the given extra profile ints, on the title screen.
     static GameRun Title(string profile = "") => GameRun.PastTutorial(profile);
 
-    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
-
     static dynamic Goal(GameRun game, int i) => game.Instance("GoalManager").currentGoalLevel.goals[i];
 
     static int Pref(GameRun game, string name)
@@ -26,7 +24,7 @@ public class GoalTests
         game.Do("click StartButton");
         for (int i = 0; i < 6; i++) seen.Append(game.Do("frames 30", "screen"));
         for (int i = 0; i < taps; i++) seen.Append(game.Do("tap", "seconds 1", "screen"));
-        for (int i = 0; i < 120 && State(game) != "GameOver"; i++) seen.Append(game.Do("frames 30", "screen"));
+        for (int i = 0; i < 120 && game.State != "GameOver"; i++) seen.Append(game.Do("frames 30", "screen"));
         return seen.Append(game.Do("seconds 3", "click NextButton", "seconds 2")).ToString();
     }
 
@@ -43,7 +41,7 @@ public class GoalTests
         Assert.Contains("label:      Travel 50 m in one run", run);
         Assert.Contains("Social: achievement YOUR_ACHIEVEMENT_ID_01 at 100%", run);
         string goals = game.Screen();
-        Assert.Equal("LevelUp", State(game));
+        Assert.Equal("LevelUp", game.State);
         Assert.Contains("label: Level 1", goals);
         Assert.Equal(3, goals.Split("label: Done").Length - 1);
         game.Do("seconds 2");
@@ -53,7 +51,7 @@ public class GoalTests
         Assert.Contains("label: Level 2", level);
         Assert.Contains("label: Land a backflip", level);
         game.Do("click LevelUpNextButton", "seconds 1");
-        Assert.Equal("EndOfRun", State(game));
+        Assert.Equal("EndOfRun", game.State);
         game.Do("quit");
         Assert.Equal(1, Pref(game, "currentGoalLevel"));
     }
@@ -99,7 +97,7 @@ public class GoalTests
         using (var game = Title(",\"Save.StatProfile.currentGoalLevel\":2,\"Save.StatProfile.goal2Progress\":-1,\"Save.StatProfile.goal3Progress\":100"))
         {
             Run(game, 0);
-            Assert.Equal("EndOfRun", State(game));
+            Assert.Equal("EndOfRun", game.State);
             game.Do("quit");
             saved = Pref(game, "goal3Progress");
             Assert.True(saved > 100);

@@ -13,8 +13,6 @@ public class PauseTests
         return game;
     }
 
-    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
-
     static float TimeScale(GameRun game) => (float)game.Static("UnityEngine.Time", "timeScale");
 
     // The pause button stops time and shows the pause menu; resume counts down 3-2-1 on stopped time, then time
@@ -23,19 +21,19 @@ public class PauseTests
     public void PauseStopsTimeAndResumeRestartsItAfterTheCountdown()
     {
         using var game = Paused();
-        Assert.Equal("Pause", State(game));
+        Assert.Equal("Pause", game.State);
         Assert.Equal(0f, TimeScale(game));
         Assert.Contains("button: ResumeButton", game.Screen());
         game.Do("click ResumeButton", "frames 40");
-        Assert.Equal("Gameplay", State(game));
+        Assert.Equal("Gameplay", game.State);
         Assert.Equal(0f, TimeScale(game));
         Assert.Contains("label: 2", game.Screen());
         game.Do("seconds 2");
         Assert.Equal(1f, TimeScale(game));
         game.Do("key Escape", "frames 2");
-        Assert.Equal("Pause", State(game));
+        Assert.Equal("Pause", game.State);
         game.Do("key Escape", "seconds 3", "pause on", "frames 2");
-        Assert.Equal("Pause", State(game));
+        Assert.Equal("Pause", game.State);
         Assert.Equal(0f, TimeScale(game));
     }
 
@@ -45,9 +43,9 @@ public class PauseTests
     {
         using var game = Title();
         game.Do("click StartButton", "seconds 2", "click PauseButton", "seconds 1");
-        Assert.Equal("Pause", State(game));
+        Assert.Equal("Pause", game.State);
         game.Do("click HomeButton", "seconds 3");
-        Assert.Equal("TitleScreen", State(game));
+        Assert.Equal("TitleScreen", game.State);
         Assert.Equal(1f, TimeScale(game));
         Assert.Contains("button: StartButton", game.Screen());
     }
@@ -63,7 +61,7 @@ public class PauseTests
         Assert.True((bool)game.Instance("GameStateManager").zenModeActive);
         Assert.Equal("sitting", game.Instance("Player").currentPlayerState.ToString());
         game.Do("seconds 2");
-        Assert.Equal("Gameplay", State(game));
+        Assert.Equal("Gameplay", game.State);
         Assert.Equal(0, (int)game.Instance("StatsManager").statsProfile.rocksHit);
         float x = (float)game.Instance("Player").thisTrans.position.x;
         game.Do("tap", "seconds 2");
@@ -78,7 +76,7 @@ public class PauseTests
         File.Delete("/mnt/sdcard/altophoto.png");
         using var game = Title();
         game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "click PauseButton", "frames 40");
-        Assert.Equal("PhotoMode", State(game));
+        Assert.Equal("PhotoMode", game.State);
         float x = (float)game.Instance("CameraScript").transform.position.x;
         game.Do("press 640 360", "frames 2", "press 400 360", "frames 2", "release", "frames 30");
         Assert.True((float)game.Instance("CameraScript").transform.position.x > x + 1);
@@ -117,6 +115,6 @@ public class PauseTests
         game.Do("pad LeftBumper", "frames 60", "pad LeftBumper", "frames 60");
         Assert.Contains("label: Sign in to see scores", game.Screen());
         game.Do("key Escape", "frames 40");
-        Assert.Equal("TitleScreen", State(game));
+        Assert.Equal("TitleScreen", game.State);
     }
 }

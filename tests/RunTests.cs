@@ -9,8 +9,6 @@ public class RunTests
     // A player past the tutorial, on the title screen, with the given extra profile ints.
     static GameRun Title(string profile = "") => GameRun.PastTutorial(profile);
 
-    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
-
     static string PlayerState(GameRun game) => game.Instance("Player").currentPlayerState.ToString();
 
     // Runs frame by frame until `done`, at most `seconds`.
@@ -40,9 +38,9 @@ public class RunTests
     // After game over: the level-up screen, shown when a goal changed, is passed with its next button once it is live.
     static void PastLevelUp(GameRun game)
     {
-        for (int i = 0; i < 20 && State(game) == "LevelUp"; i++) game.Do("seconds 1", "click LevelUpNextButton");
+        for (int i = 0; i < 20 && game.State == "LevelUp"; i++) game.Do("seconds 1", "click LevelUpNextButton");
         game.Do("seconds 1");
-        Assert.Equal("EndOfRun", State(game));
+        Assert.Equal("EndOfRun", game.State);
     }
 
     // The start button begins a run; the HUD shows the distance; without a jump the rider crashes, game over offers
@@ -55,9 +53,9 @@ public class RunTests
         using (var game = Title(",\"Save.StatProfile.coins\":7"))
         {
             game.Do("click StartButton", "seconds 3");
-            Assert.Equal("Gameplay", State(game));
+            Assert.Equal("Gameplay", game.State);
             Assert.Matches("label: Distance: [1-9][0-9]* m", game.Screen());
-            Until(game, () => State(game) == "GameOver", 60);
+            Until(game, () => game.State == "GameOver", 60);
             game.Do("seconds 3");
             Assert.Contains("button: NextButton", game.Screen());
             game.Do("click NextButton", "seconds 1");
@@ -98,7 +96,7 @@ public class RunTests
         Until(game, () => Math.Abs(((player.playerAngle - player.colliderBelow.angle) % 360 + 540) % 360 - 180) < 20, 2);
         game.Do("release");
         Until(game, () => PlayerState(game) == "boarding", 3);
-        Assert.Equal("Gameplay", State(game));
+        Assert.Equal("Gameplay", game.State);
         Assert.Equal(points, (int)score.currentScore);
         Assert.Equal(points, (int)game.Instance("StatsManager").currentRun.bestChainScore);
         Assert.Equal(1, (int)game.Instance("StatsManager").currentRun.flipsLanded);
@@ -126,14 +124,14 @@ public class RunTests
         using var game = Title(",\"Save.StatProfile.coins\":100,\"Save.StatProfile.badLandings\":3");
         dynamic stats = game.Instance("StatsManager");
         game.Do("click StartButton", "seconds 2");
-        JumpRocksUntil(game, () => Meters(game) >= 500 || State(game) != "Gameplay", 60);
-        Until(game, () => State(game) == "GameOver", 60);
+        JumpRocksUntil(game, () => Meters(game) >= 500 || game.State != "Gameplay", 60);
+        Until(game, () => game.State == "GameOver", 60);
         Assert.True(Meters(game) >= 500);
         game.Do("seconds 2");
         Assert.Contains("button: SpendCoinsButton", game.Screen());
         int coins = stats.statsProfile.coins;
         Assert.Contains("Disabled: SpendCoinsButton", game.Do("click SpendCoinsButton", "frames 2"));
-        Assert.Equal("GameOver", State(game));
+        Assert.Equal("GameOver", game.State);
         Assert.Equal(coins, (int)stats.statsProfile.coins);
         game.Do("seconds 8");
         PastLevelUp(game);
@@ -148,11 +146,11 @@ public class RunTests
         using var game = Title();
         dynamic elders = game.Instance("ElderManager");
         game.Do("click StartButton");
-        JumpRocksUntil(game, () => elders.elderChasing || State(game) != "Gameplay", 60);
+        JumpRocksUntil(game, () => elders.elderChasing || game.State != "Gameplay", 60);
         Assert.Contains("label: An elder woke up!", game.Screen());
-        JumpRocksUntil(game, () => State(game) != "Gameplay", 20);
+        JumpRocksUntil(game, () => game.State != "Gameplay", 20);
         game.Do("seconds 1");
-        Assert.Equal("GameOver", State(game));
+        Assert.Equal("GameOver", game.State);
         Assert.Contains("label: The elder caught you!", game.Screen());
         Assert.Equal(1, (int)game.Instance("StatsManager").currentRun.eldersWoken);
         Assert.DoesNotContain("Exception", game.Log);

@@ -8,14 +8,12 @@ public class SocialTests
 
     static dynamic Profile(GameRun game) => game.Instance("StatsManager").statsProfile;
 
-    static string State(GameRun game) => game.Static("GameStateManager", "currentGameState").ToString();
-
     // A run from `start` with two jumps, ridden until the crash; Next on the game over and level up screens ends it.
     // Returns the log.
     static string Run(GameRun game, string start)
     {
         string log = game.Do(start, "seconds 3", "tap", "seconds 2", "tap");
-        for (int i = 0; i < 120 && State(game) != "EndOfRun"; i++)
+        for (int i = 0; i < 120 && game.State != "EndOfRun"; i++)
         {
             string screen = game.Screen();
             log += game.Do(screen.Contains("button: LevelUpNextButton") ? "click LevelUpNextButton" : screen.Contains("button: NextButton") ? "click NextButton" : "#", "seconds 1");
