@@ -10,7 +10,7 @@ public static partial class GameScene
 		return Arr(
 			M("TimeManager", g => Add<TimeManager>(g)),
 			M("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Low", framerate = 30, playerTrailParticles = 50, enableShadows = false }, new GraphicsSettings { description = "High" }))),
-			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g)),
+			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g, FontSet)),
 			M("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
 			M("AudioManager", BuildAudio),
 			M("StatsManager", g => Add<StatsManager>(g)),
@@ -66,6 +66,15 @@ public static partial class GameScene
 			Language("French", "Français", SystemLanguage.French, "fr"),
 			Language("German", "Deutsch", SystemLanguage.German, "de"),
 			Language("Spanish", "Español", SystemLanguage.Spanish, "es"));
+	}
+
+	// One font set lists every language; choosing one loads its font in place of the reference font's, and the menu is
+	// rebuilt in the new language (AtlasSwitcher.SetFontLanguage). The screen's height picks the HD path.
+	static void FontSet(AtlasSwitcher a)
+	{
+		a.fonts = Arr(new AtlasSwitcher.Fonts { name = "Latin", languages = new List<string>(System.Array.ConvertAll(Languages(), l => l.localisationFlag)) });
+		a.globalFontReference = Prefab("Font", f => Add<UIFont>(f)).GetComponent<UIFont>();
+		Prefab("LatinAtlasHD", f => Add<UIFont>(f), string.Format(a.fontPath, "Latin", AtlasSwitcher.ResolutionMode.HD));
 	}
 
 	// The localisation flag is the language's column in Resources/Localization.csv.

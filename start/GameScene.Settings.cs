@@ -80,26 +80,20 @@ public static partial class GameScene
 		s.slider.onChange.Add(Call(s, "ChangeValue", s.slider, "value"));
 	}
 
-	// One button for each language LocalisationManager lists, named and labelled as GuiLanguageSelect.GenerateButtons
-	// names and labels them.
+	// The language buttons, made as the editor made them: GuiLanguageSelect.GenerateButtons clones the button prefab once
+	// for each language the LocalisationManager prefab lists.
 	static GuiLanguageSelect LanguageButtons(Transform parent)
 	{
 		Label("Language Title", parent, "settings_language");
 		var select = Make<GuiLanguageSelect>("Languages", parent);
 		select.buttonParent = select.transform;
 		select.buttonGrid = Add<UIGrid>(select.gameObject);
-		var languages = Languages();
-		select.buttonList = new ChangeLanguage[languages.Length];
-		for (int i = 0; i < languages.Length; i++)
-		{
-			var b = Button(string.Format("{0:D2} {1}", i, languages[i].name), select.transform, null);
-			select.buttonList[i] = Add<ChangeLanguage>(b, c =>
-			{
-				c.languageToSet = i;
-				c.buttonCollider = b.GetComponent<Collider>();
-				c.label = Make<UILabel>("Label", b.transform, l => l.text = languages[i].localisedName);
-			});
-		}
+		var button = Button("Language Button", null, null);
+		Add<ChangeLanguage>(button, c => { c.buttonCollider = button.GetComponent<Collider>(); c.label = Make<UILabel>("Label", button.transform); });
+		select.languageButtonPrefab = EngineHost.MakePrefab(button);
+		Singleton<LocalisationManager>.Instance = prefabs["LocalisationManager"].GetComponent<LocalisationManager>();
+		select.GenerateButtons();
+		Singleton<LocalisationManager>.Instance = null;
 		return select;
 	}
 

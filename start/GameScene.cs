@@ -19,14 +19,15 @@ public static partial class GameScene
 		BuildWorld();
 	}
 
-	// A prefab built once by `build` and marked as an asset; later builds reuse it.
-	static GameObject Prefab(string name, Action<GameObject> build)
+	// A prefab built once by `build` and marked as an asset (with a path, one that Resources.Load finds); later builds
+	// reuse it.
+	static GameObject Prefab(string name, Action<GameObject> build, string resourcePath = null)
 	{
 		GameObject p;
 		if (prefabs.TryGetValue(name, out p) && p != null) return p;
 		p = Go(name);
 		build(p);
-		return prefabs[name] = EngineHost.MakePrefab(p);
+		return prefabs[name] = EngineHost.MakePrefab(p, resourcePath);
 	}
 
 	static GameObject Go(string name, Transform parent = null, Vector3 position = default(Vector3))

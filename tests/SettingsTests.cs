@@ -4,10 +4,11 @@ using Xunit;
 
 public class SettingsTests
 {
-    // A player past the tutorial with 250 coins, on the settings page of the menu; `data` starts again on saved data.
+    // A player past the tutorial with 250 coins and 12345 m travelled, on the settings page of the menu; `data` starts
+    // again on saved data.
     static GameRun Settings(string data = null)
     {
-        var game = GameRun.PastTutorial(",\"Save.StatProfile.coins\":250", data);
+        var game = GameRun.PastTutorial(",\"Save.StatProfile.coins\":250,\"Save.StatProfile.metersTravelled\":12345", data);
         game.Do("click MenuButton", "seconds 2", "click 4 Settings", "seconds 1");
         return game;
     }
@@ -19,8 +20,8 @@ public class SettingsTests
         Assert.True(done());
     }
 
-    // A language button fades, relabels the localised labels from its column, and the choice is applied again after a
-    // restart.
+    // A language button fades, relabels the localised labels from its column, rebuilds the stats page in its number
+    // format, and the choice is applied again after a restart.
     [Fact]
     public void ChosenLanguageRelabelsTheLabelsAndIsKeptAcrossARestart()
     {
@@ -33,6 +34,8 @@ public class SettingsTests
             Assert.Contains("label: Fortschritt zurücksetzen", screen);
             Assert.Contains("label: Einstellungen", screen);
             Assert.DoesNotContain("label: Reset progress", screen);
+            game.Do("click 2 Stats", "seconds 1");
+            Assert.Contains("label: Zurückgelegte Strecke\nlabel: 12.345m", game.Screen());
             game.Do("quit");
             data = game.DataPath;
         }

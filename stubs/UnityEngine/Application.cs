@@ -94,7 +94,7 @@ namespace UnityEngine
 
     public sealed class Resources
     {
-        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        internal static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
         public static Object Load(string path)
         {
             if (loaded.TryGetValue(path, out var o) && o) return o;

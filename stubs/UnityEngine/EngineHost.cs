@@ -122,10 +122,12 @@ namespace UnityEngine
             if (quitRequested) Quit();
         }
 
-        public static GameObject MakePrefab(GameObject go)
+        // A prefab kept out of the scene; with a path, Resources.Load finds it there, as a prefab under Resources/.
+        public static GameObject MakePrefab(GameObject go, string resourcePath = null)
         {
             foreach (var g in Tree(go)) g.isPrefab = true;
             Refresh(go);
+            if (resourcePath != null) Resources.loaded[resourcePath] = go;
             return go;
         }
 
