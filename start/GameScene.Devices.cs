@@ -69,8 +69,9 @@ public static partial class GameScene
 			});
 	}
 
-	// The pad's moves between the screens' buttons (GuiNavigationEvent on the hovered button), a hover passed on to
-	// the zen start button, and the characters in a row that scrolls to the hovered one.
+	// The pad's moves between the screens' buttons (GuiNavigationEvent on the hovered button) and the button each
+	// screen opens focused on, a hover passed on to the zen start button, and the characters in a row that scrolls
+	// to the hovered one.
 	static void Navigation(GuiScreenPrefab[] screens)
 	{
 		foreach (var screen in screens)
@@ -85,6 +86,7 @@ public static partial class GameScene
 				Nav(title.workshopButton, title.startButton, null);
 				Nav(more, null, null, null, title.startButton);
 				Nav(title.characterSelectButton, null, null, title.startButton);
+				First(title.startButton);
 				Add<GuiPassSelection>(title.zenModeWidget.gameObject, p => p.target = title.zenModeStartButtonScale.gameObject);
 			}
 			var menu = s.GetComponent<GuiPauseMenu>();
@@ -93,12 +95,20 @@ public static partial class GameScene
 				var side = Array.ConvertAll(Arr("ResumeButton", "PhotoButton", "HomeButton"), n => menu.sidebarTrans.Find(n).gameObject);
 				var first = menu.menuPages[0].titleTransform.gameObject;
 				for (int i = 0; i < side.Length; i++) Nav(side[i], null, first, i > 0 ? side[i - 1] : null, i < side.Length - 1 ? side[i + 1] : null);
+				First(side[0]);
 				foreach (var page in menu.menuPages)
 					Add<GuiNavigationEvent>(page.titleTransform.gameObject, n =>
 					{
 						n.onLeft = page == menu.menuPages[0] ? HoverTo(side[0]) : Call(menu, "PreviousPage");
 						n.onRight = Call(menu, "NextPage");
 					});
+			}
+			if (s.GetComponent<GuiEndOfRun>() != null)
+			{
+				GameObject again = s.transform.Find("PlayAgainButton").gameObject, home = s.transform.Find("HomeButton").gameObject;
+				Nav(again, null, home);
+				Nav(home, again, null);
+				First(again);
 			}
 			var select = s.GetComponent<GuiCharacterSelect>();
 			if (select != null)
@@ -119,6 +129,8 @@ public static partial class GameScene
 			{
 				Nav(d.buttonConfirmObj, null, d.buttonCancelObj);
 				Nav(d.buttonCancelObj, d.buttonConfirmObj, null);
+				First(d.buttonCancelObj);
+				First(d.buttonDismissObj);
 				for (int i = 0; i < d.verifyButtons.Length; i++)
 					Nav(d.verifyButtons[i], i > 0 ? d.verifyButtons[i - 1] : null, i < d.verifyButtons.Length - 1 ? d.verifyButtons[i + 1] : null, null, d.verifyButtonCancelObj);
 				Nav(d.verifyButtonCancelObj, null, null, d.verifyButtons[0]);
@@ -135,6 +147,11 @@ public static partial class GameScene
 			if (up != null) n.onUp = HoverTo(up);
 			if (down != null) n.onDown = HoverTo(down);
 		});
+	}
+
+	static void First(GameObject button)
+	{
+		Add<UIKeyNavigation>(button, k => k.startsSelected = true);
 	}
 
 	// Passes the hover to `to` while it is shown: GuiPassSelection.OnHover with `to`'s activeInHierarchy as its argument.

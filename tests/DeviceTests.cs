@@ -48,6 +48,22 @@ public class DeviceTests
         Assert.Equal("jumping", game.Instance("Player").currentPlayerState.ToString());
     }
 
+    // A pad-only player's end of run opens on "play again" and the D-pad reaches "home", whose Action1 leaves for the
+    // title past the sign-in prompt ("not now", then "OK").
+    [Fact]
+    public void PadLeavesTheEndOfRun()
+    {
+        using var game = Title(PastTutorial);
+        game.Do("pad Action1");
+        for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
+        for (int i = 0; i < 5 && game.State != "EndOfRun"; i++) game.Do("pad Action1", "seconds 2");
+        game.Do("seconds 3");
+        Assert.Contains("button: PlayAgainButton (focused)", game.Screen());
+        game.Do("pad DPadRight", "frames 2", "pad Action1", "seconds 3", "pad Action1", "seconds 1", "pad Action1", "seconds 3");
+        Assert.Equal("TitleScreen", game.State);
+        Assert.Contains("button: StartButton (focused)", game.Screen());
+    }
+
     // A new player's title hides the menu button: the D-pad leaves the focus on the start button, so Action1 still
     // starts the run.
     [Fact]

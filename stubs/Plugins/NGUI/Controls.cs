@@ -1,4 +1,4 @@
-// Stand-in for NGUI (outside library), part: controls (UIButtonColor, UIButton, UIButtonScale, UIToggle, UIProgressBar, UISlider, UIInput).
+// Stand-in for NGUI (outside library), part: controls (UIButtonColor, UIButton, UIButtonScale, UIToggle, UIProgressBar, UISlider, UIInput, UIKeyNavigation).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -147,4 +147,20 @@ public class UIInput : MonoBehaviour
 		get { return mDefaultText; }
 		set { mDefaultText = value; if (label != null) label.text = value; }
 	}
+}
+
+// A pad's first focus on a screen: one marked startsSelected takes the hover when it is shown with a controller, and
+// UICamera's controllerNavigationObject falls back to it while nothing is hovered.
+public class UIKeyNavigation : MonoBehaviour
+{
+	public static readonly List<UIKeyNavigation> list = new List<UIKeyNavigation>();
+	public bool startsSelected;
+
+	void OnEnable()
+	{
+		list.Add(this);
+		if (startsSelected && UICamera.currentScheme == UICamera.ControlScheme.Controller) UICamera.hoveredObject = gameObject;
+	}
+
+	void OnDisable() { list.Remove(this); }
 }

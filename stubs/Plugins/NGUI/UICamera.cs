@@ -41,7 +41,15 @@ public class UICamera : MonoBehaviour
 	public static UICamera eventHandler { get { foreach (UICamera cam in list) if (cam != null) return cam; return null; } }
 	public static ControlScheme currentScheme { get; set; }
 	public static Camera mainCamera { get { UICamera h = eventHandler; return h != null ? h.GetComponent<Camera>() : null; } }
-	public static GameObject controllerNavigationObject { get { return hoveredObject; } }
+	// The hovered widget, else the last shown key navigation marked to start selected.
+	public static GameObject controllerNavigationObject
+	{
+		get
+		{
+			UIKeyNavigation first = UIKeyNavigation.list.FindLast(n => n.startsSelected);
+			return hoveredObject ?? (first != null ? first.gameObject : null);
+		}
+	}
 	public static bool isOverUI { get { return false; } }
 
 	// A hidden or destroyed widget holds no hover.
