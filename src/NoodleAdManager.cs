@@ -37,7 +37,7 @@ public class NoodleAdManager : UnitySingletonPersistent<NoodleAdManager> {
     private static bool isInitialized;
     
     // NOODLENEWS
-    private float previousTimeScale;
+    private TimeManager.TimeRequest timeRequest;
     
     /// <summary>
     /// The promotion callbacks only set flags and the pause or restore runs here on the next frame.
@@ -47,16 +47,16 @@ public class NoodleAdManager : UnitySingletonPersistent<NoodleAdManager> {
     {
         if (shouldMute) {
             shouldMute = false;
-            // Saved before zeroing so the dismiss restores the running scale, e.g. 1 becomes 0,
-            // then 1 again.
-            previousTimeScale = Time.timeScale;
-            Time.timeScale = 0;
+            // Through a time request, as the pause menu does: TimeManager sets Time.timeScale from
+            // the requests every frame. The dismiss frees it, so the other requests rule again.
+            timeRequest = TimeManager.Instance.MakeRequest(gameObject);
+            timeRequest.scale = 0;
             AudioManager.Instance.PauseSound(true);
             AudioManager.Instance.PauseGameplayMusic(true);
         }
         else if (shouldUnmute) {
             shouldUnmute = false;
-            Time.timeScale = previousTimeScale;
+            timeRequest.obj = null;
             AudioManager.Instance.PauseSound(false);
             AudioManager.Instance.PauseGameplayMusic(true);
         }

@@ -76,24 +76,26 @@ public class DeviceTests
         Assert.True((bool)game.Instance("DebugManager").disableGameOver);
     }
 
-    // Holding r records a frame a frame and o takes a screenshot; the PNGs land in the device's data folder.
+    // Holding r records a frame a frame, each recording into the cleared folder, and o takes a screenshot; the PNGs
+    // land in the device's data folder.
     [Fact]
     public void CaptureKeysWriteFrames()
     {
         using var game = Title(PastTutorial);
-        game.Do("keydown r", "frames 5", "keyup r", "frames 1", "key o", "frames 1");
-        Assert.Equal(5, Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length);
+        game.Do("keydown r", "frames 6", "keyup r", "frames 1", "keydown r", "frames 2", "keyup r", "frames 1", "key o", "frames 1");
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length);
         Assert.Single(Directory.GetFiles(Path.Combine(game.DataPath, "ScreenshotMovieOutput", "Screenshots"), "shot *.png"));
     }
 
-    // The trailer start plays its scripted events in the Capture state (the intro does not take over) and records them.
+    // The trailer start plays its scripted events in the Capture state (the intro does not take over) and records their
+    // two game seconds at 30 frames a second.
     [Fact]
     public void TrailerPlaysInTheCaptureStateAndRecords()
     {
         using var game = Title(null, "GAME_TRAILER");
         Assert.Equal("Capture", game.State);
         Assert.Contains("Not permitted to transition from Capture to Intro", game.Log);
-        Assert.True(Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length > 60);
+        Assert.InRange(Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length, 60, 70);
         Assert.Equal(2, (int)game.Instance("LightingManager").currentWeatherIndex);
     }
 
@@ -106,7 +108,7 @@ public class DeviceTests
         Assert.Equal(12240, (int)game.Instance("StatsManager").statsProfile.coins);
         game.Do("click StartButton");
         for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
-        game.Do("seconds 2", "click NextButton", "seconds 3");
+        game.Do("seconds 1", "dismiss", "seconds 1", "click NextButton", "seconds 3");
         Assert.Equal("EndOfRun", game.State);
         game.Do("quit");
         Assert.DoesNotContain("Save.StatProfile", File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));

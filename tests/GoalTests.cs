@@ -16,8 +16,8 @@ public class GoalTests
         return prefs.RootElement.GetProperty("ints").GetProperty("Save.StatProfile." + name).GetInt32();
     }
 
-    // A run from the start button with `taps` jumps, ridden into a rock, then past game over; returns the log, with the
-    // screens seen every half second of the run.
+    // A run from the start button with `taps` jumps, ridden into a rock, then past game over and the cross-promotion
+    // shown there; returns the log, with the screens seen every half second of the run.
     static string Run(GameRun game, int taps)
     {
         var seen = new StringBuilder();
@@ -25,7 +25,7 @@ public class GoalTests
         for (int i = 0; i < 6; i++) seen.Append(game.Do("frames 30", "screen"));
         for (int i = 0; i < taps; i++) seen.Append(game.Do("tap", "seconds 1", "screen"));
         for (int i = 0; i < 120 && game.State != "GameOver"; i++) seen.Append(game.Do("frames 30", "screen"));
-        return seen.Append(game.Do("seconds 3", "click NextButton", "seconds 2")).ToString();
+        return seen.Append(game.Do("seconds 1", "dismiss", "seconds 2", "click NextButton", "seconds 2")).ToString();
     }
 
     // The first level's goals (50 m, two jumps, five coins) are met in a plain run, each shown as it is met; the

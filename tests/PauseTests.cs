@@ -37,6 +37,22 @@ public class PauseTests
         Assert.Equal(0f, TimeScale(game));
     }
 
+    // After a standard game over the cross-promotion creative shows: time stops and the sound pauses until the next
+    // tap dismisses it.
+    [Fact]
+    public void CreativeAfterGameOverPausesTheGameUntilDismissed()
+    {
+        using var game = Title();
+        game.Do("click StartButton");
+        for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
+        Assert.Contains("creative: a cross-promotion", game.Screen());
+        Assert.Equal(0f, TimeScale(game));
+        Assert.True((bool)game.Instance("AudioManager").soundPaused);
+        game.Do("tap", "frames 2");
+        Assert.Equal(1f, TimeScale(game));
+        Assert.False((bool)game.Instance("AudioManager").soundPaused);
+    }
+
     // Home from pause, before any goal has changed, drops the run and goes back to the title.
     [Fact]
     public void HomeFromPauseReturnsToTheTitle()

@@ -56,7 +56,7 @@ public class RunTests
             Assert.Equal("Gameplay", game.State);
             Assert.Matches("label: Distance: [1-9][0-9]* m", game.Screen());
             Until(game, () => game.State == "GameOver", 60);
-            game.Do("seconds 3");
+            game.Do("seconds 1", "dismiss", "seconds 2");
             Assert.Contains("button: NextButton", game.Screen());
             game.Do("click NextButton", "seconds 1");
             PastLevelUp(game);

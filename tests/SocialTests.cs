@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class SocialTests
@@ -8,15 +9,15 @@ public class SocialTests
 
     static dynamic Profile(GameRun game) => game.Instance("StatsManager").statsProfile;
 
-    // A run from `start` with two jumps, ridden until the crash; Next on the game over and level up screens ends it.
-    // Returns the log.
+    // A run from `start` with two jumps, ridden until the crash; the cross-promotion on game over dismissed, Next on the
+    // game over and level up screens ends it. Returns the log.
     static string Run(GameRun game, string start)
     {
         string log = game.Do(start, "seconds 3", "tap", "seconds 2", "tap");
         for (int i = 0; i < 120 && game.State != "EndOfRun"; i++)
         {
             string screen = game.Screen();
-            log += game.Do(screen.Contains("button: LevelUpNextButton") ? "click LevelUpNextButton" : screen.Contains("button: NextButton") ? "click NextButton" : "#", "seconds 1");
+            log += game.Do(screen.Contains("creative: ") ? "dismiss" : screen.Contains("button: LevelUpNextButton") ? "click LevelUpNextButton" : screen.Contains("button: NextButton") ? "click NextButton" : "#", "seconds 1");
         }
         return log + game.Do("seconds 5");
     }
@@ -54,7 +55,8 @@ public class SocialTests
         Assert.Contains("Got 17 achievements", game.Do("click ConfirmButton", "frames 2"));
         Assert.Equal(1, (int)Profile(game).useGameCenter);
         string log = Run(game, "seconds 1");
-        int meters = (int)game.Instance("StatsManager").currentRun.metersTravelled;
+        // The run's distance as the end of run logged it (the count goes on while the rider slides to a stop).
+        string meters = Regex.Match(log, @"RunCompleted \{distance=(\d+)\}").Groups[1].Value;
         Assert.Contains($"Social: score {meters} on LEADERBOARD_ID_BEST_DISTANCE", log);
         game.Do("click HomeButton", "seconds 4", "click MenuButton", "seconds 2", "click 3 Scores", "seconds 2");
         Assert.Contains("label: 1. local", game.Screen());

@@ -12,12 +12,14 @@ namespace UnityEngine
     {
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
+        static string dataPath;
+        // A full path, fixed at the first call, so it holds after the start makes it the current folder.
         public static string persistentDataPath
         {
             get
             {
                 string d = Environment.GetEnvironmentVariable("GAME_DATA");
-                return string.IsNullOrEmpty(d) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "Game") : d;
+                return dataPath ??= Path.GetFullPath(string.IsNullOrEmpty(d) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "Game") : d);
             }
         }
         public static void Quit() { EngineHost.quitRequested = true; }

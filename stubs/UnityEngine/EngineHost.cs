@@ -168,7 +168,7 @@ namespace UnityEngine
             Time.m_Frame++;
             afterEndOfFrame = false;
             Time.m_Unscaled += Time.Step;
-            Time.m_Delta = Time.Step * Time.timeScale;
+            Time.m_Delta = (Time.captureFramerate > 0 ? 1f / Time.captureFramerate : Time.Step) * Time.timeScale;
             Time.m_Time += Time.m_Delta;
             Input.BeginFrame();
             RunStarts();

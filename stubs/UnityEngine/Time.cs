@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine), part: Time (a fixed 1/60 s frame clock) and Random (fixed seed).
+// Stand-in for Unity's engine (UnityEngine), part: Time (a fixed 1/60 s frame clock; while captureFramerate is above 0, a frame is 1/captureFramerate of game time) and Random (fixed seed).
 namespace UnityEngine
 {
     public sealed class Time
