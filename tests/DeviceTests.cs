@@ -49,13 +49,14 @@ public class DeviceTests
     }
 
     // A pad-only player's end of run opens on "play again" and the D-pad reaches "home", whose Action1 leaves for the
-    // title past the sign-in prompt ("not now", then "OK").
+    // title past the sign-in prompt ("not now", then "OK"); the cross-promotion at game over is dismissed first.
     [Fact]
     public void PadLeavesTheEndOfRun()
     {
         using var game = Title(PastTutorial);
         game.Do("pad Action1");
         for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
+        game.Do("seconds 1", "dismiss");
         for (int i = 0; i < 5 && game.State != "EndOfRun"; i++) game.Do("pad Action1", "seconds 2");
         game.Do("seconds 3");
         Assert.Contains("button: PlayAgainButton (focused)", game.Screen());
