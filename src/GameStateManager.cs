@@ -331,7 +331,9 @@ public class GameStateManager : Singleton<GameStateManager>
 
             case GameState.EndOfRun:
 
-                StatsManager.Instance.EndOfRun();
+                // Back from the workshop or the character screen, the run's totals are already counted.
+                if (previousGameState != GameState.StoreEnd && previousGameState != GameState.CharacterSelectEnd)
+                    StatsManager.Instance.EndOfRun();
 
                 break;
 

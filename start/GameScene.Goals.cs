@@ -36,8 +36,8 @@ public static partial class GameScene
 		return new Goal { name = key, localisedFlag = key, type = Goal.Type.Custom, customGoal = Make(key, parent, set) };
 	}
 
-	// Three goal rows (a completed one shows "Done"; each row has a skip button on the level up screen), the level
-	// label and a star per goal.
+	// Three goal rows (a completed one shows "Done"; on the level up screen each row has a skip button, shown when skips
+	// are offered), the level label and a star per goal.
 	static GoalList BuildGoalList(string name, Transform parent, bool skip)
 	{
 		var list = Make<GoalList>(name, parent);
@@ -47,10 +47,10 @@ public static partial class GameScene
 		{
 			var row = Make<UIRow>("Goal " + (i + 1), list.transform, r => { r.obj = r.gameObject; r.trans = r.transform; });
 			row.label = Make<UILabel>("Label", row.transform);
-			row.strikethrough = Label("Done", row.transform, "goal_done").gameObject;
 			row.animations = Animations(row.gameObject, "Complete", "Show Skip Button");
+			row.animations.guiAnimations[0].animationComponents = Opacity(Label("Done", row.transform, "goal_done"));
 			int goal = i;
-			if (skip) Add<GuiSkipGoalButton>(Button("SkipGoal" + (i + 1), row.transform, "goal_skip"), b => b.goalToSkip = goal);
+			if (skip) row.animations.guiAnimations[1].animationComponents = Opacity(Add<GuiSkipGoalButton>(Button("SkipGoal" + (i + 1), row.transform, "goal_skip"), b => b.goalToSkip = goal).GetComponent<UISprite>());
 			list.goals.rows.Add(row);
 			var star = Make<UISprite>("Star " + (i + 1), list.transform);
 			list.stars[i] = new UIElement { obj = star.gameObject, trans = star.transform, sprite = star, animation = Animations(star.gameObject, "Complete") };
@@ -58,7 +58,8 @@ public static partial class GameScene
 		return list;
 	}
 
-	// After a run: the goals completed in it, then the character that the new level unlocks, then the new level.
+	// After a run: the goals completed in it, then the character that the new level unlocks (faded in, and out when
+	// chosen), then the new level with the levels left to the next character.
 	static void BuildLevelUp(GameObject s)
 	{
 		var u = Add<GuiLevelUp>(Screens(s, GameState.LevelUp));
@@ -77,7 +78,13 @@ public static partial class GameScene
 		button.onClick.Add(Call(u, "NextButtonPressed"));
 		u.nextButton = new UIElement { obj = button.gameObject, button = button };
 		u.guiScreen = s.GetComponent<GuiScreen>();
-		u.guiScreen.animationSequences = Arr(new GuiAnimationSequence { name = "Show New Level", animations = Arr(new GuiAnimation { obj = u.goalList.gameObject, animationDuration = 0.5f }) });
+		u.guiScreen.animationSequences = Arr(Sequence("Show New Level", u.goalList.gameObject, 0.5f, Opacity(next)),
+			Sequence("Character Unlock", unlock.gameObject, 0.3f, Opacity(unlock)), Sequence("Hide Character Unlock", unlock.gameObject, 0.3f, Opacity(unlock, 1, 0)));
 		Defaults(u.guiScreen, new HashSet<Type>());
+	}
+
+	static GuiAnimationSequence Sequence(string name, GameObject obj, float duration, GuiAnimationComponent[] components)
+	{
+		return new GuiAnimationSequence { name = name, animations = Arr(new GuiAnimation { obj = obj, animationDuration = duration, animationComponents = components }) };
 	}
 }

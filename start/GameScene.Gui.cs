@@ -59,9 +59,12 @@ public static partial class GameScene
 		});
 	}
 
-	static GuiAnimationComponent[] Opacity(UIPanel panel)
+	// A fade of a panel or widget from one opacity to another.
+	static GuiAnimationComponent[] Opacity(UIRect rect, float from = 0, float to = 1)
 	{
-		return Arr(new GuiAnimationComponent { type = GuiAnimationComponent.Type.Opacity, panels = Arr(panel), opacity = new MinMaxFloat(0, 1) });
+		var c = new GuiAnimationComponent { type = GuiAnimationComponent.Type.Opacity, panels = Arr(rect as UIPanel), widgets = Arr(rect as UIWidget), opacity = new MinMaxFloat(from, to) };
+		Defaults(c, new HashSet<Type>());
+		return Arr(c);
 	}
 
 	// A screen for each state on g; only the last one hides g on Awake, so that every one of them wakes and registers.
@@ -172,6 +175,7 @@ public static partial class GameScene
 			Add<PopupNotification>(g, p =>
 			{
 				p.obj = g;
+				p.mAlpha = p.mDistanceFade = 1;
 				p.box = Make<UISprite>("Box", g.transform);
 				Add<BoxCollider>(p.box.gameObject);
 				Add<UIButton>(p.box.gameObject, b => b.onClick.Add(Call(p, "HideDebug")));

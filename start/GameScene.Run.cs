@@ -159,8 +159,8 @@ public static partial class GameScene
 			new CustomSequence { sequenceName = "Rail", removeObstacles = true, keypoints = Arr(Hill(40, -15), flat, Hill(40, -15)) });
 	}
 
-	// The HUD: distance, score, llamas and coins of the run, the wingsuit button (live while charged) and the
-	// slow-motion button, which slows time while held.
+	// The HUD: distance, score, llamas and coins of the run, the wingsuit button (live while charged), the
+	// slow-motion button, which slows time while held, and the banner of a goal met, faded in and out.
 	static void BuildGameplay(GameObject s)
 	{
 		var g = Add<GuiGameplay>(s, PauseButton);
@@ -177,6 +177,7 @@ public static partial class GameScene
 		var slow = Button("SlowMotionButton", s.transform, "hud_slow_motion");
 		Handedness(g, wingsuit.transform);
 		Wire(g, GameState.Gameplay);
+		g.goalMessage.animation.guiAnimations[0].animationComponents = Opacity(g.goalMessage.label);
 		Add<SlowDownButton>(slow, b => b.pausePanel = g.pauseButton);
 	}
 
@@ -202,7 +203,8 @@ public static partial class GameScene
 		Wire(g);
 	}
 
-	// End of run: the run's totals, a new-high-score badge, and "play again" or "home" through ResetToTitle.
+	// End of run: the run's totals, a new-high-score badge, "play again" or "home" through ResetToTitle, and the workshop
+	// and character screens, whose back returns here.
 	static void BuildEndOfRun(GameObject s)
 	{
 		var e = Add<GuiEndOfRun>(Screens(s, GameState.EndOfRun));
@@ -221,6 +223,9 @@ public static partial class GameScene
 			c.fadeOutSpeed = 0.5f;
 		});
 		Add<GuiHomeButton>(Button("HomeButton", s.transform, "pause_home"), h => { h.requiredState = GameState.EndOfRun; h.fadeOutSpeed = 0.5f; });
+		e.coinButtonBox = Make<UIWidget>("Coin Button Box", s.transform);
+		StateButton("WorkshopButton", e.coinButtonBox.transform, "title_workshop", GameState.EndOfRun, GameState.StoreEnd);
+		e.characterSelectButton = StateButton("CharacterSelectButton", s.transform, "title_characters", GameState.EndOfRun, GameState.CharacterSelectEnd).GetComponent<Collider>();
 		Wire(e);
 	}
 

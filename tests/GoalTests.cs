@@ -28,6 +28,23 @@ public class GoalTests
         return seen.Append(game.Do("seconds 3", "click NextButton", "seconds 2")).ToString();
     }
 
+    // Runs without a jump, each from the title: the first completes the distance and coins goals and offers no skip;
+    // after three more that complete nothing, the open jump goal's skip button shows.
+    static void RunUntilSkipOffered(GameRun game)
+    {
+        Run(game, 0);
+        Assert.DoesNotContain("button: SkipGoal", game.Screen());
+        for (int i = 0; i < 3; i++)
+        {
+            if (game.State == "LevelUp") game.Do("seconds 2", "click LevelUpNextButton", "seconds 2");
+            game.Do("click HomeButton", "seconds 3");
+            Run(game, 0);
+        }
+        string skips = game.Screen();
+        Assert.Contains("button: SkipGoal2", skips);
+        Assert.DoesNotContain("button: SkipGoal1", skips);
+    }
+
     // The first level's goals (50 m, two jumps, five coins) are met in a plain run, each shown as it is met; the
     // level up screen ticks them off, unlocks Maya (an achievement for a signed-in player), shows level 2 and its goals;
     // the new level is saved.
@@ -39,16 +56,17 @@ public class GoalTests
         Assert.Contains("label:      Collect 5 coins in one run", run);
         Assert.Contains("label:      Jump 2 times in one run", run);
         Assert.Contains("label:      Travel 50 m in one run", run);
-        Assert.Contains("Social: achievement YOUR_ACHIEVEMENT_ID_01 at 100%", run);
         string goals = game.Screen();
         Assert.Equal("LevelUp", game.State);
         Assert.Contains("label: Level 1", goals);
         Assert.Equal(3, goals.Split("label: Done").Length - 1);
         game.Do("seconds 2");
         Assert.Contains("label: New character unlocked! Meet her:", game.Screen());
+        Assert.Contains("Social: achievement YOUR_ACHIEVEMENT_ID_01 at 100%", game.Log);
         game.Do("click LevelUpNextButton", "seconds 2");
         string level = game.Screen();
         Assert.Contains("label: Level 2", level);
+        Assert.DoesNotContain("label: New character unlocked! Meet her:", level);
         Assert.Contains("label: Land a backflip", level);
         game.Do("click LevelUpNextButton", "seconds 1");
         Assert.Equal("EndOfRun", game.State);
@@ -56,13 +74,13 @@ public class GoalTests
         Assert.Equal(1, Pref(game, "currentGoalLevel"));
     }
 
-    // Without a jump the jump goal is left; its skip button with fewer coins than the price offers a video for coins
-    // and leaves the coins and the goal as they were.
+    // Without a jump the jump goal is left; once offered, its skip button with fewer coins than the price offers a video
+    // for coins and leaves the coins and the goal as they were.
     [Fact]
     public void SkipWithTooFewCoinsOffersTheVideoInstead()
     {
-        using var game = Title();
-        Run(game, 0);
+        using var game = Title(",\"Save.StatProfile.useGameCenter\":1");
+        RunUntilSkipOffered(game);
         dynamic profile = game.Instance("StatsManager").statsProfile;
         int coins = profile.coins;
         Assert.True(coins < 1000);
@@ -76,8 +94,8 @@ public class GoalTests
     [Fact]
     public void SkipWithEnoughCoinsPaysAndCompletesTheGoal()
     {
-        using var game = Title(",\"Save.StatProfile.coins\":1000");
-        Run(game, 0);
+        using var game = Title(",\"Save.StatProfile.coins\":1000,\"Save.StatProfile.useGameCenter\":1");
+        RunUntilSkipOffered(game);
         dynamic profile = game.Instance("StatsManager").statsProfile;
         int coins = profile.coins;
         game.Do("click SkipGoal2", "seconds 3");

@@ -56,7 +56,7 @@ public class PauseTests
     public void ZenModeCrashGivesNoGameOver()
     {
         using var game = Title();
-        game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 3");
+        game.Do("drag Drag Panel -700 0", "frames 30", "click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 3");
         for (int i = 0; i < 30 && game.Instance("Player").currentPlayerState.ToString() != "sitting"; i++) game.Do("seconds 1");
         Assert.True((bool)game.Instance("GameStateManager").zenModeActive);
         Assert.Equal("sitting", game.Instance("Player").currentPlayerState.ToString());
@@ -75,7 +75,7 @@ public class PauseTests
     {
         File.Delete("/mnt/sdcard/altophoto.png");
         using var game = Title();
-        game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "click PauseButton", "frames 40");
+        game.Do("drag Drag Panel -700 0", "frames 30", "click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "click PauseButton", "frames 40");
         Assert.Equal("PhotoMode", game.State);
         float x = (float)game.Instance("CameraScript").transform.position.x;
         game.Do("press 640 360", "frames 2", "press 400 360", "frames 2", "release", "frames 30");

@@ -81,6 +81,26 @@ public class RunTests
         }
     }
 
+    // The end of run opens the workshop and, a level before the second character, the character screen; back from
+    // each returns to it with the run's totals counted once.
+    [Fact]
+    public void EndOfRunOpensTheWorkshopAndCharactersAndBackKeepsTheTotals()
+    {
+        using var game = Title(",\"Save.StatProfile.currentGoalLevel\":1");
+        game.Do("click StartButton");
+        Until(game, () => game.State == "GameOver", 60);
+        game.Do("seconds 3", "click NextButton", "seconds 1");
+        PastLevelUp(game);
+        foreach (var (button, state) in new[] { ("WorkshopButton", "StoreEnd"), ("CharacterSelectButton", "CharacterSelectEnd") })
+        {
+            game.Do("click " + button, "seconds 1");
+            Assert.Equal(state, game.State);
+            game.Do("key Escape", "seconds 1");
+            Assert.Equal("EndOfRun", game.State);
+        }
+        Assert.Equal(Meters(game), (int)game.Instance("StatsManager").statsProfile.metersTravelled);
+    }
+
     // A press on the board jumps and, held, flips the rider backwards; released once the rider faces the slope again,
     // the landing banks the flip's points.
     [Fact]

@@ -136,6 +136,7 @@ public class UICamera : MonoBehaviour
 			Collider col = go.GetComponent<Collider>();
 			UIButton button = go.GetComponent<UIButton>();
 			if ((col != null && !col.enabled) || (button != null && button.enabled && !button.isEnabled)) Console.Out.WriteLine("Disabled: " + name);
+			else if (Hidden(go.transform)) Console.Out.WriteLine("Hidden: " + name);
 			else if (eventHandler == null && Object.FindObjectOfType<UICamera>() != null) Console.Out.WriteLine("UI input is off: " + name);
 			else act(go, args[^extra..]);
 		};
@@ -184,9 +185,18 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
+	// A widget or panel faded out to nothing is not drawn, nor is anything under it, and it takes no touch.
+	static bool Faded(Transform t)
+	{
+		UIRect rect = t.GetComponent<UIRect>();
+		return rect != null && rect.alpha <= 0f;
+	}
+
+	static bool Hidden(Transform t) { return t != null && (Faded(t) || Hidden(t.parent)); }
+
 	static void Describe(Transform t, StringBuilder sb)
 	{
-		if (!t.gameObject.activeSelf) return;
+		if (!t.gameObject.activeSelf || Faded(t)) return;
 		foreach (UILabel label in t.GetComponents<UILabel>())
 			if (label.enabled && !string.IsNullOrEmpty(label.text))
 				sb.AppendLine("label: " + label.text.Replace("\r\n", " / ").Replace("\n", " / ").Replace("\r", " / "));
