@@ -1,9 +1,11 @@
 using UnityEngine;
+using UnityEngine.iOS;
 using System.Collections.Generic;
 
 /// <summary>
-/// Holds the graphics level in use and pushes it to the frame rate, anti-aliasing, shadows, light
-/// flares and terrain material; picks HD or UD textures.
+/// Holds the graphics level in use (at start, the first of graphicsLevels that lists the device's
+/// generation, else the first that lists its platform) and pushes it to the frame rate,
+/// anti-aliasing, shadows, light flares and terrain material; picks HD or UD textures.
 /// </summary>
 public class GraphicsManager : Singleton<GraphicsManager> {
 
@@ -18,7 +20,12 @@ public class GraphicsManager : Singleton<GraphicsManager> {
 
 	void Start() {
 		deviceString = SystemInfo.deviceModel;
-		PropagateGraphicsSettings();
+		GraphicsSettings level = System.Array.Find(graphicsLevels, l => System.Array.IndexOf(l.deviceList, Device.generation) >= 0)
+			?? System.Array.Find(graphicsLevels, l => System.Array.IndexOf(l.fallbackPlatforms, Application.platform) >= 0);
+		if (level != null)
+			SetGraphicsLevel(level);
+		else
+			PropagateGraphicsSettings();
 	}
 
 	public void SetGraphicsLevel(GraphicsSettings level) {

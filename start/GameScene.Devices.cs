@@ -19,8 +19,9 @@ public static partial class GameScene
 
 	static bool Switch(string name) { return Environment.GetEnvironmentVariable(name) == "1"; }
 
-	// Scene objects after the rest of the scene: the capture keys, the scripted trailer and the demo manager.
-	static void BuildDevices()
+	// Scene objects after the rest of the scene: the capture keys, the scripted trailer (it moves the title's bird, which
+	// flies home) and the demo manager.
+	static void BuildDevices(Birds bird)
 	{
 		Make<VideoCaptureManager>("VideoCaptureManager", null, v =>
 		{
@@ -43,6 +44,7 @@ public static partial class GameScene
 				Record(0.5f, true),
 				new ScriptedEventManager.ScriptedEvent { name = "Storm", delayTime = 1, type = ScriptedEventManager.ScriptedEvent.Type.WeatherChange, newWeather = 2, newStrength = 1, changeSpeed = 1, allowLightning = true },
 				new ScriptedEventManager.ScriptedEvent { name = "Lightning", delayTime = 1.5f, type = ScriptedEventManager.ScriptedEvent.Type.LightningStrike },
+				new ScriptedEventManager.ScriptedEvent { name = "Bird", delayTime = 1.5f, type = ScriptedEventManager.ScriptedEvent.Type.MoveBird, bird = bird, startPosition = new Vector3(40, 10, 0) },
 				new ScriptedEventManager.ScriptedEvent { name = "Track", delayTime = 1.5f, type = ScriptedEventManager.ScriptedEvent.Type.CameraTrack, backgroundFollow = true, targetPosition = new Vector3(60, 0, 0), targetFov = 40, animationTime = 1, animationTimeX = 1, animationTimeY = 1, animationTimeRotationX = 1, animationTimeRotationY = 1 },
 				new ScriptedEventManager.ScriptedEvent { name = "Slow", delayTime = 2, type = ScriptedEventManager.ScriptedEvent.Type.SlowMotion, targetTimeScale = 0.5f, animationTime = 0.5f },
 				Record(2.5f, false),

@@ -113,6 +113,7 @@ public static partial class GameScene
 		var standard = Make<UIWidget>("Standard", drag.transform);
 		var zen = Make<UIWidget>("Zen", drag.transform);
 		var message = Make<UIWidget>("Zen Message", zen.transform, w => w.alpha = 0);
+		Label("Text", message.transform, "zen_message");
 		var swipe = Make<UIWidget>("Zen Swipe", s.transform);
 		Label("Text", swipe.transform, "zen_swipe");
 		title.startButton = StateButton("StartButton", standard.transform, "title_start", GameState.TitleScreen, GameState.Gameplay);
@@ -133,6 +134,15 @@ public static partial class GameScene
 		title.zenSwipeAnimation = Animations(swipe.gameObject, "Show", "Press");
 		title.zenMessage = message;
 		title.zenMessageAnimation = Animations(message.gameObject, "Show");
+		title.showCharacterPopup = title.showZenModePopup = true;
+		title.characterSelectPopup = Popup("title_character_popup");
+		title.zenModePopup = Popup("title_zen_popup");
+	}
+
+	// A popup with the text of `key`: it passes after `seconds`, or with none, stays until tapped.
+	static PopupNotification.Settings Popup(string key, float seconds = 0)
+	{
+		return new PopupNotification.Settings { message = key, interaction = seconds > 0 ? PopupNotification.InteractionType.Timer : PopupNotification.InteractionType.Dismiss, autoDismissTime = seconds };
 	}
 
 	static void BuildDialog(GameObject s)

@@ -9,7 +9,7 @@ public static partial class GameScene
 	{
 		return Arr(
 			M("TimeManager", g => Add<TimeManager>(g)),
-			M("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Low", framerate = 30, playerTrailParticles = 50, enableShadows = false }, new GraphicsSettings { description = "High" }))),
+			M("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Low", fallbackPlatforms = Arr(RuntimePlatform.Android), framerate = 30, playerTrailParticles = 50, enableShadows = false }, new GraphicsSettings { description = "High" }))),
 			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g)),
 			M("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
 			M("AudioManager", BuildAudio),

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// The tutorial's zones and popups, the settings page of the menu (volume sliders, wingsuit tips, handedness, language
-// buttons, reset buttons) and the HUD's handed sides.
+// The tutorial's zones and popups, the wingsuit tips, the settings page of the menu (volume sliders, wingsuit tips
+// toggle, handedness, language buttons, reset buttons) and the HUD's handed sides.
 public static partial class GameScene
 {
 	// The tutorial: a jump over a small chasm (flips held back), then any backflip, on slopes free of rocks. Each lesson's
@@ -13,8 +13,14 @@ public static partial class GameScene
 		t.tutorialZones = Arr(
 			Zone("Jump", true, "tutorial_jump", 100, Trick("chasmJump"), Hill(40, -15), Chasm(8, -8), Hill(120, -40)),
 			Zone("Backflip", false, "tutorial_backflip", 262, Trick(flips), Hill(160, -60)));
-		t.resetPopupChasm = new PopupNotification.Settings { message = "tutorial_reset_chasm", interaction = PopupNotification.InteractionType.Timer, autoDismissTime = 3 };
-		t.resetPopupCrash = new PopupNotification.Settings { message = "tutorial_reset_crash", interaction = PopupNotification.InteractionType.Dismiss };
+		t.resetPopupChasm = Popup("tutorial_reset_chasm", 3);
+		t.resetPopupCrash = Popup("tutorial_reset_crash");
+		// The wingsuit tips, once tips are turned on: how it charges, 100 m into a run, and how to fly it, on the first
+		// metre flown.
+		t.wingsuitTutorialPopups = Arr(
+			new PopupTrigger { name = "Charge", triggerType = PopupTrigger.TriggerType.DistanceReached, triggerDistance = 100, popups = Arr(Popup("wingsuit_tip_charge", 4)) },
+			new PopupTrigger { name = "Fly", triggerType = PopupTrigger.TriggerType.GoalComplete, popups = Arr(Popup("wingsuit_tip_fly", 4)),
+				goal = new Goal { type = Goal.Type.ValueReached, displayCompleteMessage = false, stat = new StatValue { type = StatValue.Type.MetersFlown } } });
 	}
 
 	static TutorialZone Zone(string name, bool preventJump, string lesson, int distance, int trick, params Keypoint[] keypoints)

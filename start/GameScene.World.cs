@@ -30,8 +30,8 @@ public static partial class GameScene
 		Make<GrindManager>("GrindManager", null);
 		Make<WaypointManager>("WaypointManager", null, w => w.waypointPrefab = Prefab("Waypoint", p => Make<UILabel>("Label", p.transform)));
 		Make<TerrainManager>("TerrainManager", null, TerrainData);
-		BuildStartScene();
-		BuildDevices();
+		Make<BirdPerchManager>("BirdPerchManager", null, m => m.perchSize = new Vector3(4, 4, 4));
+		BuildDevices(BuildStartScene());
 	}
 
 	static CameraScript BuildCamera()
@@ -343,8 +343,9 @@ public static partial class GameScene
 		RunTerrain(t);
 	}
 
-	// "Start Scene": the goal flag and the title with its zen icon, looked up by name from the title screen.
-	static void BuildStartScene()
+	// "Start Scene": the goal flag and the title with its zen icon, looked up by name from the title screen, and the
+	// title's bird.
+	static Birds BuildStartScene()
 	{
 		var scene = Go("Start Scene", null, new Vector3(20, 0, 0));
 		Add<GoalFlag>(scene, f => f.levelLabel = Make<UILabel>("Flag Label", scene.transform));
@@ -354,5 +355,15 @@ public static partial class GameScene
 		var zen = Go("Zen GUI", title.transform);
 		var icon = Make<UIWidget>("Zen Icon", zen.transform);
 		Animations(icon.gameObject, "Show");
+		// The bird settles on its perch on the ledge; a rider passing in a run, or a drag to the zen page, spooks it. It
+		// wakes once it is whole.
+		Make<BirdPerch>("Bird Perch", scene.transform, null, new Vector3(5, -5, 0));
+		var bird = Go("Bird", title.transform, new Vector3(0, -16, 0));
+		bird.SetActive(false);
+		Add<SpriteInstance>(bird, b => { b.planeSize = Vector2.one; b.frameGrid = new Vector2(2, 2); });
+		Add<BoxCollider2D>(bird, b => { b.isTrigger = true; b.size = new Vector2(3, 3); });
+		var birds = Add<Birds>(bird, b => { b.findPerchPointOnEnable = b.randomiseOnEnable = true; b.spookedStat.type = StatValue.Type.BirdsSpooked; });
+		bird.SetActive(true);
+		return birds;
 	}
 }

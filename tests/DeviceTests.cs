@@ -104,7 +104,7 @@ public class DeviceTests
     {
         using var game = Title(null, "GAME_DEMO");
         Assert.Equal(12240, (int)game.Instance("StatsManager").statsProfile.coins);
-        game.Do("click StartButton");
+        game.Do("click Box", "seconds 1", "click StartButton");
         for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
         game.Do("seconds 2", "click NextButton", "seconds 3");
         Assert.Equal("EndOfRun", game.State);

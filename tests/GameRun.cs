@@ -38,13 +38,13 @@ sealed class GameRun : IDisposable
         Type("Program").GetMethod("Start").Invoke(null, null);
     }
 
-    // A player past the tutorial (more profile ints may follow, as ",\"Save.StatProfile.coins\":250"), on the
-    // title screen; with `dataPath`, a start again on the data saved there.
+    // A player past the tutorial who has seen the title's character hint (more profile ints may follow, as
+    // ",\"Save.StatProfile.coins\":250"), on the title screen; with `dataPath`, a start again on the data saved there.
     public static GameRun PastTutorial(string profile = "", string dataPath = null)
     {
         var game = new GameRun(dataPath, g =>
         {
-            if (dataPath == null) File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"), "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1" + profile + "}}");
+            if (dataPath == null) File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"), "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1,\"Save.StatProfile.shownCharacterSelectPopup\":1" + profile + "}}");
         });
         game.Do("seconds 3", "tap", "seconds 2");
         return game;

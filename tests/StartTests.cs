@@ -29,6 +29,15 @@ public class StartTests
         }
         Assert.True(managers > 10);
     }
+
+    // No graphics level lists the device's iOS generation, so the start takes the one that lists its platform, Android.
+    [Fact]
+    public void StartTakesTheGraphicsLevelOfTheDevice()
+    {
+        using var game = new GameRun();
+        game.Do("frames 1");
+        Assert.Equal("Low", (string)game.Instance("GraphicsManager").currentGraphicsSettings.description);
+    }
 }
 
 public class TitleTests

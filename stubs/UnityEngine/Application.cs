@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { }
+    public enum RuntimePlatform { Android = 11 }
 
     public static partial class Application
     {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's application/platform extras: Application (URLs, screenshots, frame rate, language), SystemInfo of a headless Android device, WWW.EscapeURL.
+// Stand-in for Unity's application/platform extras: Application (URLs, screenshots, frame rate, language, platform), SystemInfo of a headless Android device, WWW.EscapeURL.
 using System.IO;
 
 namespace UnityEngine
@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         public static int targetFrameRate = -1;
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
         // Writes a blank PNG of the screen's size (times superSize) to `filename`, under persistentDataPath when relative.
