@@ -19,6 +19,8 @@ public class GuiScreenTransition : GuiAnimation
 
 	public	bool 		autoDisable = true;
 	public	bool		pausesGame;
+	// The running Show or Hide tween; a new one cancels it, so the two never fight over the value.
+	private	int			tweenId;
 
 	
 	/// <summary>
@@ -82,7 +84,8 @@ public class GuiScreenTransition : GuiAnimation
 			
 			// Manual time keeps the tween running while the game is paused; the completion
 			// callback receives false to unregister the animation.
-			LeanTween.value( obj, UpdateComponents, currentAnimationValue, 1f, thisDuration ).setEase(LeanTweenType.linear).setUseManualTime(true).setOnComplete( RegisterAnimation ).setOnCompleteParam(false);
+			LeanTween.cancel( tweenId );
+			tweenId = LeanTween.value( obj, UpdateComponents, currentAnimationValue, 1f, thisDuration ).setEase(LeanTweenType.linear).setUseManualTime(true).setOnComplete( RegisterAnimation ).setOnCompleteParam(false).id;
 		}
 	}
 	
@@ -106,7 +109,8 @@ public class GuiScreenTransition : GuiAnimation
 				thisDuration = duration;
 			}
 			
-			LeanTween.value( obj, UpdateComponents, currentAnimationValue, 0f, thisDuration ).setEase(LeanTweenType.linear).setUseManualTime(true).setOnComplete( RegisterAnimation ).setOnCompleteParam(false);
+			LeanTween.cancel( tweenId );
+			tweenId = LeanTween.value( obj, UpdateComponents, currentAnimationValue, 0f, thisDuration ).setEase(LeanTweenType.linear).setUseManualTime(true).setOnComplete( RegisterAnimation ).setOnCompleteParam(false).id;
 		}
 	}
 	

@@ -282,7 +282,7 @@ public class PopupNotification : MonoBehaviour {
 	public void Hide (bool animate=true) {
 		// Ignored while an animation is running, while the game is paused, and for a short time
 		// after a dismissable bubble appears, so the tap that opened it cannot also close it.
-		if (this.animating || GameStateManager.currentGameState == GameState.Pause || this.settings.interaction == InteractionType.Dismiss && this.preventDismissTimer > 0f)
+		if (this.animating || GameStateManager.currentGameState == GameState.Pause || this.settings != null && this.settings.interaction == InteractionType.Dismiss && this.preventDismissTimer > 0f)
 			return;
 		
 		this.animating = true;

@@ -59,4 +59,22 @@ public class SocialTests
         game.Do("click HomeButton", "seconds 4", "click MenuButton", "seconds 2", "click 3 Scores", "seconds 2");
         Assert.Contains("label: 1. local", game.Screen());
     }
+
+    // The back key answers the consent dialog as "Not now": the notice follows, its OK goes home, and the title's
+    // back key then asks to exit.
+    [Fact]
+    public void BackKeyOnTheConsentDialogDeclinesIt()
+    {
+        using var game = Title();
+        Run(game, "click StartButton");
+        game.Do("click HomeButton", "seconds 2");
+        Assert.Contains("label: Sign in to save your progress and compare scores?", game.Screen());
+        game.Do("pad Action2", "seconds 2");
+        Assert.Contains("label: You can sign in later from the menu.", game.Screen());
+        Assert.Equal(-1, (int)Profile(game).useGameCenter);
+        game.Do("click DismissButton", "seconds 5");
+        Assert.Equal("TitleScreen", game.State);
+        game.Do("key Escape", "frames 3");
+        Assert.Contains("label: Are you sure you want to exit Alto's Adventure?", game.Screen());
+    }
 }
