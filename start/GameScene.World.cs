@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 // The scene objects, rebuilt on every load: camera, lighting, the player and its characters, terrain, items, elders
-// and the start scene. Each Awake finds what it reads already awake (jobs.md §1.2).
+// and the start scene. Each Awake finds what it reads already awake.
 public static partial class GameScene
 {
 	const int TerrainLayer = 11, GrindLayer = 12;

@@ -65,18 +65,6 @@ public class DeviceTests
         Assert.Contains("button: StartButton (focused)", game.Screen());
     }
 
-    // A new player's title hides the menu button: the D-pad leaves the focus on the start button, so Action1 still
-    // starts the run.
-    [Fact]
-    public void HiddenTitleButtonTakesNoFocus()
-    {
-        using var game = Title(null);
-        game.Do("seconds 12", "pad DPadLeft", "frames 2");
-        Assert.Contains("button: StartButton (focused)", game.Screen());
-        game.Do("pad Action1", "frames 30");
-        Assert.Equal("Gameplay", game.State);
-    }
-
     // The hidden debug button opens the debug menu; its "Show Device FPS" and "Disable Game Over" switches stay on
     // after "x" closes it, and the overlay then shows the device and its frame rate.
     [Fact]

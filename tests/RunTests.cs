@@ -44,7 +44,8 @@ public class RunTests
     }
 
     // The start button begins a run; the HUD shows the distance; without a jump the rider crashes, game over offers
-    // next, and the end of run shows the totals, which are saved and loaded back by the next start.
+    // next, and the end of run shows the totals, which are saved (the coins already when the app goes to the background)
+    // and loaded back by the next start.
     [Fact]
     public void RunFromTheStartEndsInGameOverThenEndOfRunAndSavesTheProfile()
     {
@@ -56,7 +57,11 @@ public class RunTests
             Assert.Equal("Gameplay", game.State);
             Assert.Matches("label: Distance: [1-9][0-9]* m", game.Screen());
             Until(game, () => game.State == "GameOver", 60);
-            game.Do("seconds 1", "dismiss", "seconds 2");
+            game.Do("pause on");
+            coins = (int)game.Instance("StatsManager").statsProfile.coins;
+            Assert.True(coins > 7);
+            Assert.Equal(coins, (int)game.Type("UnityEngine.PlayerPrefs").GetMethod("GetInt", new[] { typeof(string), typeof(int) }).Invoke(null, new object[] { "Save.StatProfile.coins", 0 }));
+            game.Do("pause off", "seconds 1", "dismiss", "seconds 2");
             Assert.Contains("button: NextButton", game.Screen());
             game.Do("click NextButton", "seconds 1");
             PastLevelUp(game);

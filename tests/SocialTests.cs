@@ -4,8 +4,8 @@ using Xunit;
 
 public class SocialTests
 {
-    // A player past the tutorial on the title screen of a start on `data` (a new one when null).
-    static GameRun Title(string data = null) => GameRun.PastTutorial(dataPath: data);
+    // A player past the tutorial on the title screen.
+    static GameRun Title() => GameRun.PastTutorial();
 
     static dynamic Profile(GameRun game) => game.Instance("StatsManager").statsProfile;
 
@@ -20,27 +20,6 @@ public class SocialTests
             log += game.Do(screen.Contains("creative: ") ? "dismiss" : screen.Contains("button: LevelUpNextButton") ? "click LevelUpNextButton" : screen.Contains("button: NextButton") ? "click NextButton" : "#", "seconds 1");
         }
         return log + game.Do("seconds 5");
-    }
-
-    // The coins collected in a run are saved when the app goes to the background and when it quits, and the next
-    // start on the same data loads them.
-    [Fact]
-    public void ProfileSavedByOneStartIsLoadedByTheNext()
-    {
-        string data;
-        int coins;
-        using (var game = Title())
-        {
-            game.Do("click StartButton", "seconds 8", "pause on");
-            coins = (int)Profile(game).coins;
-            Assert.True(coins > 0);
-            Assert.Equal(coins, (int)game.Type("UnityEngine.PlayerPrefs").GetMethod("GetInt", new[] { typeof(string), typeof(int) }).Invoke(null, new object[] { "Save.StatProfile.coins", 0 }));
-            game.Do("pause off", "quit");
-            data = game.DataPath;
-        }
-        using var next = Title(data);
-        Assert.Equal(coins, (int)Profile(next).coins);
-        Assert.Equal(1, (int)Profile(next).tutorialComplete);
     }
 
     // Signed out, the end of a run reports nothing; play again asks for consent, and once signed in the next run's

@@ -41,7 +41,6 @@ namespace UnityEngine
 
         public static readonly Dictionary<string, Action<string[]>> Commands = new Dictionary<string, Action<string[]>>(StringComparer.OrdinalIgnoreCase);
         public static readonly List<Action<StringBuilder>> ScreenParts = new List<Action<StringBuilder>>();
-        public static bool QuitRequested { get { return quitRequested; } }
 
         static EngineHost()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Audio Toolkit's AudioController (outside library): plays nothing, keeps what plays, music state and category volumes.
+// Stand-in for the Audio Toolkit's AudioController (outside library): plays nothing, keeps what plays and the music state.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,7 +7,6 @@ public class AudioController : MonoBehaviour
 	public GameObject AudioObjectPrefab;
 
 	static AudioController instance;
-	static readonly Dictionary<string, float> categoryVolumes = new Dictionary<string, float>();
 	static AudioObject music;
 	static bool musicPaused;
 
@@ -108,6 +107,5 @@ public class AudioController : MonoBehaviour
 
 	public static void PauseCategory(string categoryName, float fadeOut) { }
 	public static void UnpauseCategory(string categoryName, float fadeIn = 0) { }
-	public static void SetCategoryVolume(string name, float volume) { categoryVolumes[name] = volume; }
-	public static float GetCategoryVolume(string name) { return categoryVolumes.TryGetValue(name, out float v) ? v : 1f; }
+	public static void SetCategoryVolume(string name, float volume) { }
 }
