@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// A run: the items on the hills (rocks, llamas, power-ups, chasm parts, ramp, grind rail), the custom sequences that
+// A run: the items on the hills (rocks, llamas, power-ups, archways, chasm parts, ramp, grind rail), the custom sequences that
 // place chasms and rails, and the gameplay, game-over and end-of-run screens.
 public static partial class GameScene
 {
@@ -22,7 +22,8 @@ public static partial class GameScene
 			Placed("Chasm Edge", Prefab("Chasm Edge", p => { }), 0),
 			Placed("Chasm Fog", Prefab("Chasm Fog", p => { p.tag = "Chasm"; Add<BoxCollider2D>(p, b => b.isTrigger = true); }), -30),
 			Placed("Ramp", Prefab("Ramp", p => Surface(p, "Ramp", TerrainLayer, new Vector2(-8, 0), new Vector2(0, 2))), 0),
-			Placed("Rail", Prefab("Rail", RailPrefab), 0));
+			Placed("Rail", Prefab("Rail", RailPrefab), 0),
+			Spawned("Archway", Prefab("Archway", ArchwayPrefab), new MinRangeInt(40, 20), 200, 0));
 		m.coin.index = 0;
 		m.llamaHornItem.index = 1;
 		m.chasmLeft.index = m.chasmRight.index = m.warningSign.index = ChasmEdge;
@@ -105,6 +106,16 @@ public static partial class GameScene
 			d.hoverStat.type = StatValue.Type.RocksHoveredOver;
 			d.passedOverStat.type = StatValue.Type.RocksPassedOver;
 		});
+	}
+
+	// An archway over the slope: the wingsuit scores flying through its opening (a trigger tagged GrindArch, turned off by
+	// the score and on again when the pool shows the archway anew).
+	static void ArchwayPrefab(GameObject p)
+	{
+		p.tag = "GrindArch";
+		Add<ItemPrefab>(p, i => i.initPoolSize = 2);
+		Add<BoxCollider2D>(p, b => { b.isTrigger = true; b.size = new Vector2(2, 10); b.offset = new Vector2(0, 5); });
+		Add<RenableCollider>(p);
 	}
 
 	static void LlamaPrefab(GameObject p)

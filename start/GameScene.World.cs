@@ -146,7 +146,17 @@ public static partial class GameScene
 		});
 		Add<SmoothMotion>(smooth, s => s.trueTransform = g.transform);
 		player.snowboard = Add<MovementSnowboard>(g, m => m.spriteObject = rotate);
-		player.wingsuit = Disabled(Add<MovementWingsuit>(g, m => { m.spriteObject = rotate; m.torsoTrans = rotate.transform; }));
+		player.wingsuit = Disabled(Add<MovementWingsuit>(g, m =>
+		{
+			m.spriteObject = rotate;
+			m.torsoTrans = rotate.transform;
+			// A check each metre flown counts the metre, and near the ground scores it as a close pass.
+			m.proximityCheckInterval = 1;
+			m.distanceStat.type = StatValue.Type.MetersFlown;
+			m.proximityDistanceStat.type = StatValue.Type.MetersFlownProximity;
+			m.loopStat.type = StatValue.Type.WingsuitLoops;
+			m.archwayStat.type = StatValue.Type.WingsuitArchways;
+		}));
 		player.pulse = PulseObject("Pulse", g.transform);
 		PowerUpPulses(g.transform);
 		var sonic = Sprite("Sonic Boom", rotate.transform);

@@ -138,6 +138,28 @@ public class RunTests
         Assert.Equal(coins, (int)stats.statsProfile.coins);
     }
 
+    // With the wingsuit bought and the scarf charged, the wingsuit button opens the suit in the air; the rider flies on
+    // until he meets the terrain, back on his board, and the metres flown are counted and saved.
+    [Fact]
+    public void OpenedWingsuitFliesUntilTheTerrainAndCountsMetres()
+    {
+        using var game = Title(",\"Save.StatProfile.wingsuit\":1");
+        dynamic player = game.Instance("Player");
+        game.Do("click StartButton", "seconds 3");
+        player.snowboard.IncreaseBoostLevel(10); // the boost of ten landed flips, which charges the scarf
+        Until(game, () => player.wingsuitCharged, 5);
+        Until(game, () => { if (PlayerState(game) == "boarding") game.Do("tap"); return player.heightFromTerrain > 3; }, 10);
+        game.Do("click WingsuitButton");
+        Until(game, () => PlayerState(game) == "wingsuit", 1);
+        Until(game, () => PlayerState(game) != "wingsuit", 20);
+        Assert.True(player.heightFromTerrain < 1);
+        int flown = game.Instance("StatsManager").currentRun.metersFlown;
+        Assert.True(flown > 10);
+        game.Do("quit");
+        using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
+        Assert.Equal(flown, prefs.RootElement.GetProperty("ints").GetProperty("Save.StatProfile.metersFlown").GetInt32());
+    }
+
     // The elder sleeping on his stretch wakes as the rider passes and chases him; with no trick to hold him off he
     // catches up and swipes: game over with the elder's message.
     [Fact]

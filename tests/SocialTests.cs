@@ -53,8 +53,10 @@ public class SocialTests
         Assert.Contains("label: Sign in to save your progress and compare scores?", game.Screen());
         Assert.Contains("Got 17 achievements", game.Do("click ConfirmButton", "frames 2"));
         Assert.Equal(1, (int)Profile(game).useGameCenter);
+        // The end of the run adds its distance to the profile's as it reports it (the rider may still slide on after).
+        int before = (int)Profile(game).metersTravelled;
         string log = Run(game, "seconds 1");
-        int meters = (int)game.Instance("StatsManager").currentRun.metersTravelled;
+        int meters = (int)Profile(game).metersTravelled - before;
         Assert.Contains($"Social: score {meters} on LEADERBOARD_ID_BEST_DISTANCE", log);
         game.Do("click HomeButton", "seconds 4", "click MenuButton", "seconds 2", "click 3 Scores", "seconds 2");
         Assert.Contains("label: 1. local", game.Screen());

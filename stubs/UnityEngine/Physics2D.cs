@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics: raycasts against edge/box/circle colliders, Rigidbody2D moved by velocity and gravity (no solver), overlap messages.
+// Stand-in for Unity's 2D physics: raycasts against edge/box/circle colliders, Rigidbody2D moved by velocity and gravity and stopped on the edges it meets (no solver), overlap messages.
 using System;
 using System.Collections.Generic;
 
@@ -48,7 +48,10 @@ namespace UnityEngine
             angularVelocity += torque * dt;
             force = Vector2.zero; torque = 0;
             Transform t = transform;
-            t.position += (Vector3)(velocity * dt);
+            Vector2 move = velocity * dt;
+            RaycastHit2D stop = Physics2D.Sweep(this, move);
+            if (stop.collider != null) velocity -= stop.normal * Mathf.Min(0, Vector2.Dot(velocity, stop.normal));
+            t.position += (Vector3)(move * stop.fraction);
             if (angularVelocity != 0) t.rotation = Quaternion.Euler(0, 0, angularVelocity * dt) * t.rotation;
         }
     }
@@ -160,12 +163,17 @@ namespace UnityEngine
             foreach (Vector2 v in w) Grow(ref min, ref max, v);
         }
 
-        internal override bool Ray(Vector2 o, Vector2 d, float max, out float t, out Vector2 n)
+        internal override bool Ray(Vector2 o, Vector2 d, float max, out float t, out Vector2 n) { return Ray(o, d, max, false, out t, out n); }
+
+        // With `front`, only the segments that the ray meets from their front: the left of their direction, the air side
+        // of ground laid left to right.
+        internal bool Ray(Vector2 o, Vector2 d, float max, bool front, out float t, out Vector2 n)
         {
             Vector2[] w = World();
             t = float.PositiveInfinity; n = Vector2.zero;
             bool hit = false;
-            for (int i = 1; i < w.Length; i++) hit |= RaySegment(o, d, max, w[i - 1], w[i], ref t, ref n);
+            for (int i = 1; i < w.Length; i++)
+                if (!front || Cross(w[i] - w[i - 1], d) < 0) hit |= RaySegment(o, d, max, w[i - 1], w[i], ref t, ref n);
             return hit;
         }
 
@@ -227,6 +235,22 @@ namespace UnityEngine
             Vector2[] c = Corners();
             min = max = c[0];
             foreach (Vector2 v in c) Grow(ref min, ref max, v);
+        }
+
+        // The rotated boxes overlap: no edge direction of either box separates their corners.
+        internal bool Overlaps(BoxCollider2D other)
+        {
+            Vector2[] a = Corners(), b = other.Corners();
+            foreach (Vector2[] box in new[] { a, b })
+                for (int i = 0; i < 2; i++)
+                {
+                    Vector2 axis = box[i + 1] - box[i];
+                    float aMin = float.MaxValue, aMax = float.MinValue, bMin = float.MaxValue, bMax = float.MinValue;
+                    foreach (Vector2 v in a) { aMin = Mathf.Min(aMin, Vector2.Dot(v, axis)); aMax = Mathf.Max(aMax, Vector2.Dot(v, axis)); }
+                    foreach (Vector2 v in b) { bMin = Mathf.Min(bMin, Vector2.Dot(v, axis)); bMax = Mathf.Max(bMax, Vector2.Dot(v, axis)); }
+                    if (aMax < bMin || bMax < aMin) return false;
+                }
+            return true;
         }
 
         static bool Inside(Vector2[] c, Vector2 p)
@@ -343,6 +367,32 @@ namespace UnityEngine
             return hit;
         }
 
+        // The first solid edge that the bounds of the body's solid colliders reach from its front on the move (a body rises
+        // through an edge from below, as onto a rail, and stops on it from above): the fraction of the move up to it (1
+        // when none), its normal facing the body.
+        internal static RaycastHit2D Sweep(Rigidbody2D body, Vector2 move)
+        {
+            RaycastHit2D hit = new RaycastHit2D { fraction = 1 };
+            float length = move.magnitude;
+            if (length < 1e-6f) return hit;
+            Vector2 d = move / length;
+            List<Collider2D> all = Colliders();
+            foreach (Collider2D c in all)
+            {
+                if (c.isTrigger || c is EdgeCollider2D || c.attachedRigidbody != body) continue;
+                Vector2 min, max;
+                c.Box(out min, out max);
+                // How far the bounds reach from their centre along the move.
+                float reach = (Mathf.Abs(d.x) * (max.x - min.x) + Mathf.Abs(d.y) * (max.y - min.y)) / 2, t;
+                Vector2 n;
+                foreach (Collider2D e in all)
+                    if (e is EdgeCollider2D edge && !e.isTrigger && e.attachedRigidbody != body && edge.Ray((min + max) / 2, d, length + reach, true, out t, out n)
+                        && (t - reach) / length < hit.fraction)
+                    { hit.fraction = Mathf.Max(0, (t - reach) / length); hit.normal = n; hit.collider = e; }
+            }
+            return hit;
+        }
+
         static void Step(float dt)
         {
             foreach (Rigidbody2D rb in Live(bodies, b => b.gameObject.live)) rb.Step(dt);
@@ -364,6 +414,7 @@ namespace UnityEngine
                     if (min[i].x > max[j].x || min[j].x > max[i].x || min[i].y > max[j].y || min[j].y > max[i].y) continue;
                     bool aEdge = a is EdgeCollider2D, bEdge = b is EdgeCollider2D;
                     if ((aEdge && bEdge) || (aEdge && !a.Touches(min[j], max[j])) || (bEdge && !b.Touches(min[i], max[i]))) continue;
+                    if (a is BoxCollider2D boxA && b is BoxCollider2D boxB && !boxA.Overlaps(boxB)) continue;
                     // As in Unity, solid contacts need a dynamic (non-kinematic) body; triggers need any body.
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && (rbs[i] == null || rbs[i].isKinematic) && (rbs[j] == null || rbs[j].isKinematic)) continue;
