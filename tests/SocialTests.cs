@@ -56,6 +56,6 @@ public class SocialTests
         game.Do("click DismissButton", "seconds 5");
         Assert.Equal("TitleScreen", game.State);
         game.Do("key Escape", "frames 3");
-        Assert.Contains("label: Are you sure you want to exit Alto's Adventure?", game.Screen());
+        Assert.Contains("button: ConfirmButton", game.Screen());
     }
 }
