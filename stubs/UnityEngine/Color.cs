@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine), part: Color, Color32, Rect, Bounds, LayerMask, AnimationCurve, Gradient.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -27,18 +26,12 @@ namespace UnityEngine
         public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
         public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
-        public override bool Equals(object o) { return o is Color c && this == c; }
-        public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
+    // Only ever set (mesh and particle colours, never read back), so it keeps no channels.
     public struct Color32
     {
-        public byte r, g, b, a;
-        Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        static byte B(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-        public static implicit operator Color32(Color c) { return new Color32(B(c.r), B(c.g), B(c.b), B(c.a)); }
-        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+        public static implicit operator Color32(Color c) { return new Color32(); }
     }
 
     public struct Rect
@@ -74,7 +67,6 @@ namespace UnityEngine
         }
         public void Encapsulate(Bounds o) { Encapsulate(o.min); Encapsulate(o.max); }
         public void Expand(Vector3 amount) { e += amount * 0.5f; }
-        public override string ToString() { return "Center: " + c + ", Extents: " + e; }
     }
 
     public struct LayerMask

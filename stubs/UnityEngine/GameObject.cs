@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool m_Active = true, isPrefab, dontDestroyOnLoad;
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;

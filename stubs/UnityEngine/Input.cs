@@ -15,9 +15,9 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27, Comma = 44, Minus = 45, Period = 46, Alpha0 = 48, Equals = 61,
+        None = 0, Escape = 27, Comma = 44, Minus = 45, Period = 46, Equals = 61,
         LeftBracket = 91, RightBracket = 93, C = 99, I = 105, O = 111, P = 112, R = 114, T = 116, U = 117, Y = 121,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, RightShift = 303, LeftShift = 304
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, LeftShift = 304
     }
 
     public static class Input
@@ -45,16 +45,12 @@ namespace UnityEngine
         internal static KeyCode Key(string name)
         {
             string n = name.Trim().ToLowerInvariant();
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
             switch (n)
             {
                 case "up": return KeyCode.UpArrow;
                 case "down": return KeyCode.DownArrow;
                 case "left": return KeyCode.LeftArrow;
                 case "right": return KeyCode.RightArrow;
-                case "enter": return KeyCode.Return;
-                case "left shift": return KeyCode.LeftShift;
-                case "right shift": return KeyCode.RightShift;
                 case "=": return KeyCode.Equals;
                 case "-": return KeyCode.Minus;
                 case ",": return KeyCode.Comma;

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine), part: Quaternion and Matrix4x4.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -26,7 +25,6 @@ namespace UnityEngine
         public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
         public override bool Equals(object o) { return o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
         static Quaternion Norm(Quaternion q)

@@ -6,7 +6,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Bilinear = 1 }
     public enum TextureWrapMode { Repeat }
     public enum TextureFormat { RGB24 = 3, RGBA32 }
     public enum RenderTextureFormat { }
@@ -15,23 +15,18 @@ namespace UnityEngine
     {
         Vector3[] verts = new Vector3[0];
         Vector2[] uvs = new Vector2[0];
-        Color[] cols = new Color[0];
-        int[] tris = new int[0];
         internal MeshFilter owner;
         public Bounds bounds;
 
         static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
         public Vector3[] vertices { get { return Copy(verts); } set { verts = Copy(value); RecalculateBounds(); } }
         public Vector2[] uv { get { return Copy(uvs); } set { uvs = Copy(value); } }
-        public Color[] colors { get { return Copy(cols); } set { cols = Copy(value); } }
-        public Color32[] colors32
-        {
-            get { return Array.ConvertAll(cols, c => (Color32)c); }
-            set { cols = value == null ? new Color[0] : Array.ConvertAll(value, c => (Color)c); }
-        }
-        public int[] triangles { get { return Copy(tris); } set { tris = Copy(value); RecalculateBounds(); } }
+        // Colours and triangles are only ever set, never read back.
+        public Color[] colors { set { } }
+        public Color32[] colors32 { set { } }
+        public int[] triangles { set { RecalculateBounds(); } }
 
-        public void Clear() { verts = new Vector3[0]; uvs = new Vector2[0]; cols = new Color[0]; tris = new int[0]; }
+        public void Clear() { verts = new Vector3[0]; uvs = new Vector2[0]; }
         public void RecalculateBounds()
         {
             if (verts.Length == 0) { bounds = new Bounds(); return; }
@@ -43,7 +38,7 @@ namespace UnityEngine
         public void Optimize() { }
         public void MarkDynamic() { }
 
-        internal Mesh Instance() { return new Mesh { name = name + " Instance", verts = verts, uvs = uvs, cols = cols, tris = tris, bounds = bounds }; }
+        internal Mesh Instance() { return new Mesh { name = name + " Instance", verts = verts, uvs = uvs, bounds = bounds }; }
     }
 
     public sealed class MeshFilter : Component
@@ -67,16 +62,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        // Like Unity, `material` hands this renderer its own copy of the shared material.
-        public Material material
-        {
-            get
-            {
-                if (sharedMaterial != null && !ReferenceEquals(sharedMaterial.owner, this)) sharedMaterial = new Material(sharedMaterial) { owner = this };
-                return sharedMaterial;
-            }
-            set { sharedMaterial = value; if (value != null) value.owner = this; }
-        }
+        public Material material { set { sharedMaterial = value; } }
 
         public Bounds bounds
         {
@@ -110,19 +96,16 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
-        internal Renderer owner;
-        readonly Dictionary<string, object> props = new Dictionary<string, object>();
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; name = source.name; props = new Dictionary<string, object>(source.props); }
+        // Only textures are read back.
+        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        public Material(Shader shader) { }
 
-        T Get<T>(string name) { object v; return props.TryGetValue(name, out v) ? (T)v : default(T); }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public void SetColor(string name, Color value) { props[name] = value; }
-        public void SetFloat(string name, float value) { props[name] = value; }
-        public void SetVector(string name, Vector4 value) { props[name] = value; }
-        public void SetTexture(string name, Texture value) { props[name] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(name); }
+        public void SetColor(string name, Color value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetVector(string name, Vector4 value) { }
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+        public Texture GetTexture(string name) { Texture t; textures.TryGetValue(name, out t); return t; }
     }
 
     public class Texture : Object

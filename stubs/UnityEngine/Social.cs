@@ -35,22 +35,22 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IAchievement
     {
-        string id { get; set; }
-        double percentCompleted { get; set; }
+        string id { get; }
+        double percentCompleted { get; }
         bool completed { get; }
     }
 
     public interface IScore
     {
-        long value { get; set; }
+        long value { get; }
         string userID { get; }
     }
 
     public interface ILeaderboard
     {
-        string id { get; set; }
-        UserScope userScope { get; set; }
-        TimeScope timeScope { get; set; }
+        string id { set; }
+        UserScope userScope { set; }
+        TimeScope timeScope { set; }
         bool loading { get; }
         IScore[] scores { get; }
         void LoadScores(Action<bool> callback);
@@ -80,7 +80,8 @@ namespace UnityEngine.SocialPlatforms
             public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
         }
 
-        class Achievement : IAchievement
+        // The Play Games stand-in lists its achievements as these too.
+        public class Achievement : IAchievement
         {
             public string id { get; set; }
             public double percentCompleted { get; set; }

@@ -28,7 +28,7 @@ namespace UnityEngine
             get { return ReferenceEquals(m_Parent, null) ? m_Rot : m_Parent.rotation * m_Rot; }
             set { m_Rot = ReferenceEquals(m_Parent, null) ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale
         {
             get { return ReferenceEquals(m_Parent, null) ? m_Scale : Vector3.Scale(m_Parent.lossyScale, m_Scale); }

@@ -44,7 +44,7 @@ namespace GooglePlayGames
 			{
 				var all = new List<IAchievement>(reported);
 				foreach (var f in typeof(GPGSIds).GetFields())
-					if (f.Name.StartsWith("achievement_") && !all.Exists(a => a.id == (string)f.GetValue(null))) all.Add(new PlayGamesAchievement { id = (string)f.GetValue(null) });
+					if (f.Name.StartsWith("achievement_") && !all.Exists(a => a.id == (string)f.GetValue(null))) all.Add(new Local.Achievement { id = (string)f.GetValue(null) });
 				callback(all.ToArray());
 			});
 		}
@@ -66,13 +66,6 @@ namespace GooglePlayGames
 		public string userName { get; internal set; }
 		public string id { get; internal set; }
 		public Texture2D image { get; internal set; }
-	}
-
-	public class PlayGamesAchievement : IAchievement
-	{
-		public string id { get; set; }
-		public double percentCompleted { get; set; }
-		public bool completed { get { return percentCompleted >= 100; } }
 	}
 
 	public class PlayGamesLocalUser : PlayGamesUserProfile

@@ -13,11 +13,7 @@ public class UIButtonColor : MonoBehaviour
 	protected State mState;
 	bool mInit;
 
-	public Color defaultColor
-	{
-		get { Init(); return mDefaultColor; }
-		set { Init(); mDefaultColor = value; if (mState == State.Normal) SetState(State.Normal, true); }
-	}
+	public Color defaultColor { set { Init(); mDefaultColor = value; if (mState == State.Normal) SetState(State.Normal, true); } }
 
 	void Awake() { Init(); }
 
@@ -45,11 +41,7 @@ public class UIButton : UIButtonColor
 	[SerializeField] string mNormalSprite;
 	[SerializeField] bool mDisabled;
 
-	public string normalSprite
-	{
-		get { return mNormalSprite; }
-		set { mNormalSprite = value; if (mState == State.Normal) SetState(State.Normal, true); }
-	}
+	public string normalSprite { set { mNormalSprite = value; if (mState == State.Normal) SetState(State.Normal, true); } }
 
 	public bool isEnabled
 	{
@@ -97,10 +89,7 @@ public class UIToggle : MonoBehaviour
 		{
 			if (mIsActive == value) return;
 			mIsActive = value;
-			UIToggle prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = prev; }
+			EventDelegate.Execute(onChange, ref current, this);
 		}
 	}
 
@@ -127,10 +116,7 @@ public class UIProgressBar : MonoBehaviour
 			value = Mathf.Clamp01(value);
 			if (mValue == value) return;
 			mValue = value;
-			UIProgressBar prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = prev; }
+			EventDelegate.Execute(onChange, ref current, this);
 		}
 	}
 }
@@ -140,13 +126,8 @@ public class UISlider : UIProgressBar { }
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
-	[SerializeField] string mDefaultText = "";
 
-	public string defaultText
-	{
-		get { return mDefaultText; }
-		set { mDefaultText = value; if (label != null) label.text = value; }
-	}
+	public string defaultText { set { if (label != null) label.text = value; } }
 }
 
 // A pad's first focus on a screen: one marked startsSelected takes the hover when it is shown with a controller, and

@@ -75,4 +75,13 @@ public class EventDelegate
 			finally { current = prev; }
 		}
 	}
+
+	// Runs the list with the sender's `current` set to it meanwhile, as NGUI's components do.
+	internal static void Execute<T>(List<EventDelegate> list, ref T current, T sender)
+	{
+		T prev = current;
+		current = sender;
+		try { Execute(list); }
+		finally { current = prev; }
+	}
 }

@@ -53,7 +53,6 @@ public static class Localization
 				if (row[c].Length > 0) values[column[c]] = row[c];
 			mDictionary[row[0]] = values;
 		}
-		localizationHasBeenSet = true;
 		mIndex = System.Array.IndexOf(mLanguages, language);
 		Notify();
 		return true;

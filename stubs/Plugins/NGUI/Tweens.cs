@@ -14,12 +14,10 @@ public static class RealTime
 public abstract class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseInOut }
-	public enum Style { Once, Loop, PingPong }
 
 	public static UITweener current;
 
 	public Method method;
-	public Style style;
 	public AnimationCurve animationCurve;
 	public bool ignoreTimeScale = true;
 	public float delay;
@@ -28,9 +26,8 @@ public abstract class UITweener : MonoBehaviour
 
 	bool mStarted;
 	float mStartTime, mFactor;
-	int mDirection = 1;
 
-	// Advances by duration on scaled time, or unscaled (RealTime) when ignoreTimeScale.
+	// Plays once, advancing by duration on scaled time, or unscaled (RealTime) when ignoreTimeScale.
 	void Update()
 	{
 		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
@@ -38,23 +35,13 @@ public abstract class UITweener : MonoBehaviour
 		if (!mStarted) { mStarted = true; mStartTime = time + delay; }
 		if (time < mStartTime) return;
 
-		mFactor += (duration > 0f ? 1f / duration : 1000f) * mDirection * delta;
-		if (style == Style.Loop) { if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor); }
-		else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
-		{
-			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-			mDirection = -mDirection;
-		}
-
-		if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
+		mFactor += (duration > 0f ? 1f / duration : 1000f) * delta;
+		if (mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
 			enabled = false;
-			UITweener prev = current;
-			current = this;
-			try { EventDelegate.Execute(onFinished); }
-			finally { current = prev; }
+			EventDelegate.Execute(onFinished, ref current, this);
 		}
 		else Sample(mFactor, false);
 	}
@@ -71,21 +58,19 @@ public abstract class UITweener : MonoBehaviour
 	public void ResetToBeginning()
 	{
 		mStarted = false;
-		mFactor = mDirection < 0 ? 1f : 0f;
+		mFactor = 0f;
 		Sample(mFactor, false);
 	}
 
-	// Gets or adds the tween on `go` and starts it afresh, forward, once, from 0.
+	// Gets or adds the tween on `go` and starts it afresh from 0.
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
 		comp.mStarted = false;
 		comp.mFactor = 0f;
-		comp.mDirection = 1;
 		comp.duration = duration;
 		comp.delay = 0f;
-		comp.style = Style.Once;
 		comp.method = Method.Linear;
 		comp.animationCurve = null;
 		comp.onFinished.Clear();
@@ -132,13 +117,11 @@ public class TweenWidth : UITweener
 	public int from = 100;
 	public int to = 100;
 
-	public int value
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.width : 0; }
-		set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.width = value; }
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null) w.width = Mathf.RoundToInt(from * (1f - factor) + to * factor);
 	}
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
 
 	public static TweenWidth Begin(UIWidget widget, float duration, int width)
 	{

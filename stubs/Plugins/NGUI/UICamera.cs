@@ -107,8 +107,8 @@ public class UICamera : MonoBehaviour
 	// `click NAME` taps a widget; `press NAME` holds a touch on it until `release`; `drag NAME DX DY` drags it.
 	public static void RegisterCommands()
 	{
-		Widget("click", (go, a) => Click(new MouseOrTouch { current = go, last = go }, true, true));
-		Widget("press", (go, a) => Click(held = new MouseOrTouch { current = go, last = go }, true, false));
+		Widget("click", (go, a) => Click(new MouseOrTouch { current = go }, true, true));
+		Widget("press", (go, a) => Click(held = new MouseOrTouch { current = go }, true, false));
 		Widget("drag", Drag, 2);
 		Action<string[]> release;
 		EngineHost.Commands.TryGetValue("release", out release);
@@ -155,7 +155,7 @@ public class UICamera : MonoBehaviour
 	static void Drag(GameObject go, string[] a)
 	{
 		Vector2 step = new Vector2(float.Parse(a[0], CultureInfo.InvariantCulture), float.Parse(a[1], CultureInfo.InvariantCulture)) / 5f;
-		MouseOrTouch touch = new MouseOrTouch { current = go, last = go };
+		MouseOrTouch touch = new MouseOrTouch { current = go };
 		UIScrollView view = NGUITools.FindInParents<UIScrollView>(go);
 		if (view != null && !view.enabled) view = null;
 		Click(touch, true, false);

@@ -23,7 +23,6 @@ public abstract class UIRect : MonoBehaviour
 	public bool isAnchored { get { return leftAnchor.target != null || rightAnchor.target != null || bottomAnchor.target != null; } }
 
 	public abstract float alpha { get; set; }
-	public abstract Vector3[] worldCorners { get; }
 
 	public void UpdateAnchors() { }
 
@@ -42,14 +41,13 @@ public class UIWidget : UIRect
 	[SerializeField] Pivot mPivot = Pivot.Center;
 	[SerializeField] int mWidth = 100;
 	[SerializeField] int mHeight = 100;
-	[SerializeField] int mDepth;
 	public float aspectRatio = 1f;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
-	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
-	public Pivot rawPivot { get { return mPivot; } set { mPivot = value; } }
-	public int depth { get { return mDepth; } set { mDepth = value; } }
+	public Pivot pivot { set { mPivot = value; } }
+	public Pivot rawPivot { set { mPivot = value; } }
+	public int depth { get; set; }
 	public int width { get { return mWidth; } set { mWidth = value; } }
 	public int height { get { return mHeight; } set { mHeight = value; } }
 	public virtual Vector2 localSize { get { return new Vector2(width, height); } }
@@ -76,9 +74,8 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public override Vector3[] worldCorners { get { return ToWorld(localCorners); } }
+	public Vector3[] worldCorners { get { return ToWorld(localCorners); } }
 
-	public virtual void MarkAsChanged() { }
 	public virtual void MakePixelPerfect() { }
 }
 
@@ -90,8 +87,7 @@ public abstract class UIBasicSprite : UIWidget
 
 public class UISprite : UIBasicSprite
 {
-	[SerializeField] string mSpriteName;
-	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
+	public string spriteName { get; set; }
 }
 
 public class UITexture : UIBasicSprite
@@ -112,12 +108,11 @@ public class UILabel : UIWidget
 	[SerializeField] string mText = "";
 	[SerializeField] int mFontSize = 16;
 	[SerializeField] Overflow mOverflow;
-	[SerializeField] NGUIText.Alignment mAlignment;
 
 	public string text { get { return mText; } set { mText = value ?? ""; ProcessText(); } }
-	public int fontSize { get { return mFontSize; } set { mFontSize = value; ProcessText(); } }
-	public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; ProcessText(); } }
-	public NGUIText.Alignment alignment { get { return mAlignment; } set { mAlignment = value; } }
+	public int fontSize { set { mFontSize = value; ProcessText(); } }
+	public Overflow overflowMethod { set { mOverflow = value; ProcessText(); } }
+	public NGUIText.Alignment alignment { get; set; }
 
 	// Plain text metrics: a character is half the font size wide, a line is the font size high.
 	public Vector2 printedSize
@@ -144,7 +139,7 @@ public class UILabel : UIWidget
 		height = Mathf.CeilToInt(size.y);
 	}
 
-	public override void MarkAsChanged() { ProcessText(); }
+	public void MarkAsChanged() { ProcessText(); }
 
 	public Vector4 drawingDimensions
 	{
@@ -168,7 +163,7 @@ public class UIPanel : UIRect
 	public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
 	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
 	public Vector2 clipSoftness { get { return mClipSoftness; } }
-	public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
+	public Vector4 baseClipRegion { set { mClipRange = value; } }
 
 	// The visible area in local space: the clip region when clipped, else the screen at the root's scale.
 	public Vector4 finalClipRegion
@@ -185,7 +180,7 @@ public class UIPanel : UIRect
 
 	public float width { get { return finalClipRegion.z; } }
 
-	public override Vector3[] worldCorners
+	public Vector3[] worldCorners
 	{
 		get
 		{
