@@ -4,24 +4,13 @@ using Xunit;
 
 public class DeviceTests
 {
-    const string PastTutorial = "{\"ints\":{\"Save.StatProfile\":1,\"Save.StatProfile.tutorialComplete\":1}}";
-
-    // On the title screen; `profile` is the saved PlayerPrefs, `variant` a start switch set to 1 for this start only.
-    static GameRun Title(string profile, string variant = null)
+    // A new player's start with `variant`, a start switch, set to 1 for this start only; on the title screen.
+    static GameRun Title(string variant)
     {
         GameRun game;
-        try
-        {
-            game = new GameRun(beforeStart: g =>
-            {
-                if (profile != null) File.WriteAllText(Path.Combine(g.DataPath, "PlayerPrefs.json"), profile);
-                if (variant != null) Environment.SetEnvironmentVariable(variant, "1");
-            });
-        }
-        finally
-        {
-            if (variant != null) Environment.SetEnvironmentVariable(variant, null);
-        }
+        Environment.SetEnvironmentVariable(variant, "1");
+        try { game = new GameRun(); }
+        finally { Environment.SetEnvironmentVariable(variant, null); }
         game.Do("seconds 3", "tap", "seconds 2");
         return game;
     }
@@ -31,7 +20,7 @@ public class DeviceTests
     [Fact]
     public void PadMovesThroughTheTitleAndMenuAndAction1StartsARunAndJumps()
     {
-        using var game = Title(PastTutorial);
+        using var game = GameRun.PastTutorial();
         game.Do("pad DPadLeft", "frames 2");
         Assert.Contains("button: MenuButton (focused)", game.Screen());
         game.Do("pad Action1", "frames 40");
@@ -53,9 +42,9 @@ public class DeviceTests
     [Fact]
     public void PadLeavesTheEndOfRun()
     {
-        using var game = Title(PastTutorial);
+        using var game = GameRun.PastTutorial();
         game.Do("pad Action1");
-        for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
+        game.Until(() => game.State == "GameOver", 60, 60);
         game.Do("seconds 1", "dismiss");
         for (int i = 0; i < 5 && game.State != "EndOfRun"; i++) game.Do("pad Action1", "seconds 2");
         game.Do("seconds 3");
@@ -70,7 +59,7 @@ public class DeviceTests
     [Fact]
     public void DebugMenuTurnsOnTheFpsOverlayAndTurnsGameOverOff()
     {
-        using var game = Title(PastTutorial);
+        using var game = GameRun.PastTutorial();
         game.Do("click DebugButton", "frames 40");
         Assert.Equal("Debug", game.State);
         game.Do("click >", "frames 1", "click >", "frames 1", "click >", "frames 1", "click >", "frames 1");
@@ -86,7 +75,7 @@ public class DeviceTests
     [Fact]
     public void CaptureKeysWriteFrames()
     {
-        using var game = Title(PastTutorial);
+        using var game = GameRun.PastTutorial();
         game.Do("keydown r", "frames 6", "keyup r", "frames 1", "keydown r", "frames 2", "keyup r", "frames 1", "key o", "frames 1");
         Assert.Equal(2, Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length);
         Assert.Single(Directory.GetFiles(Path.Combine(game.DataPath, "ScreenshotMovieOutput", "Screenshots"), "shot *.png"));
@@ -97,7 +86,7 @@ public class DeviceTests
     [Fact]
     public void TrailerPlaysInTheCaptureStateAndRecords()
     {
-        using var game = Title(null, "GAME_TRAILER");
+        using var game = Title("GAME_TRAILER");
         Assert.Equal("Capture", game.State);
         Assert.Contains("Not permitted to transition from Capture to Intro", game.Log);
         Assert.InRange(Directory.GetFiles(Path.Combine(game.DataPath, "CaptureOutput"), "shot*.png").Length, 60, 70);
@@ -109,12 +98,10 @@ public class DeviceTests
     [Fact]
     public void DemoRunSavesNothing()
     {
-        using var game = Title(null, "GAME_DEMO");
-        Assert.Equal(12240, (int)game.Instance("StatsManager").statsProfile.coins);
+        using var game = Title("GAME_DEMO");
+        Assert.Equal(12240, (int)game.Profile.coins);
         game.Do("click Box", "seconds 1", "click StartButton");
-        for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
-        game.Do("seconds 1", "dismiss", "seconds 1", "click NextButton", "seconds 3");
-        Assert.Equal("EndOfRun", game.State);
+        game.ToEndOfRun();
         game.Do("quit");
         Assert.DoesNotContain("Save.StatProfile", File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
     }

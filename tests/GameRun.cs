@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Text.Json;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -54,6 +55,10 @@ sealed class GameRun : IDisposable
 
     public string State => Static("GameStateManager", "currentGameState").ToString();
 
+    // The player's profile, and the stats of the run under way.
+    public dynamic Profile => Instance("StatsManager").statsProfile;
+    public dynamic CurrentRun => Instance("StatsManager").currentRun;
+
     public Type Type(string name) => game.GetType(name) ?? engine.GetType(name) ?? throw new ArgumentException(name);
 
     // Runs the commands and returns what the game printed meanwhile.
@@ -69,6 +74,36 @@ sealed class GameRun : IDisposable
     }
 
     public string Screen() => Do("screen");
+
+    // Runs `step` frames at a time until `done`, at most `seconds`.
+    public void Until(Func<bool> done, int seconds, int step = 1)
+    {
+        for (int f = 0; f < seconds * 60 && !done(); f += step) Do("frames " + step);
+        Assert.True(done());
+    }
+
+    // From a run: rides on to game over, then answers what shows (the cross-promotion, the next buttons of game over
+    // and level up) until the end of run. Returns the log.
+    public string ToEndOfRun()
+    {
+        string seen = "";
+        for (int i = 0; i < 120 && State != "EndOfRun"; i++)
+        {
+            string screen = Screen();
+            seen += Do(screen.Contains("creative: ") ? "dismiss" : screen.Contains("button: LevelUpNextButton") ? "click LevelUpNextButton" : screen.Contains("button: NextButton") ? "click NextButton" : "#", "seconds 1");
+        }
+        Assert.Equal("EndOfRun", State);
+        return seen;
+    }
+
+    // A profile int: as PlayerPrefs holds it, or with `file`, as the last save wrote it to PlayerPrefs.json.
+    public int Saved(string field, bool file = false)
+    {
+        string key = "Save.StatProfile." + field;
+        if (!file) return (int)Type("UnityEngine.PlayerPrefs").GetMethod("GetInt", new[] { typeof(string), typeof(int) }).Invoke(null, new object[] { key, -1 });
+        using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(DataPath, "PlayerPrefs.json")));
+        return prefs.RootElement.GetProperty("ints").GetProperty(key).GetInt32();
+    }
 
     public dynamic Static(string type, string member)
     {

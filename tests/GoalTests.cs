@@ -1,6 +1,4 @@
-using System.IO;
 using System.Text;
-using System.Text.Json;
 using Xunit;
 
 public class GoalTests
@@ -9,12 +7,6 @@ public class GoalTests
     static GameRun Title(string profile = "") => GameRun.PastTutorial(profile);
 
     static dynamic Goal(GameRun game, int i) => game.Instance("GoalManager").currentGoalLevel.goals[i];
-
-    static int Pref(GameRun game, string name)
-    {
-        using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
-        return prefs.RootElement.GetProperty("ints").GetProperty("Save.StatProfile." + name).GetInt32();
-    }
 
     // A run from the start button with `taps` jumps, ridden into a rock, then past game over and the cross-promotion
     // shown there; returns the log, with the screens seen every half second of the run.
@@ -26,23 +18,6 @@ public class GoalTests
         for (int i = 0; i < taps; i++) seen.Append(game.Do("tap", "seconds 1", "screen"));
         for (int i = 0; i < 120 && game.State != "GameOver"; i++) seen.Append(game.Do("frames 30", "screen"));
         return seen.Append(game.Do("seconds 1", "dismiss", "seconds 2", "click NextButton", "seconds 2")).ToString();
-    }
-
-    // Runs without a jump, each from the title: the first completes the distance and coins goals and offers no skip;
-    // after three more that complete nothing, the open jump goal's skip button shows.
-    static void RunUntilSkipOffered(GameRun game)
-    {
-        Run(game, 0);
-        Assert.DoesNotContain("button: SkipGoal", game.Screen());
-        for (int i = 0; i < 3; i++)
-        {
-            if (game.State == "LevelUp") game.Do("seconds 2", "click LevelUpNextButton", "seconds 2");
-            game.Do("click HomeButton", "seconds 3");
-            Run(game, 0);
-        }
-        string skips = game.Screen();
-        Assert.Contains("button: SkipGoal2", skips);
-        Assert.DoesNotContain("button: SkipGoal1", skips);
     }
 
     // The first level's goals (50 m, two jumps, five coins) are met in a plain run, each shown as it is met; the
@@ -71,35 +46,37 @@ public class GoalTests
         game.Do("click LevelUpNextButton", "seconds 1");
         Assert.Equal("EndOfRun", game.State);
         game.Do("quit");
-        Assert.Equal(1, Pref(game, "currentGoalLevel"));
+        Assert.Equal(1, game.Saved("currentGoalLevel", true));
     }
 
-    // Without a jump the jump goal is left; once offered, its skip button with fewer coins than the price offers a video
-    // for coins and leaves the coins and the goal as they were.
+    // Runs without a jump, each from the title: the first completes the distance and coins goals and offers no skip;
+    // after three more that complete nothing, the open jump goal's skip button shows. With fewer coins than the price
+    // it offers a video for coins and leaves the coins and the goal as they were; with the video's coins the skip takes
+    // the price and completes the goal, and the level is up.
     [Fact]
-    public void SkipWithTooFewCoinsOffersTheVideoInstead()
+    public void SkipIsOfferedAfterFailedRunsAndPaysWithEnoughCoins()
     {
-        using var game = Title(",\"Save.StatProfile.useGameCenter\":1");
-        RunUntilSkipOffered(game);
-        dynamic profile = game.Instance("StatsManager").statsProfile;
+        using var game = Title(",\"Save.StatProfile.coins\":600,\"Save.StatProfile.useGameCenter\":1");
+        Run(game, 0);
+        Assert.DoesNotContain("button: SkipGoal", game.Screen());
+        for (int i = 0; i < 3; i++)
+        {
+            if (game.State == "LevelUp") game.Do("seconds 2", "click LevelUpNextButton", "seconds 2");
+            game.Do("click HomeButton", "seconds 3");
+            Run(game, 0);
+        }
+        string skips = game.Screen();
+        Assert.Contains("button: SkipGoal2", skips);
+        Assert.DoesNotContain("button: SkipGoal1", skips);
+        dynamic profile = game.Profile;
         int coins = profile.coins;
-        Assert.True(coins < 1000);
+        Assert.InRange(coins, 500, 999);
         game.Do("click SkipGoal2", "seconds 1");
         Assert.Contains("label: Not enough coins to skip. Watch a video for coins?", game.Screen());
         Assert.Equal(coins, (int)profile.coins);
         Assert.False((bool)Goal(game, 1).complete);
-    }
-
-    // With enough coins the skip takes the price and completes the goal, and the level is up.
-    [Fact]
-    public void SkipWithEnoughCoinsPaysAndCompletesTheGoal()
-    {
-        using var game = Title(",\"Save.StatProfile.coins\":1000,\"Save.StatProfile.useGameCenter\":1");
-        RunUntilSkipOffered(game);
-        dynamic profile = game.Instance("StatsManager").statsProfile;
-        int coins = profile.coins;
-        game.Do("click SkipGoal2", "seconds 3");
-        Assert.Equal(coins - 1000, (int)profile.coins);
+        game.Do("click ConfirmButton", "seconds 1", "click DismissButton", "seconds 1", "click SkipGoal2", "seconds 3");
+        Assert.Equal(coins + 500 - 1000, (int)profile.coins);
         Assert.Equal(1, (int)game.Instance("GoalManager").currentLevel);
         Assert.Contains("label: New character unlocked! Meet her:", game.Screen());
     }
@@ -110,19 +87,14 @@ public class GoalTests
     [Fact]
     public void GoalProgressSavedToTheProfileIsLoadedBackByTheNextStart()
     {
-        int saved;
-        string data;
-        using (var game = Title(",\"Save.StatProfile.currentGoalLevel\":2,\"Save.StatProfile.goal2Progress\":-1,\"Save.StatProfile.goal3Progress\":100"))
-        {
-            Run(game, 0);
-            Assert.Equal("EndOfRun", game.State);
-            game.Do("quit");
-            saved = Pref(game, "goal3Progress");
-            Assert.True(saved > 100);
-            Assert.Equal(-1, Pref(game, "goal2Progress"));
-            data = game.DataPath;
-        }
-        using var again = new GameRun(data);
+        using var game = Title(",\"Save.StatProfile.currentGoalLevel\":2,\"Save.StatProfile.goal2Progress\":-1,\"Save.StatProfile.goal3Progress\":100");
+        Run(game, 0);
+        Assert.Equal("EndOfRun", game.State);
+        game.Do("quit");
+        int saved = game.Saved("goal3Progress", true);
+        Assert.True(saved > 100);
+        Assert.Equal(-1, game.Saved("goal2Progress", true));
+        using var again = new GameRun(game.DataPath);
         again.Do("seconds 3", "tap", "seconds 2", "click MenuButton", "seconds 1", "click 1 Goals", "seconds 1");
         string page = again.Screen();
         Assert.Contains("label: Level 3", page);

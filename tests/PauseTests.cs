@@ -44,7 +44,7 @@ public class PauseTests
     {
         using var game = Title();
         game.Do("click StartButton");
-        for (int i = 0; i < 60 && game.State != "GameOver"; i++) game.Do("seconds 1");
+        game.Until(() => game.State == "GameOver", 60, 60);
         Assert.Contains("creative: a cross-promotion", game.Screen());
         Assert.Equal(0f, TimeScale(game));
         Assert.True((bool)game.Instance("AudioManager").soundPaused);
@@ -57,9 +57,7 @@ public class PauseTests
     [Fact]
     public void HomeFromPauseReturnsToTheTitle()
     {
-        using var game = Title();
-        game.Do("click StartButton", "seconds 2", "click PauseButton", "seconds 1");
-        Assert.Equal("Pause", game.State);
+        using var game = Paused();
         game.Do("click HomeButton", "seconds 3");
         Assert.Equal("TitleScreen", game.State);
         Assert.Equal(1f, TimeScale(game));
@@ -78,41 +76,33 @@ public class PauseTests
         Assert.Equal("sitting", game.Instance("Player").currentPlayerState.ToString());
         game.Do("seconds 2");
         Assert.Equal("Gameplay", game.State);
-        Assert.Equal(0, (int)game.Instance("StatsManager").statsProfile.rocksHit);
+        Assert.Equal(0, (int)game.Profile.rocksHit);
         float x = (float)game.Instance("Player").thisTrans.position.x;
         game.Do("tap", "seconds 2");
         Assert.True((float)game.Instance("Player").thisTrans.position.x > x + 20);
     }
 
-    // The zen pause button opens photo mode; a one-finger drag pans the camera, and the photo taken is written to the
-    // device's storage folder and shared from there.
+    // A swipe to the left on the title turns on zen mode, whose pause button opens photo mode; there a one-finger drag
+    // pans the camera, two fingers spread apart zoom it in, and the photo taken is written to the device's storage
+    // folder and shared from there.
     [Fact]
-    public void PhotoModePansAndSharesThePhoto()
+    public void TitleSwipeTurnsOnZenModeWhosePhotoModePansZoomsAndSharesThePhoto()
     {
         File.Delete("/mnt/sdcard/altophoto.png");
-        using var game = Title();
-        game.Do("drag Drag Panel -700 0", "frames 30", "click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "click PauseButton", "frames 40");
-        Assert.Equal("PhotoMode", game.State);
-        float x = (float)game.Instance("CameraScript").transform.position.x;
-        game.Do("press 640 360", "frames 2", "press 400 360", "frames 2", "release", "frames 30");
-        Assert.True((float)game.Instance("CameraScript").transform.position.x > x + 1);
-        game.Do("click TakePhotoButton", "frames 60");
-        Assert.Contains("[Etcetera] share /mnt/sdcard/altophoto.png", game.Do("click ShareButton", "frames 30"));
-        Assert.True(File.Exists("/mnt/sdcard/altophoto.png"));
-    }
-
-    // A swipe to the left on the title turns on zen mode; in photo mode, two fingers spread apart zoom the camera in.
-    [Fact]
-    public void TitleSwipeTurnsOnZenModeAndAPinchZoomsThePhoto()
-    {
         using var game = Title();
         Assert.False((bool)game.Instance("GameStateManager").zenModeActive);
         game.Do("drag Drag Panel -700 0", "frames 30");
         Assert.True((bool)game.Instance("GameStateManager").zenModeActive);
         game.Do("click ZenStartButton", "frames 10", "click ZenStartButton", "seconds 5", "click PauseButton", "frames 40");
-        float fov = (float)game.Static("UnityEngine.Camera", "main").fieldOfView;
+        Assert.Equal("PhotoMode", game.State);
+        float x = (float)game.Instance("CameraScript").transform.position.x, fov = (float)game.Static("UnityEngine.Camera", "main").fieldOfView;
+        game.Do("press 640 360", "frames 2", "press 400 360", "frames 2", "release", "frames 30");
+        Assert.True((float)game.Instance("CameraScript").transform.position.x > x + 1);
         game.Do("pinch 1.5", "frames 10");
         Assert.True((float)game.Static("UnityEngine.Camera", "main").fieldOfView < fov - 1);
+        game.Do("click TakePhotoButton", "frames 60");
+        Assert.Contains("[Etcetera] share /mnt/sdcard/altophoto.png", game.Do("click ShareButton", "frames 30"));
+        Assert.True(File.Exists("/mnt/sdcard/altophoto.png"));
     }
 
     // The menu opens on the stats page; a page title turns to its page, a bumper to the one before, a credit

@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
-using System.Text.Json;
 using Xunit;
 
 public class RunTests
@@ -11,20 +9,13 @@ public class RunTests
 
     static string PlayerState(GameRun game) => game.Instance("Player").currentPlayerState.ToString();
 
-    // Runs frame by frame until `done`, at most `seconds`.
-    static void Until(GameRun game, Func<bool> done, int seconds)
-    {
-        for (int f = 0; f < seconds * 60 && !done(); f++) game.Do("frames 1");
-        Assert.True(done());
-    }
-
     // A player who taps to jump each rock that comes near, until `done`.
     static void JumpRocksUntil(GameRun game, Func<bool> done, int seconds)
     {
         var find = game.Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) });
         object[] obstacle = { game.Type("Obstacle") };
         dynamic player = game.Instance("Player");
-        Until(game, () =>
+        game.Until(() =>
         {
             float x = player.transform.position.x;
             foreach (dynamic rock in (Array)find.Invoke(null, obstacle))
@@ -33,57 +24,35 @@ public class RunTests
         }, seconds);
     }
 
-    static int Meters(GameRun game) => game.Instance("StatsManager").currentRun.metersTravelled;
+    static int Meters(GameRun game) => game.CurrentRun.metersTravelled;
 
-    // After game over: the level-up screen, shown when a goal changed, is passed with its next button once it is live.
-    static void PastLevelUp(GameRun game)
-    {
-        for (int i = 0; i < 20 && game.State == "LevelUp"; i++) game.Do("seconds 1", "click LevelUpNextButton");
-        game.Do("seconds 1");
-        Assert.Equal("EndOfRun", game.State);
-    }
-
-    // The start button begins a run; the HUD shows the distance; without a jump the rider crashes, game over offers
-    // next, and the end of run shows the totals, which are saved (the coins already when the app goes to the background)
-    // and loaded back by the next start.
+    // The start button begins a run; the HUD shows the distance and the coins collected, which add to the profile's;
+    // without a jump the rider crashes, game over leads to the end of run, which shows the totals; they are saved (the
+    // coins already when the app goes to the background) and loaded back by the next start.
     [Fact]
     public void RunFromTheStartEndsInGameOverThenEndOfRunAndSavesTheProfile()
     {
-        string data;
-        int meters, coins;
-        using (var game = Title(",\"Save.StatProfile.coins\":7"))
-        {
-            game.Do("click StartButton", "seconds 3");
-            Assert.Equal("Gameplay", game.State);
-            Assert.Matches("label: Distance: [1-9][0-9]* m", game.Screen());
-            Until(game, () => game.State == "GameOver", 60);
-            game.Do("pause on");
-            coins = (int)game.Instance("StatsManager").statsProfile.coins;
-            Assert.True(coins > 7);
-            Assert.Equal(coins, (int)game.Type("UnityEngine.PlayerPrefs").GetMethod("GetInt", new[] { typeof(string), typeof(int) }).Invoke(null, new object[] { "Save.StatProfile.coins", 0 }));
-            game.Do("pause off", "seconds 1", "dismiss", "seconds 2");
-            Assert.Contains("button: NextButton", game.Screen());
-            game.Do("click NextButton", "seconds 1");
-            PastLevelUp(game);
-            meters = Meters(game);
-            coins = 7 + game.Instance("StatsManager").currentRun.coinsCollected;
-            Assert.True(meters > 0);
-            Assert.Contains("label: Distance: " + meters.ToString("n0", CultureInfo.InvariantCulture) + " m", game.Screen());
-            game.Do("quit");
-            data = game.DataPath;
-        }
-        using (var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json"))))
-        {
-            JsonElement ints = prefs.RootElement.GetProperty("ints");
-            Assert.Equal(meters, ints.GetProperty("Save.StatProfile.bestDistance").GetInt32());
-            Assert.Equal(meters, ints.GetProperty("Save.StatProfile.metersTravelled").GetInt32());
-            Assert.Equal(coins, ints.GetProperty("Save.StatProfile.coins").GetInt32());
-        }
-        using (var again = new GameRun(data))
-        {
-            again.Do("frames 2");
-            Assert.Equal(meters, (int)again.Instance("StatsManager").statsProfile.bestDistance);
-        }
+        using var game = Title(",\"Save.StatProfile.coins\":7");
+        game.Do("click StartButton", "seconds 3");
+        Assert.Equal("Gameplay", game.State);
+        Assert.Matches("label: Distance: [1-9][0-9]* m", game.Screen());
+        game.Until(() => game.State == "GameOver", 60);
+        Assert.Contains("label: Coins: " + game.CurrentRun.coinsCollected, game.Screen());
+        game.Do("pause on", "pause off");
+        int coins = game.Profile.coins;
+        Assert.True(coins > 7);
+        Assert.Equal(coins, game.Saved("coins"));
+        game.ToEndOfRun();
+        int meters = Meters(game);
+        Assert.True(meters > 0);
+        Assert.Contains("label: Distance: " + meters.ToString("n0", CultureInfo.InvariantCulture) + " m", game.Screen());
+        game.Do("quit");
+        Assert.Equal(meters, game.Saved("bestDistance", true));
+        Assert.Equal(meters, game.Saved("metersTravelled", true));
+        Assert.Equal(7 + game.CurrentRun.coinsCollected, game.Saved("coins", true));
+        using var again = new GameRun(game.DataPath);
+        again.Do("frames 2");
+        Assert.Equal(meters, (int)again.Profile.bestDistance);
     }
 
     // The end of run opens the workshop and, a level before the second character, the character screen; back from
@@ -93,9 +62,7 @@ public class RunTests
     {
         using var game = Title(",\"Save.StatProfile.currentGoalLevel\":1");
         game.Do("click StartButton");
-        Until(game, () => game.State == "GameOver", 60);
-        game.Do("seconds 1", "dismiss", "seconds 2", "click NextButton", "seconds 1");
-        PastLevelUp(game);
+        game.ToEndOfRun();
         foreach (var (button, state) in new[] { ("WorkshopButton", "StoreEnd"), ("CharacterSelectButton", "CharacterSelectEnd") })
         {
             game.Do("click " + button, "seconds 1");
@@ -103,7 +70,7 @@ public class RunTests
             game.Do("key Escape", "seconds 1");
             Assert.Equal("EndOfRun", game.State);
         }
-        Assert.Equal(Meters(game), (int)game.Instance("StatsManager").statsProfile.metersTravelled);
+        Assert.Equal(Meters(game), (int)game.Profile.metersTravelled);
     }
 
     // A press on the board jumps and, held, flips the rider backwards; released once the rider faces the slope again,
@@ -114,31 +81,17 @@ public class RunTests
         using var game = Title();
         dynamic player = game.Instance("Player"), score = game.Instance("ScoreManager");
         game.Do("click StartButton", "seconds 3");
-        Until(game, () => PlayerState(game) == "boarding", 3);
+        game.Until(() => PlayerState(game) == "boarding", 3);
         game.Do("press");
-        Until(game, () => score.currentTrickPoints > 0, 3);
+        game.Until(() => score.currentTrickPoints > 0, 3);
         int points = score.currentTrickPoints;
-        Until(game, () => Math.Abs(((player.playerAngle - player.colliderBelow.angle) % 360 + 540) % 360 - 180) < 20, 2);
+        game.Until(() => Math.Abs(((player.playerAngle - player.colliderBelow.angle) % 360 + 540) % 360 - 180) < 20, 2);
         game.Do("release");
-        Until(game, () => PlayerState(game) == "boarding", 3);
+        game.Until(() => PlayerState(game) == "boarding", 3);
         Assert.Equal("Gameplay", game.State);
         Assert.Equal(points, (int)score.currentScore);
-        Assert.Equal(points, (int)game.Instance("StatsManager").currentRun.bestChainScore);
-        Assert.Equal(1, (int)game.Instance("StatsManager").currentRun.flipsLanded);
-    }
-
-    // A coin touched on the way adds to the run's coins and to the profile's.
-    [Fact]
-    public void CollectedCoinAddsToTheRunsCoins()
-    {
-        using var game = Title(",\"Save.StatProfile.coins\":100");
-        dynamic stats = game.Instance("StatsManager");
-        game.Do("click StartButton");
-        Until(game, () => stats.currentRun.coinsCollected > 0, 20);
-        Assert.Equal(100 + (int)stats.currentRun.coinsCollected, (int)stats.statsProfile.coins);
-        int coins = stats.currentRun.coinsCollected;
-        game.Do("frames 15");
-        Assert.Contains("label: Coins: " + coins, game.Screen());
+        Assert.Equal(points, (int)game.CurrentRun.bestChainScore);
+        Assert.Equal(1, (int)game.CurrentRun.flipsLanded);
     }
 
     // After 500 m and a few crashes game over offers a continue; with fewer than 1500 coins its coin button refuses
@@ -147,20 +100,19 @@ public class RunTests
     public void ContinueWithTooFewCoinsIsRefused()
     {
         using var game = Title(",\"Save.StatProfile.coins\":100,\"Save.StatProfile.badLandings\":3");
-        dynamic stats = game.Instance("StatsManager");
         game.Do("click StartButton", "seconds 2");
         JumpRocksUntil(game, () => Meters(game) >= 500 || game.State != "Gameplay", 60);
-        Until(game, () => game.State == "GameOver", 60);
+        game.Until(() => game.State == "GameOver", 60);
         Assert.True(Meters(game) >= 500);
         game.Do("seconds 2");
         Assert.Contains("button: SpendCoinsButton", game.Screen());
-        int coins = stats.statsProfile.coins;
+        int coins = game.Profile.coins;
         Assert.Contains("Disabled: SpendCoinsButton", game.Do("click SpendCoinsButton", "frames 2"));
         Assert.Equal("GameOver", game.State);
-        Assert.Equal(coins, (int)stats.statsProfile.coins);
+        Assert.Equal(coins, (int)game.Profile.coins);
         game.Do("seconds 8");
-        PastLevelUp(game);
-        Assert.Equal(coins, (int)stats.statsProfile.coins);
+        game.ToEndOfRun();
+        Assert.Equal(coins, (int)game.Profile.coins);
     }
 
     // With the wingsuit bought and the scarf charged, the wingsuit button opens the suit in the air; the rider flies on
@@ -172,17 +124,16 @@ public class RunTests
         dynamic player = game.Instance("Player");
         game.Do("click StartButton", "seconds 3");
         player.snowboard.IncreaseBoostLevel(10); // the boost of ten landed flips, which charges the scarf
-        Until(game, () => player.wingsuitCharged, 5);
-        Until(game, () => { if (PlayerState(game) == "boarding") game.Do("tap"); return player.heightFromTerrain > 3; }, 10);
+        game.Until(() => player.wingsuitCharged, 5);
+        game.Until(() => { if (PlayerState(game) == "boarding") game.Do("tap"); return player.heightFromTerrain > 3; }, 10);
         game.Do("click WingsuitButton");
-        Until(game, () => PlayerState(game) == "wingsuit", 1);
-        Until(game, () => PlayerState(game) != "wingsuit", 20);
+        game.Until(() => PlayerState(game) == "wingsuit", 1);
+        game.Until(() => PlayerState(game) != "wingsuit", 20);
         Assert.True(player.heightFromTerrain < 1);
-        int flown = game.Instance("StatsManager").currentRun.metersFlown;
+        int flown = game.CurrentRun.metersFlown;
         Assert.True(flown > 10);
         game.Do("quit");
-        using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
-        Assert.Equal(flown, prefs.RootElement.GetProperty("ints").GetProperty("Save.StatProfile.metersFlown").GetInt32());
+        Assert.Equal(flown, game.Saved("metersFlown", true));
     }
 
     // The elder sleeping on his stretch wakes as the rider passes and chases him; with no trick to hold him off he
@@ -199,7 +150,7 @@ public class RunTests
         game.Do("seconds 1");
         Assert.Equal("GameOver", game.State);
         Assert.Contains("label: The elder caught you!", game.Screen());
-        Assert.Equal(1, (int)game.Instance("StatsManager").currentRun.eldersWoken);
+        Assert.Equal(1, (int)game.CurrentRun.eldersWoken);
         Assert.DoesNotContain("Exception", game.Log);
     }
 }

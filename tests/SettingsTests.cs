@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Xunit;
 
 public class SettingsTests
@@ -13,37 +12,24 @@ public class SettingsTests
         return game;
     }
 
-    // Runs `step` frames at a time until `done`, at most `seconds`.
-    static void Until(GameRun game, Func<bool> done, int seconds, int step = 1)
-    {
-        for (int f = 0; f < seconds * 60 && !done(); f += step) game.Do("frames " + step);
-        Assert.True(done());
-    }
-
     // A language button fades, relabels the localised labels from its column, rebuilds the stats page in its number
     // format, and the choice is applied again after a restart.
     [Fact]
     public void ChosenLanguageRelabelsTheLabelsAndIsKeptAcrossARestart()
     {
-        string data;
-        using (var game = Settings())
-        {
-            Assert.Contains("label: Reset progress", game.Screen());
-            game.Do("click 02 German", "seconds 1");
-            string screen = game.Screen();
-            Assert.Contains("label: Fortschritt zurücksetzen", screen);
-            Assert.Contains("label: Einstellungen", screen);
-            Assert.DoesNotContain("label: Reset progress", screen);
-            game.Do("click 2 Stats", "seconds 1");
-            Assert.Contains("label: Zurückgelegte Strecke\nlabel: 12.345m", game.Screen());
-            game.Do("quit");
-            data = game.DataPath;
-        }
-        using (var again = Settings(data))
-        {
-            Assert.Contains("label: Fortschritt zurücksetzen", again.Screen());
-            Assert.Equal("German", (string)again.Static("Localization", "language"));
-        }
+        using var game = Settings();
+        Assert.Contains("label: Reset progress", game.Screen());
+        game.Do("click 02 German", "seconds 1");
+        string screen = game.Screen();
+        Assert.Contains("label: Fortschritt zurücksetzen", screen);
+        Assert.Contains("label: Einstellungen", screen);
+        Assert.DoesNotContain("label: Reset progress", screen);
+        game.Do("click 2 Stats", "seconds 1");
+        Assert.Contains("label: Zurückgelegte Strecke\nlabel: 12.345m", game.Screen());
+        game.Do("quit");
+        using var again = Settings(game.DataPath);
+        Assert.Contains("label: Fortschritt zurücksetzen", again.Screen());
+        Assert.Equal("German", (string)again.Static("Localization", "language"));
     }
 
     // Reset progress asks to confirm, then for the four icons in their numbered order: a wrong order keeps the
@@ -52,21 +38,19 @@ public class SettingsTests
     public void ResetProgressClearsTheProgressOnlyAfterTheIconsInOrder()
     {
         using var game = Settings();
-        dynamic stats = game.Instance("StatsManager");
         game.Instance("SaveManager").SaveProfile(true);
         Assert.NotNull(game.Static("NoodlePlayGamesCloudSave", "saved"));
         game.Do("click ResetProgressButton", "seconds 1", "click ConfirmButton", "seconds 1",
             "click VerifyButton1", "click VerifyButton2", "click VerifyButton3", "click VerifyButton4", "seconds 1");
         Assert.Contains("label: Tap the icons in order to confirm.", game.Screen());
-        Assert.Equal(250, (int)stats.statsProfile.coins);
+        Assert.Equal(250, (int)game.Profile.coins);
         game.Do("click VerifyButton2", "click VerifyButton4", "click VerifyButton3", "click VerifyButton1", "seconds 1");
         Assert.Contains("label: Your progress was reset.", game.Screen());
-        Assert.Equal(0, (int)stats.statsProfile.coins);
+        Assert.Equal(0, (int)game.Profile.coins);
         Assert.Null(game.Static("NoodlePlayGamesCloudSave", "saved"));
         game.Do("click DismissButton", "seconds 2", "quit");
-        string prefs = File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json"));
-        Assert.Contains("\"Save.StatProfile.coins\": 0", prefs);
-        Assert.Contains("\"Save.StatProfile.tutorialComplete\": 0", prefs);
+        Assert.Equal(0, game.Saved("coins", true));
+        Assert.Equal(0, game.Saved("tutorialComplete", true));
     }
 
     // A new player's first run is the tutorial: each lesson's popup, tapped, makes the rider jump, over the chasm and
@@ -74,33 +58,27 @@ public class SettingsTests
     [Fact]
     public void CompletingTheTutorialIsSaved()
     {
-        string data;
-        using (var game = new GameRun())
+        using var game = new GameRun();
+        dynamic tutorial = game.Instance("TutorialManager"), player = game.Instance("Player"), score = game.Instance("ScoreManager");
+        game.Do("seconds 16", "click StartButton");
+        Assert.True((bool)tutorial.tutorialActive);
+        foreach (string lesson in new[] { "Tap to jump over the chasm", "Tap and hold to backflip" })
         {
-            dynamic tutorial = game.Instance("TutorialManager"), player = game.Instance("Player"), score = game.Instance("ScoreManager");
-            game.Do("seconds 16", "click StartButton");
-            Assert.True((bool)tutorial.tutorialActive);
-            foreach (string lesson in new[] { "Tap to jump over the chasm", "Tap and hold to backflip" })
-            {
-                Until(game, () => game.Screen().Contains("label: " + lesson), 20, 10);
-                game.Do("seconds 1", "click Box");
-            }
-            game.Do("frames 6", "press");
-            Until(game, () => score.currentTrickPoints > 0, 3);
-            Until(game, () => Math.Abs(((player.playerAngle - player.colliderBelow.angle) % 360 + 540) % 360 - 180) < 20, 2);
-            game.Do("release");
-            Until(game, () => !tutorial.tutorialActive, 10);
-            Assert.True((bool)tutorial.tutorialComplete);
-            game.Do("quit");
-            data = game.DataPath;
+            game.Until(() => game.Screen().Contains("label: " + lesson), 20, 10);
+            game.Do("seconds 1", "click Box");
         }
-        Assert.Contains("\"Save.StatProfile.tutorialComplete\": 1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
-        using (var again = new GameRun(data))
-        {
-            again.Do("seconds 3", "tap", "seconds 2");
-            Assert.Contains("button: MenuButton", again.Screen());
-            again.Do("click StartButton", "seconds 3");
-            Assert.False((bool)again.Instance("TutorialManager").tutorialActive);
-        }
+        game.Do("frames 6", "press");
+        game.Until(() => score.currentTrickPoints > 0, 3);
+        game.Until(() => Math.Abs(((player.playerAngle - player.colliderBelow.angle) % 360 + 540) % 360 - 180) < 20, 2);
+        game.Do("release");
+        game.Until(() => !tutorial.tutorialActive, 10);
+        Assert.True((bool)tutorial.tutorialComplete);
+        game.Do("quit");
+        Assert.Equal(1, game.Saved("tutorialComplete", true));
+        using var again = new GameRun(game.DataPath);
+        again.Do("seconds 3", "tap", "seconds 2");
+        Assert.Contains("button: MenuButton", again.Screen());
+        again.Do("click StartButton", "seconds 3");
+        Assert.False((bool)again.Instance("TutorialManager").tutorialActive);
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class ShopTests
@@ -13,9 +12,6 @@ public class ShopTests
         return game;
     }
 
-    static dynamic Profile(GameRun game) => game.Instance("StatsManager").statsProfile;
-
-    static int Saved(GameRun game, string field) => (int)game.Type("UnityEngine.PlayerPrefs").GetMethod("GetInt", new[] { typeof(string), typeof(int) }).Invoke(null, new object[] { "Save.StatProfile." + field, -1 });
 
     // The workshop lists the products with their prices; buying one asks first, then takes its price, sets
     // the profile's field and saves.
@@ -29,12 +25,12 @@ public class ShopTests
         Assert.Contains("label: $0.99", screen);
         game.Do("click 0 wingsuit", "seconds 1");
         Assert.Contains("label: Buy Wingsuit for 1,000 coins?", game.Screen());
-        Assert.Equal(0, (int)Profile(game).wingsuit);
+        Assert.Equal(0, (int)game.Profile.wingsuit);
         game.Do("click ConfirmButton", "seconds 1");
-        Assert.Equal(2000, (int)Profile(game).coins);
-        Assert.Equal(1, (int)Profile(game).wingsuit);
-        Assert.Equal(2000, Saved(game, "coins"));
-        Assert.Equal(1, Saved(game, "wingsuit"));
+        Assert.Equal(2000, (int)game.Profile.coins);
+        Assert.Equal(1, (int)game.Profile.wingsuit);
+        Assert.Equal(2000, game.Saved("coins"));
+        Assert.Equal(1, game.Saved("wingsuit"));
         Assert.Contains("label: Coins: 2,000", game.Screen());
     }
 
@@ -44,8 +40,8 @@ public class ShopTests
     {
         using var game = Shop(3000);
         game.Do("click 2 magnetTimerLevel", "seconds 1", "click ConfirmButton", "seconds 1");
-        Assert.Equal(1, (int)Profile(game).magnetTimerLevel);
-        Assert.Equal(2750, (int)Profile(game).coins);
+        Assert.Equal(1, (int)game.Profile.magnetTimerLevel);
+        Assert.Equal(2750, (int)game.Profile.coins);
         Assert.Contains("label:      500", game.Screen());
     }
 
@@ -56,10 +52,10 @@ public class ShopTests
         using var game = Shop(3000);
         game.Do("click 1 llamaHorn", "seconds 1");
         Assert.Contains("label: Not enough coins. Watch a video for coins?", game.Screen());
-        Assert.Equal(3000, (int)Profile(game).coins);
+        Assert.Equal(3000, (int)game.Profile.coins);
         game.Do("click ConfirmButton", "seconds 1");
-        Assert.Equal(3500, (int)Profile(game).coins);
-        Assert.Equal(0, (int)Profile(game).llamaHorn);
+        Assert.Equal(3500, (int)game.Profile.coins);
+        Assert.Equal(0, (int)game.Profile.llamaHorn);
         Assert.Contains("label: You earned 500 coins.", game.Screen());
     }
 
@@ -72,11 +68,11 @@ public class ShopTests
         game.Do("click 3 coinDoubler", "seconds 1");
         Assert.Contains("label: Buy Coin Doubler for $0.99?", game.Screen());
         Assert.Contains("purchase of coinDoubler failed", game.Do("click ConfirmButton", "seconds 1"));
-        Assert.Equal(0, (int)Profile(game).coinDoubler);
+        Assert.Equal(0, (int)game.Profile.coinDoubler);
         game.Type("InAppPurchaseManager").GetField("approvePurchasesForTests").SetValue(null, true);
         game.Do("click 3 coinDoubler", "seconds 1", "click ConfirmButton", "seconds 1");
-        Assert.Equal(1, (int)Profile(game).coinDoubler);
-        Assert.Equal(3000, (int)Profile(game).coins);
+        Assert.Equal(1, (int)game.Profile.coinDoubler);
+        Assert.Equal(3000, (int)game.Profile.coins);
     }
 
     // A locked character's button refuses; an unlocked one becomes the character, marked chosen and saved.
@@ -91,6 +87,6 @@ public class ShopTests
         Assert.Equal("Maya", game.Instance("CharacterManager").currentCharacter.ToString());
         Assert.Matches("label: Maya\\s+button: MayaButton\\s+button: MayaInfo\\s+label: Chosen", game.Screen());
         game.Do("quit");
-        Assert.Matches("\"Save\\.StatProfile\\.savedCharacter\": 1\\b", File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json")));
+        Assert.Equal(1, game.Saved("savedCharacter", true));
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,20 +6,9 @@ public class SocialTests
     // A player past the tutorial on the title screen.
     static GameRun Title() => GameRun.PastTutorial();
 
-    static dynamic Profile(GameRun game) => game.Instance("StatsManager").statsProfile;
 
-    // A run from `start` with two jumps, ridden until the crash; the cross-promotion on game over dismissed, Next on the
-    // game over and level up screens ends it. Returns the log.
-    static string Run(GameRun game, string start)
-    {
-        string log = game.Do(start, "seconds 3", "tap", "seconds 2", "tap");
-        for (int i = 0; i < 120 && game.State != "EndOfRun"; i++)
-        {
-            string screen = game.Screen();
-            log += game.Do(screen.Contains("creative: ") ? "dismiss" : screen.Contains("button: LevelUpNextButton") ? "click LevelUpNextButton" : screen.Contains("button: NextButton") ? "click NextButton" : "#", "seconds 1");
-        }
-        return log + game.Do("seconds 5");
-    }
+    // A run from `start` with two jumps, ridden to the end of run. Returns the log.
+    static string Run(GameRun game, string start) => game.Do(start, "seconds 3", "tap", "seconds 2", "tap") + game.ToEndOfRun() + game.Do("seconds 5");
 
     // Signed out, the end of a run reports nothing; play again asks for consent, and once signed in the next run's
     // distance goes to the best distance leaderboard, which the menu's scores page then lists.
@@ -32,7 +20,7 @@ public class SocialTests
         game.Do("click PlayAgainButton", "seconds 2");
         Assert.Contains("label: Sign in to save your progress and compare scores?", game.Screen());
         Assert.Contains("Got 17 achievements", game.Do("click ConfirmButton", "frames 2"));
-        Assert.Equal(1, (int)Profile(game).useGameCenter);
+        Assert.Equal(1, (int)game.Profile.useGameCenter);
         string log = Run(game, "seconds 1");
         // The run's distance as the end of run logged it (the count goes on while the rider slides to a stop).
         string meters = Regex.Match(log, @"RunCompleted \{distance=(\d+)\}").Groups[1].Value;
@@ -52,7 +40,7 @@ public class SocialTests
         Assert.Contains("label: Sign in to save your progress and compare scores?", game.Screen());
         game.Do("pad Action2", "seconds 2");
         Assert.Contains("label: You can sign in later from the menu.", game.Screen());
-        Assert.Equal(-1, (int)Profile(game).useGameCenter);
+        Assert.Equal(-1, (int)game.Profile.useGameCenter);
         game.Do("click DismissButton", "seconds 5");
         Assert.Equal("TitleScreen", game.State);
         game.Do("key Escape", "frames 3");
