@@ -5,7 +5,7 @@ using UnityEngine;
 // and the start scene. Each Awake finds what it reads already awake.
 public static partial class GameScene
 {
-	const int TerrainLayer = 11, GrindLayer = 12;
+	const int TerrainLayer = 11, GrindLayer = 12, PlayerLayer = 8, PropLayer = 9;
 
 	static void BuildWorld()
 	{
@@ -133,6 +133,9 @@ public static partial class GameScene
 		var smooth = Go("SmoothBuffer", g.transform);
 		var rotate = Go("Rotate", smooth.transform);
 		rotate.tag = "Player";
+		// The rider's box and the props thrown off him are on layers that do not collide: a thrown board is no ground.
+		rotate.layer = PlayerLayer;
+		Physics2D.IgnoreLayerCollision(PlayerLayer, PropLayer);
 		// The box is the boarding sprite's plane (MovementSnowboard's thisSize): its bottom is the rider's feet.
 		Add<BoxCollider2D>(rotate);
 		var player = Add<Player>(g, p =>
@@ -198,6 +201,7 @@ public static partial class GameScene
 	// A prop that is thrown off the rider (board, pickaxe, helmet): it rests on its holder with a kinematic body.
 	static ThrowObject Thrown(GameObject g)
 	{
+		g.layer = PropLayer;
 		Add<Rigidbody2D>(g, r => r.isKinematic = true);
 		Add<BoxCollider2D>(g);
 		return Add<ThrowObject>(g, t => t.animationScale = Curve(1, 1));
@@ -366,12 +370,12 @@ public static partial class GameScene
 		var icon = Make<UIWidget>("Zen Icon", zen.transform);
 		Animations(icon.gameObject, "Show");
 		// The bird settles on its perch on the ledge; a rider passing in a run, or a drag to the zen page, spooks it. It
-		// wakes once it is whole.
+		// wakes once it is whole. Its trigger rises from its middle, clear of the ledge, and reaches a rider passing by.
 		Make<BirdPerch>("Bird Perch", scene.transform, null, new Vector3(5, -5, 0));
 		var bird = Go("Bird", title.transform, new Vector3(0, -16, 0));
 		bird.SetActive(false);
 		Add<SpriteInstance>(bird, b => { b.planeSize = Vector2.one; b.frameGrid = new Vector2(2, 2); });
-		Add<BoxCollider2D>(bird, b => { b.isTrigger = true; b.size = new Vector2(3, 3); });
+		Add<BoxCollider2D>(bird, b => { b.isTrigger = true; b.size = new Vector2(3, 3); b.offset = new Vector2(0, 1.5f); });
 		var birds = Add<Birds>(bird, b => { b.findPerchPointOnEnable = b.randomiseOnEnable = true; b.spookedStat.type = StatValue.Type.BirdsSpooked; });
 		bird.SetActive(true);
 		return birds;

@@ -26,17 +26,20 @@ public class RunTests
 
     static int Meters(GameRun game) => game.CurrentRun.metersTravelled;
 
-    // The start button begins a run; the HUD shows the distance and the coins collected, which add to the profile's;
-    // without a jump the rider crashes, game over leads to the end of run, which shows the totals; they are saved (the
+    // The start button begins a run; the HUD shows the distance and the coins collected, which add to the profile's; the
+    // title's bird is spooked when the rider passes its perch, not before; without a jump the rider crashes, game over leads to the end of run, which shows the totals; they are saved (the
     // coins already when the app goes to the background) and loaded back by the next start.
     [Fact]
     public void RunFromTheStartEndsInGameOverThenEndOfRunAndSavesTheProfile()
     {
         using var game = Title(",\"Save.StatProfile.coins\":7");
-        game.Do("click StartButton", "seconds 3");
+        game.Do("click StartButton", "frames 20");
+        Assert.Equal(0, (int)game.Profile.birdsSpooked);
+        game.Do("seconds 3");
         Assert.Equal("Gameplay", game.State);
         Assert.Matches("label: Distance: [1-9][0-9]* m", game.Screen());
         game.Until(() => game.State == "GameOver", 60);
+        Assert.Equal(1, (int)game.Profile.birdsSpooked);
         Assert.Contains("label: Coins: " + game.CurrentRun.coinsCollected, game.Screen());
         game.Do("pause on", "pause off");
         int coins = game.Profile.coins;

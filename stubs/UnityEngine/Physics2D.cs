@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics: raycasts against edge/box/circle colliders, Rigidbody2D moved by velocity and gravity and stopped on the edges it meets (no solver), overlap messages.
+// Stand-in for Unity's 2D physics: raycasts against edge/box/circle colliders, Rigidbody2D moved by velocity and gravity, stopped on the edges it meets and sliding along them (no solver), overlap messages, ignored layer pairs.
 using System;
 using System.Collections.Generic;
 
@@ -49,9 +49,16 @@ namespace UnityEngine
             force = Vector2.zero; torque = 0;
             Transform t = transform;
             Vector2 move = velocity * dt;
-            RaycastHit2D stop = Physics2D.Sweep(this, move);
-            if (stop.collider != null) velocity -= stop.normal * Mathf.Min(0, Vector2.Dot(velocity, stop.normal));
-            t.position += (Vector3)(move * stop.fraction);
+            // A body stopped on an edge loses only the part of its move into the edge, and goes on along it.
+            for (int i = 0; i < 2; i++)
+            {
+                RaycastHit2D stop = Physics2D.Sweep(this, move);
+                t.position += (Vector3)(move * stop.fraction);
+                if (stop.collider == null) break;
+                velocity -= stop.normal * Mathf.Min(0, Vector2.Dot(velocity, stop.normal));
+                move *= 1 - stop.fraction;
+                move -= stop.normal * Mathf.Min(0, Vector2.Dot(move, stop.normal));
+            }
             if (angularVelocity != 0) t.rotation = Quaternion.Euler(0, 0, angularVelocity * dt) * t.rotation;
         }
     }
@@ -338,6 +345,19 @@ namespace UnityEngine
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
         internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         static Dictionary<(Collider2D, Collider2D), bool> touching = new Dictionary<(Collider2D, Collider2D), bool>();
+        // The layer pairs that do not collide (the project's Physics 2D settings).
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2)
+        {
+            ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        }
+
+        static bool Ignored(Collider2D a, Collider2D b)
+        {
+            int x = a.gameObject.layer, y = b.gameObject.layer;
+            return ignoredLayers.Contains((Math.Min(x, y), Math.Max(x, y)));
+        }
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Hook() { EngineHost.PhysicsStep = Step; }
@@ -386,7 +406,7 @@ namespace UnityEngine
                 float reach = (Mathf.Abs(d.x) * (max.x - min.x) + Mathf.Abs(d.y) * (max.y - min.y)) / 2, t;
                 Vector2 n;
                 foreach (Collider2D e in all)
-                    if (e is EdgeCollider2D edge && !e.isTrigger && e.attachedRigidbody != body && edge.Ray((min + max) / 2, d, length + reach, true, out t, out n)
+                    if (e is EdgeCollider2D edge && !e.isTrigger && e.attachedRigidbody != body && !Ignored(c, e) && edge.Ray((min + max) / 2, d, length + reach, true, out t, out n)
                         && (t - reach) / length < hit.fraction)
                     { hit.fraction = Mathf.Max(0, (t - reach) / length); hit.normal = n; hit.collider = e; }
             }
@@ -410,7 +430,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if ((rbs[i] == null && rbs[j] == null) || rbs[i] == rbs[j]) continue;
+                    if ((rbs[i] == null && rbs[j] == null) || rbs[i] == rbs[j] || Ignored(a, b)) continue;
                     if (min[i].x > max[j].x || min[j].x > max[i].x || min[i].y > max[j].y || min[j].y > max[i].y) continue;
                     bool aEdge = a is EdgeCollider2D, bEdge = b is EdgeCollider2D;
                     if ((aEdge && bEdge) || (aEdge && !a.Touches(min[j], max[j])) || (bEdge && !b.Touches(min[i], max[i]))) continue;
