@@ -108,8 +108,11 @@ public static partial class GameScene
 			if (s.GetComponent<GuiEndOfRun>() != null)
 			{
 				GameObject again = s.transform.Find("PlayAgainButton").gameObject, home = s.transform.Find("HomeButton").gameObject;
-				Nav(again, null, home);
-				Nav(home, again, null);
+				GameObject workshop = s.transform.Find("Coin Button Box/WorkshopButton").gameObject, characters = s.transform.Find("CharacterSelectButton").gameObject;
+				Nav(again, null, home, null, workshop);
+				Nav(home, again, null, null, characters);
+				Nav(workshop, null, characters, again);
+				Nav(characters, workshop, null, home);
 				First(again);
 			}
 			var select = s.GetComponent<GuiCharacterSelect>();
@@ -151,9 +154,10 @@ public static partial class GameScene
 		});
 	}
 
+	// The button a screen opens focused on; the screen's own GuiNavigationEvent moves the hover from it.
 	static void First(GameObject button)
 	{
-		Add<UIKeyNavigation>(button, k => k.startsSelected = true);
+		Add<UIKeyNavigation>(button, k => { k.startsSelected = true; k.constraint = UIKeyNavigation.Constraint.Explicit; });
 	}
 
 	// Passes the hover to `to` while it is shown: GuiPassSelection.OnHover with `to`'s activeInHierarchy as its argument.

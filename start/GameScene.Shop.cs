@@ -29,10 +29,15 @@ public static partial class GameScene
 		var coins = StatLabel(s.transform, StatValue.Type.Coins, "hud_coins");
 		coins.stat.scope = StatValue.Scope.AllTime;
 		coins.updateInterval = 0;
-		Add<WatchVideoForCoinsButton>(Button("WatchVideoButton", s.transform, "video_dialog_user_title"));
+		// The pad moves between the video button, above the products' clipped list, and the products made at run time by
+		// their key navigation.
+		var video = Button("WatchVideoButton", s.transform, "video_dialog_user_title");
+		video.transform.localPosition = new Vector3(0, 300, 0);
+		Add<WatchVideoForCoinsButton>(video);
+		Add<UIKeyNavigation>(video);
 		var view = Make<UIScrollView>("Products", s.transform, v => v.movement = UIScrollView.Movement.Vertical);
 		var grid = Make<UIGrid>("Grid", view.transform, g => g.arrangement = UIGrid.Arrangement.Vertical);
-		Add<UIPanel>(view.gameObject);
+		Add<UIPanel>(view.gameObject, p => { p.clipping = UIDrawCall.Clipping.SoftClip; p.baseClipRegion = new Vector4(0, -60, 1280, 600); });
 		Add<GuiShop>(s, g =>
 		{
 			g.productModulePrefab = Prefab("Product", ShopModule);
@@ -46,6 +51,7 @@ public static partial class GameScene
 	static void ShopModule(GameObject g)
 	{
 		Add<BoxCollider>(g);
+		Add<UIKeyNavigation>(g);
 		var m = Add<GuiShopModule>(g, s =>
 		{
 			s.thisObj = g;

@@ -37,8 +37,9 @@ public class DeviceTests
         Assert.Equal("jumping", game.Instance("Player").currentPlayerState.ToString());
     }
 
-    // A pad-only player's end of run opens on "play again" and the D-pad reaches "home", whose Action1 leaves for the
-    // title past the sign-in prompt ("not now", then "OK"); the cross-promotion at game over is dismissed first.
+    // A pad-only player's end of run opens on "play again"; the D-pad reaches the workshop, where it moves between the
+    // products and "free coins" and a product too dear is refused, and back returns; then "home", whose Action1 leaves
+    // for the title past the sign-in prompt ("not now", then "OK"); the cross-promotion at game over is dismissed first.
     [Fact]
     public void PadLeavesTheEndOfRun()
     {
@@ -49,6 +50,13 @@ public class DeviceTests
         for (int i = 0; i < 5 && game.State != "EndOfRun"; i++) game.Do("pad Action1", "seconds 2");
         game.Do("seconds 3");
         Assert.Contains("button: PlayAgainButton (focused)", game.Screen());
+        game.Do("pad DPadDown", "frames 2", "pad Action1", "seconds 1", "pad DPadDown", "frames 2", "pad Action1", "seconds 1");
+        Assert.Equal("StoreEnd", game.State);
+        Assert.Contains("label: Not enough coins. Watch a video for coins?", game.Screen());
+        game.Do("pad Action1", "seconds 1", "pad DPadUp", "frames 2", "pad DPadUp", "frames 2");
+        Assert.Contains("button: WatchVideoButton (focused)", game.Screen());
+        game.Do("pad Action2", "seconds 1");
+        Assert.Equal("EndOfRun", game.State);
         game.Do("pad DPadRight", "frames 2", "pad Action1", "seconds 3", "pad Action1", "seconds 1", "pad Action1", "seconds 3");
         Assert.Equal("TitleScreen", game.State);
         Assert.Contains("button: StartButton (focused)", game.Screen());

@@ -52,7 +52,7 @@ public class GoalTests
     // Runs without a jump, each from the title: the first completes the distance and coins goals and offers no skip;
     // after three more that complete nothing, the open jump goal's skip button shows. With fewer coins than the price
     // it offers a video for coins and leaves the coins and the goal as they were; with the video's coins the skip takes
-    // the price and completes the goal, and the level is up.
+    // the price and completes the goal, whose row shows done with no skip button, and the level is up.
     [Fact]
     public void SkipIsOfferedAfterFailedRunsAndPaysWithEnoughCoins()
     {
@@ -79,6 +79,7 @@ public class GoalTests
         Assert.Equal(coins + 500 - 1000, (int)profile.coins);
         Assert.Equal(1, (int)game.Instance("GoalManager").currentLevel);
         Assert.Contains("label: New character unlocked! Meet her:", game.Screen());
+        Assert.DoesNotContain("button: SkipGoal2", game.Screen());
     }
 
     // Level 3's distance goal counts across runs: its progress, saved at the end of a run, is what the next start shows

@@ -131,11 +131,33 @@ public class UIInput : MonoBehaviour
 }
 
 // A pad's first focus on a screen: one marked startsSelected takes the hover when it is shown with a controller, and
-// UICamera's controllerNavigationObject falls back to it while nothing is hovered.
+// UICamera's controllerNavigationObject falls back to it while nothing is hovered. A pad's move (OnNavigate) passes the
+// hover to the nearest shown one in that direction, unless the constraint leaves the moves to explicit handlers.
 public class UIKeyNavigation : MonoBehaviour
 {
+	public enum Constraint { None, Explicit }
+
 	public static readonly List<UIKeyNavigation> list = new List<UIKeyNavigation>();
 	public bool startsSelected;
+	public Constraint constraint;
+
+	void OnNavigate(KeyCode key)
+	{
+		if (constraint == Constraint.Explicit) return;
+		Vector3 direction = key == KeyCode.LeftArrow ? -Vector3.right : key == KeyCode.RightArrow ? Vector3.right : key == KeyCode.UpArrow ? Vector3.up : key == KeyCode.DownArrow ? -Vector3.up : Vector3.zero;
+		GameObject next = null;
+		float nearest = float.MaxValue;
+		foreach (UIKeyNavigation k in list)
+		{
+			Vector3 d = k.transform.position - transform.position;
+			float along = Vector3.Dot(d, direction);
+			// Within 45 degrees of the direction.
+			if (k == this || !k.gameObject.activeInHierarchy || along <= 0f || d.sqrMagnitude > 2f * along * along || d.sqrMagnitude >= nearest) continue;
+			next = k.gameObject;
+			nearest = d.sqrMagnitude;
+		}
+		if (next != null) UICamera.hoveredObject = next;
+	}
 
 	void OnEnable()
 	{
