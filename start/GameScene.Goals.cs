@@ -48,16 +48,16 @@ public static partial class GameScene
 			var row = Make<UIRow>("Goal " + (i + 1), list.transform, r => { r.obj = r.gameObject; r.trans = r.transform; });
 			row.label = Make<UILabel>("Label", row.transform);
 			row.animations = Animations(row.gameObject, "Complete", "Show Skip Button");
-			var done = Opacity(Label("Done", row.transform, "goal_done"));
-			row.animations.guiAnimations[0].animationComponents = done;
+			var complete = Opacity(Label("Done", row.transform, "goal_done"));
 			int goal = i;
 			if (skip)
 			{
 				var button = Add<GuiSkipGoalButton>(Button("SkipGoal" + (i + 1), row.transform, "goal_skip"), b => b.goalToSkip = goal).GetComponent<UISprite>();
 				row.animations.guiAnimations[1].animationComponents = Opacity(button);
 				// "Complete" also hides the skip button: a goal skipped on the level up screen shows as a completed one.
-				row.animations.guiAnimations[0].animationComponents = Arr(done[0], Opacity(button, 0, 0)[0]);
+				complete = Arr(complete[0], Opacity(button, 0, 0)[0]);
 			}
+			row.animations.guiAnimations[0].animationComponents = complete;
 			list.goals.rows.Add(row);
 			var star = Make<UISprite>("Star " + (i + 1), list.transform);
 			list.stars[i] = new UIElement { obj = star.gameObject, trans = star.transform, sprite = star, animation = Animations(star.gameObject, "Complete") };

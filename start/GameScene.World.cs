@@ -167,7 +167,7 @@ public static partial class GameScene
 		player.sonicBoomSprite = sonic;
 		player.sonicBoomTrans = sonic.transform;
 		player.snowboardObject = Thrown(Go("Snowboard", rotate.transform));
-		// A thin board, thrown from under the rider's feet when the wingsuit opens, leaves the rider's box untouched.
+		// A thin board, thrown from under the rider's feet when the wingsuit opens.
 		player.snowboardObject.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 0.2f);
 		var pickaxe = Sprite("Pickaxe", rotate.transform);
 		player.pickaxeObject = pickaxe.gameObject;

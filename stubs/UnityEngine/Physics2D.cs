@@ -348,16 +348,11 @@ namespace UnityEngine
         // The layer pairs that do not collide (the project's Physics 2D settings).
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2)
-        {
-            ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
-        }
+        static (int, int) LayerPair(int x, int y) { return (Math.Min(x, y), Math.Max(x, y)); }
 
-        static bool Ignored(Collider2D a, Collider2D b)
-        {
-            int x = a.gameObject.layer, y = b.gameObject.layer;
-            return ignoredLayers.Contains((Math.Min(x, y), Math.Max(x, y)));
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2) { ignoredLayers.Add(LayerPair(layer1, layer2)); }
+
+        static bool Ignored(Collider2D a, Collider2D b) { return ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer)); }
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Hook() { EngineHost.PhysicsStep = Step; }
