@@ -133,9 +133,11 @@ public static partial class GameScene
 		var smooth = Go("SmoothBuffer", g.transform);
 		var rotate = Go("Rotate", smooth.transform);
 		rotate.tag = "Player";
-		// The rider's box and the props thrown off him are on layers that do not collide: a thrown board is no ground.
+		// The rider's box collides with neither the props thrown off him (a thrown board is no ground) nor the grind rails:
+		// the game lands him on a rail by its own rays, and lets him drop through one he reaches at a bad angle.
 		rotate.layer = PlayerLayer;
 		Physics2D.IgnoreLayerCollision(PlayerLayer, PropLayer);
+		Physics2D.IgnoreLayerCollision(PlayerLayer, GrindLayer);
 		// The box is the boarding sprite's plane (MovementSnowboard's thisSize): its bottom is the rider's feet.
 		Add<BoxCollider2D>(rotate);
 		var player = Add<Player>(g, p =>

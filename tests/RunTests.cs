@@ -77,13 +77,15 @@ public class RunTests
     }
 
     // A press on the board jumps and, held, flips the rider backwards; released once the rider faces the slope again,
-    // the landing banks the flip's points.
+    // the landing banks the flip's points. A flip that comes down on a grind rail (put ahead by the debug menu's terrain
+    // selector) turned round drops through the rail to the ground below it, before its end.
     [Fact]
-    public void BackflipLandedCleanlyBanksItsChainScore()
+    public void BackflipLandedCleanlyBanksItsChainScoreAndOneTurnedRoundDropsThroughARail()
     {
         using var game = Title();
-        dynamic player = game.Instance("Player"), score = game.Instance("ScoreManager");
-        game.Do("click StartButton", "seconds 3");
+        dynamic player = game.Instance("Player"), score = game.Instance("ScoreManager"), rail = null;
+        game.Do("click DebugButton", "frames 40", "click >", "frames 1", "click >", "frames 1", "click >", "frames 1", "click >", "frames 1");
+        game.Do("click Show Terrain Selectors", "frames 1", "click x", "seconds 2", "click StartButton", "seconds 3");
         game.Until(() => PlayerState(game) == "boarding", 3);
         game.Do("press");
         game.Until(() => score.currentTrickPoints > 0, 3);
@@ -95,6 +97,14 @@ public class RunTests
         Assert.Equal(points, (int)score.currentScore);
         Assert.Equal(points, (int)game.CurrentRun.bestChainScore);
         Assert.Equal(1, (int)game.CurrentRun.flipsLanded);
+        game.Do("click Custom Sequences", "frames 2", "click Rail");
+        var find = game.Type("UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(Type) });
+        JumpRocksUntil(game, () => (rail = find.Invoke(null, new object[] { game.Type("GrindSurface") })) != null && player.transform.position.x > rail.end.x - 12 && PlayerState(game) == "boarding", 30);
+        game.Do("press");
+        game.Until(() => player.snowboard.aboveGrindRail && player.playerAngle > 90 && player.playerAngle < 190, 2);
+        game.Do("release");
+        game.Until(() => PlayerState(game) == "boarding" || game.State == "GameOver", 2);
+        Assert.True(player.transform.position.y < rail.transform.position.y - 1 && player.transform.position.x < rail.start.x);
     }
 
     // After 500 m and a few crashes game over offers a continue; with fewer than 1500 coins its coin button refuses
