@@ -211,9 +211,11 @@ public class Birds : MonoBehaviour
 	}
 
 	void OnTriggerExit2D(Collider2D col) {
-		// Only a bird already spooked, not one still waiting to react, schedules its return.
+		// A spooked bird schedules its return; one still waiting to react also waits out its reaction delay.
 		if(state == State.Spooked){
 			Invoke("FlyHome", flyHomeDelay);
+		}else if(state == State.None){
+			Invoke("FlyHome", reactionSpeed + flyHomeDelay);
 		}
 	}
 
