@@ -141,9 +141,8 @@ public class Condition : IXmlSerializable {
       }
       // Elder chasing
       else if (type == Type.ElderChasing) {
-         // The elderChasing field is not consulted here; the condition holds only while an elder
-         // is chasing.
-         return Singleton<ElderManager>.Instance.elderChasing;
+         // The condition holds when the elder's chasing state matches the elderChasing field.
+         return Singleton<ElderManager>.Instance.elderChasing == elderChasing;
       }
       // Elder distance
       else if (type == Type.ElderDistance) {
@@ -277,19 +276,18 @@ public class Condition : IXmlSerializable {
             writer.WriteElementString( "state", playerStates[i].ToString() );
          }
       } else if( type == Type.Height ) {
-         // Uses the default float ToString, so the text depends on the current culture, while
-         // ReadContentAsFloat parses XML's culture-invariant form.
-         writer.WriteAttributeString( "min", height.min.ToString() );
-         writer.WriteAttributeString( "max", height.max.ToString() );
+         // Uses XmlConvert, matching the culture-invariant form that ReadContentAsFloat parses.
+         writer.WriteAttributeString( "min", XmlConvert.ToString( height.min ) );
+         writer.WriteAttributeString( "max", XmlConvert.ToString( height.max ) );
       } else if( type == Type.Speed ) {
-         writer.WriteAttributeString( "min", speed.min.ToString() );
-         writer.WriteAttributeString( "max", speed.max.ToString() );
+         writer.WriteAttributeString( "min", XmlConvert.ToString(speed.min) );
+         writer.WriteAttributeString( "max", XmlConvert.ToString(speed.max) );
       } else if( type == Type.Distance ) {
          writer.WriteAttributeString( "min", distance.min.ToString() );
          writer.WriteAttributeString( "max", distance.max.ToString() );
       } else if( type == Type.Rotation ) {
-         writer.WriteAttributeString( "min", rotation.min.ToString() );
-         writer.WriteAttributeString( "max", rotation.max.ToString() );
+         writer.WriteAttributeString( "min", XmlConvert.ToString(rotation.min) );
+         writer.WriteAttributeString( "max", XmlConvert.ToString(rotation.max) );
       } else if( type == Type.OverChasm ) {
          writer.WriteAttributeString( "over", overChasm ? "true" : "false" );
       } else if( type == Type.Powerup ) {
@@ -298,16 +296,16 @@ public class Condition : IXmlSerializable {
          writer.WriteAttributeString( "name", Singleton<CollectableManager>.Instance.timedPowerUps[powerupIndex].effectName );
          writer.WriteAttributeString( "active", powerupActive ? "true" : "false" );
       } else if( type == Type.BoostLevel ) {
-         writer.WriteAttributeString("min", boostLevel.min.ToString());
-         writer.WriteAttributeString("max", boostLevel.max.ToString());
+         writer.WriteAttributeString("min", XmlConvert.ToString(boostLevel.min));
+         writer.WriteAttributeString("max", XmlConvert.ToString(boostLevel.max));
       } else if (type == Type.ElderChasing) {
-         // The chasing flag is written and read, but Met does not use it.
+         // The chasing flag is written and read, and Met compares against it.
          writer.WriteAttributeString("chasing", elderChasing ? "true" : "false");
       } else if (type == Type.SonicBoom) {
          writer.WriteAttributeString("active", sonicBoomActive ? "true" : "false");
       } else if (type == Type.ElderDistance) {
-         writer.WriteAttributeString("min", elderDistance.min.ToString());
-         writer.WriteAttributeString("max", elderDistance.max.ToString());
+         writer.WriteAttributeString("min", XmlConvert.ToString(elderDistance.min));
+         writer.WriteAttributeString("max", XmlConvert.ToString(elderDistance.max));
       } else if (type == Type.Character) {
          for (int i = 0; i < Singleton<CharacterManager>.Instance.characters.Length; i++) {
             if ((1 << i & character) > 0) {
@@ -318,12 +316,12 @@ public class Condition : IXmlSerializable {
       } else if (type == Type.ItemZone) {
          writer.WriteAttributeString("name", Singleton<ItemZoneManager>.Instance.itemZones[itemZone].name);
       } else if (type == Type.TimeOfDay) {
-         writer.WriteAttributeString("start", startTime.ToString());
-         writer.WriteAttributeString("end", endTime.ToString());
+         writer.WriteAttributeString("start", XmlConvert.ToString(startTime));
+         writer.WriteAttributeString("end", XmlConvert.ToString(endTime));
       } else if (type == Type.RunTime) {
          // RunTime reuses the start/end attribute names for min and max.
-         writer.WriteAttributeString("start", runTime.min.ToString());
-         writer.WriteAttributeString("end", runTime.max.ToString());
+         writer.WriteAttributeString("start", XmlConvert.ToString(runTime.min));
+         writer.WriteAttributeString("end", XmlConvert.ToString(runTime.max));
       } else if (type == Type.Weather) {
          writer.WriteAttributeString("name", Singleton<LightingManager>.Instance.weatherSystems[weather].name);
       }
@@ -362,7 +360,7 @@ public class Condition : IXmlSerializable {
             // Collects every following state element. An unknown name is logged and skipped, so
             // the array can end up shorter than the file.
             while( reader.ReadToFollowing( "state" ) ) {
-               string state = reader.ReadElementString();
+               string state = reader.ReadString();
                string[] states2 = System.Enum.GetNames( typeof( Player.PlayerState ) );
                found = false;
                for( int i = 0; i < states2.Length; i++ ) {
@@ -492,7 +490,7 @@ public class Condition : IXmlSerializable {
             // Cleared first so bits from an earlier load do not carry over.
             character = 0;
             while (reader.ReadToFollowing("character")) {
-               string name = reader.ReadElementString();
+               string name = reader.ReadString();
                Character[] playableCharacters = Singleton<CharacterManager>.Instance.characters;
                found = false;
                for (int i = 0; i < playableCharacters.Length; i++) {
