@@ -249,9 +249,9 @@ public class DebugManager : Singleton<DebugManager>
 
 					string[] terrainNames = new string[enabledCount];
 
-					for (int i = 0; i < enabledCount; i++)
+					for (int i = 0, k = 0; i < TerrainManager.Instance.terrainZones.Length; i++)
 					{
-						if (TerrainManager.Instance.terrainZones[i].enabled) terrainNames[i] = TerrainManager.Instance.terrainZones[i].name;
+						if (TerrainManager.Instance.terrainZones[i].enabled) terrainNames[k++] = TerrainManager.Instance.terrainZones[i].name;
 					}
 
 					drop = GUILayout.SelectionGrid(drop, terrainNames, 3);
@@ -259,7 +259,9 @@ public class DebugManager : Singleton<DebugManager>
 					{
 						terrainDropDown = false;
                         GameStateManager.Instance.PauseGame (false);
-                        TerrainManager.Instance.ChangeTerrainZone (drop);
+                        int zone = -1;
+                        for (int k = -1; k < drop; ) if (TerrainManager.Instance.terrainZones[++zone].enabled) k++;
+                        TerrainManager.Instance.ChangeTerrainZone (zone);
 					}
 				}
 				else
@@ -720,7 +722,7 @@ public class DebugManager : Singleton<DebugManager>
 
                     GUILayout.Label("Hemisphere:");
 
-                    int northSouth = 0;
+                    int northSouth = LightingManager.Instance.hemisphere == LightingManager.Hemisphere.Southern ? 1 : 0;
                     string[] hemisphereString = new string[] { "Northern", "Southern" };
                     northSouth = GUILayout.SelectionGrid(northSouth, hemisphereString, 2);
                     LightingManager.Instance.hemisphere = (northSouth == 0 ? LightingManager.Hemisphere.Northern : LightingManager.Hemisphere.Southern);
