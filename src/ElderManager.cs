@@ -50,7 +50,7 @@ public class ElderManager : Singleton<ElderManager>
 
     public void SetDifficulty()
     {
-        activeElder.difficulty = difficultyLevels[nextDifficultyIndex];
+        activeElder.difficulty = difficultyLevels[(nextDifficultyIndex >= difficultyLevels.Length) ? difficultyLevels.Length - 1 : nextDifficultyIndex];
         activeElder.SetColor();
     }
 
