@@ -27,9 +27,9 @@ public class GUIOnClick : MonoBehaviour
 
     void Update()
     {
-        // Holds true on every frame the mouse button is down, so a held button fires the delegate
-        // each frame.
-        bool keyboardPress = Input.GetMouseButton(0);
+        // True only on the frame the submit key goes down, so a held key fires the delegate
+        // once.
+        bool keyboardPress = Input.GetKeyDown(KeyCode.Return);
 
         if (primaryJoystickSelection)
         {

@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27, Comma = 44, Minus = 45, Period = 46, Equals = 61,
+        None = 0, Return = 13, Escape = 27, Comma = 44, Minus = 45, Period = 46, Equals = 61,
         LeftBracket = 91, RightBracket = 93, C = 99, I = 105, O = 111, P = 112, R = 114, T = 116, U = 117, Y = 121,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, LeftShift = 304
     }
@@ -38,6 +38,7 @@ namespace UnityEngine
         public static bool anyKey { get { return held.Count > 0 || mouseHeld; } }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKey(string name) { return held.Contains(Key(name)); }
         public static bool GetKeyDown(string name) { return down.Contains(Key(name)); }
         public static bool GetKeyUp(string name) { return up.Contains(Key(name)); }
