@@ -72,7 +72,7 @@ public class Goal : IXmlSerializable {
 			if (type == Type.ValueReached) 
 				return (float)progressValue / (float)targetValue * 100f; 
 			if (type == Type.TrickPerformed) 
-				return (float)progressValue / (float)targetValue * 100f + ((float)trickStep / (float)targetValue) / trickIndices.Length * 100f;
+				return (float)progressValue / (float)targetValue * 100f + (trickIndices.Length > 0 ? ((float)trickStep / (float)targetValue) / trickIndices.Length * 100f : 0f);
 			if (type == Type.Custom && customGoal != null) 
 				return customGoal.percentComplete; 
 			return 0f;
@@ -385,9 +385,8 @@ public class Goal : IXmlSerializable {
 		writer.WriteAttributeString("timeFrame", timeFrame.ToString());
 		writer.WriteAttributeString("type", type.ToString());
 		if (timeLimit > 0f) {
-			// Uses the current culture, so the decimal separator may not round-trip with
-			// ReadContentAsFloat.
-			writer.WriteAttributeString("timeLimit", timeLimit.ToString());
+			// Uses the XML number format, so the value round-trips with ReadContentAsFloat.
+			writer.WriteAttributeString("timeLimit", XmlConvert.ToString(timeLimit));
 		}
 		if (type == Type.ValueReached) {
 			writer.WriteStartElement("stat");
@@ -633,7 +632,7 @@ public class Goal : IXmlSerializable {
 				XmlReader newReader = reader.ReadSubtree();
 				while (newReader.ReadToFollowing("trick")) {
 					int tricks = 0;
-					string trick = newReader.ReadElementString();
+					string trick = newReader.ReadString();
 					foreach (string individualTrick in trick.Split(new char[]{','})) {
 						if (individualTrick == "genericFlip") {
 							tricks |= ScoreManager.Instance.genericFlip;
