@@ -25,13 +25,16 @@ public class GoalLevel : IXmlSerializable {
 	
 	public void ReadXml(XmlReader reader) {
 		List<Goal> goalList = new List<Goal>();
-		while (reader.ReadToFollowing("goal")) {
+		XmlReader levelReader = reader.ReadSubtree();
+		while (levelReader.ReadToFollowing("goal")) {
 			Goal newGoal = new Goal();
 			// Each goal reads from its own subtree so its condition search stays inside that goal
 			// element.
-			newGoal.ReadXml(reader.ReadSubtree());
+			newGoal.ReadXml(levelReader.ReadSubtree());
 			goalList.Add(newGoal);
 		}
+		levelReader.Close();
+		reader.Read();
 		goals = goalList.ToArray();
 	}
 	
