@@ -116,7 +116,7 @@ public class GrindPoint : MonoBehaviour {
 			Singleton<GrindManager>.Instance.grindPoints.Remove(this);
 			
 			// Shifts later indices down so each stays equal to its list position after removal.
-			for(int i = pointIndex+1; i < Singleton<GrindManager>.Instance.grindPoints.Count; i++){
+			for(int i = pointIndex; i < Singleton<GrindManager>.Instance.grindPoints.Count; i++){
 				Singleton<GrindManager>.Instance.grindPoints[i].pointIndex--;
 			}
 			
