@@ -50,9 +50,10 @@ public class GuiAnimation
 
 		if (nextInChain != null)
 		{
-			// A chained animation takes over when this one ends. This one unregisters only when it
-			// has no next link.
-			descr.setOnComplete(nextInChain.Play);
+			// A chained animation takes over when this one ends. This one unregisters before the
+			// next link starts.
+			var next = nextInChain;
+			descr.setOnComplete(() => { RegisterAnimation(false); next.Play(); });
 		}
 		else
 		{
@@ -73,7 +74,8 @@ public class GuiAnimation
 
 		if (nextInChain != null)
 		{
-			descr.setOnComplete(nextInChain.PlayReverse);
+			var next = nextInChain;
+			descr.setOnComplete(() => { RegisterAnimation(false); next.PlayReverse(); });
 		}
 		else
 		{
