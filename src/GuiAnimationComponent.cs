@@ -75,7 +75,7 @@ public class GuiAnimationComponent
 
 		for (int i = 0; i < transforms.Length; i++)
 		{
-			if (rects[i] == null)
+			if (rects[i] == null && transforms[i] != null)
 			{
 				rects[i] = transforms[i].gameObject.GetComponent<UIRect>();
 			}
