@@ -55,6 +55,8 @@ public class GuiGameplay : Singleton<GuiGameplay>
 	float previousTime;
 
 	bool hasJumpedOnResume = true;
+
+	Coroutine countdownCoroutine;
 	
 	[NonSerialized]
 	public bool countdownOnEnable;
@@ -170,13 +172,14 @@ public class GuiGameplay : Singleton<GuiGameplay>
 	
 	public void BeginCountdown(float delay = 0, bool jumpOnResume = false)
 	{
-		// Stopping by name only affects coroutines started by name, and the one below is started
-		// by reference.
-		StopCoroutine("Countdown");
+		// Any countdown still running is stopped through its stored reference before a new one starts.
+		if(countdownCoroutine != null)
+			StopCoroutine(countdownCoroutine);
+		countdownCoroutine = null;
 
 		// When gameplay cannot show the countdown, the game is unpaused at once.
 		if(GameStateManager.currentGameState == GameState.Gameplay && gameObject.activeInHierarchy)
-			StartCoroutine(Countdown(resumeCountdownTime, delay, jumpOnResume));
+			countdownCoroutine = StartCoroutine(Countdown(resumeCountdownTime, delay, jumpOnResume));
 		else
 			Singleton<GameStateManager>.Instance.PauseGame(false);
 	}
