@@ -8,7 +8,7 @@ public class GuiHomeButton : MonoBehaviour
     public void OnClick()
     {
         //if requiredstate is none or matches current state and transitions are not in progress
-        if( requiredState == GameStateManager.currentGameState && !Singleton<GUIManager>.Instance.transitionsInProgress )
+        if( ( requiredState == GameState.None || requiredState == GameStateManager.currentGameState ) && !Singleton<GUIManager>.Instance.transitionsInProgress )
         {
             // Outstanding level-up progress is shown first, except in zen mode, and the next
             // screen then resets to the title.
