@@ -146,9 +146,8 @@ public class GuiLevelUp : Singleton<GuiLevelUp>
 				newCompleteCount += 1;
 			}
 			
-			// Unlike the completion animation, this call assumes the row has animations and throws
-			// if there are none.
-			GuiAnimation skipAnim = goalList.goals.rows[i].animations.GetAnimation("Show Skip Button");
+			// Like the completion animation, a row with no animations gets no skip animation.
+			GuiAnimation skipAnim = goalList.goals.rows[i].animations != null ? goalList.goals.rows[i].animations.GetAnimation("Show Skip Button") : null;
 
 			if (Singleton<GoalManager>.Instance.showGoalSkip && skipAnim != null && !thisGoal.complete && skipAnim.currentAnimationValue != 1.0f)
 			{
