@@ -636,11 +636,11 @@ public class GuiPauseMenu : Singleton<GuiPauseMenu>
 					NGUITools.SetActive(menuPages[i].panel.gameObject, true);
 					menuPages[i].panel.BroadcastMessage("UpdateAnchors");
 				} 
-				else if (enableNestedPanels == false && menuPages[i].panel != null && menuPages[i].panel.gameObject.activeSelf)
+				else if (enableNestedPanels && menuPages[i].visible == false && menuPages[i].panel != null && menuPages[i].panel.gameObject.activeSelf)
 				{
 					NGUITools.SetActive(menuPages[i].panel.gameObject, false);
 				}
-				else if ( (menuPages[i].panel != null && menuPages[i].panel.gameObject.activeSelf == false ))
+				else if (enableNestedPanels == false && (menuPages[i].panel != null && menuPages[i].panel.gameObject.activeSelf == false ))
 				{
 					NGUITools.SetActive(menuPages[i].panel.gameObject, true);
 				}
