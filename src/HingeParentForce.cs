@@ -14,6 +14,12 @@ public class HingeParentForce : MonoBehaviour {
 
     Vector3 previousVelocity;
     Vector3 previousParentPosition;
+    bool hasPreviousParentPosition;
+
+    void OnEnable()
+    {
+        hasPreviousParentPosition = false;
+    }
 
     void Awake()
     {
@@ -27,7 +33,13 @@ public class HingeParentForce : MonoBehaviour {
     void FixedUpdate()
     {
         // The parent velocity comes from its position change; on the first step
-        // previousParentPosition is zero, so one large push can occur.
+        // previousParentPosition is taken from the parent's current position.
+        if (!hasPreviousParentPosition)
+        {
+            previousParentPosition = parentTrans.position;
+            previousVelocity = Vector3.zero;
+            hasPreviousParentPosition = true;
+        }
         Vector3 currentVelocity = (parentTrans.position - previousParentPosition) / Time.deltaTime;
         Vector3 deltaVelocity = currentVelocity - previousVelocity;
         thisRigidbody.AddForce(currentVelocity * velocityStength + deltaVelocity * accelStrength);
