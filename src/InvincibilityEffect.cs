@@ -46,10 +46,10 @@ public class InvincibilityEffect : TimedPowerUp
 
 		// Only a pulse that isn't already showing starts invincibility and the hover sound, so a
 		// second start while it shows just resets the timer.
-		if(!pulseObj.activeSelf)
+		if(pulseObj == null || !pulseObj.activeSelf)
 		{
 			playerScript.invincible = true;
-			pulse.Play();
+			if(pulse != null) pulse.Play();
 
 			hoverSound = AudioManager.Instance.PlaySound("Hover", 1, playerScript.thisTrans, 0, 1);
 		}
@@ -107,6 +107,6 @@ public class InvincibilityEffect : TimedPowerUp
 		{
 			playerScript.snowboard.Jump(Vector3.zero, Player.PlayerState.jumping);
 		}
-		pulse.Stop();
+		if(pulse != null) pulse.Stop();
 	}
 }
