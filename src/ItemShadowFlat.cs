@@ -52,7 +52,7 @@ public class ItemShadowFlat : MonoBehaviour {
     }
 
     private void OnDestroy() {
-        if(enabled && Singleton<GraphicsManager>.Instance != null) Singleton<GraphicsManager>.Instance.shadowScripts.Remove(this);
+        if(Singleton<GraphicsManager>.Instance != null) Singleton<GraphicsManager>.Instance.shadowScripts.Remove(this);
     }
 
     private void OnEnable() {
