@@ -173,7 +173,7 @@ public class LightingManager : Singleton<LightingManager>
 	void Start()
 	{
 		SetLightingStepped();
-		LightningBrightnessUpdate(0);
+		LightningBrightnessUpdate(lightningFadeOutEffect ? 0f : lightningStrength);
 	}
 
 	void Init()
@@ -733,13 +733,13 @@ public class LightingManager : Singleton<LightingManager>
 			}
 
 			// The last scheme may run past midnight. Its end and the next start are pushed above
-			// 360, and a clock already past that next start is moved up to match. For example, a
+			// 360, and a clock already past midnight is moved up to match. For example, a
 			// next start of 10 becomes 370.
 			if(i == (n - 1))
 			{
 				endTime += (endTime < 180f) ? 360 : 0;
 				nextStartTime += (nextStartTime < 180f) ? 360 : 0;
-				adjustedCurrentTime += (adjustedCurrentTime > nextStartTime) ? 360 : 0;
+				adjustedCurrentTime += (adjustedCurrentTime < 180f) ? 360 : 0;
 			}
 
 			// The gap before this scheme fades from the previous one into it. blendFactor runs
