@@ -89,10 +89,13 @@ public class LlamaStampedeEffect : TimedPowerUp
 		AudioManager.Instance.PlaySound(hornSound, 1, null, 0, 1);
 
 		//playEffect
-		pulse.size.max.x = pulseSize.Lerp(level);
-		pulse.size.max.y = pulseSize.Lerp(level);
-		pulse.speed = pulseTime.Lerp(level);
-		pulse.Play();
+		if(pulse != null)
+		{
+			pulse.size.max.x = pulseSize.Lerp(level);
+			pulse.size.max.y = pulseSize.Lerp(level);
+			pulse.speed = pulseTime.Lerp(level);
+			pulse.Play();
+		}
 
 		//glow visual
 		if(colorRequest != null)
