@@ -42,6 +42,10 @@ public class ManagerPrefab
 			instance = GameObject.Instantiate(prefab) as GameObject;
             instance.name = prefab.name;
 		}
+		if (instance == null)
+		{
+			return;
+		}
 		// Resets the local transform so the instance sits exactly on the parent's origin with unit
 		// scale.
 		instance.transform.parent = parent;
