@@ -433,6 +433,8 @@ public class MeshGenerator : Singleton<MeshGenerator>
 				{
 					lastGeneratedVert = v;
 				}
+				pointsCount += 2;
+				p += 2;
 			}
 		}
 		
