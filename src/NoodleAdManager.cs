@@ -58,7 +58,7 @@ public class NoodleAdManager : UnitySingletonPersistent<NoodleAdManager> {
             shouldUnmute = false;
             timeRequest.obj = null;
             AudioManager.Instance.PauseSound(false);
-            AudioManager.Instance.PauseGameplayMusic(true);
+            AudioManager.Instance.PauseGameplayMusic(false);
         }
     }
     
@@ -246,13 +246,13 @@ public class NoodleAdManager : UnitySingletonPersistent<NoodleAdManager> {
     bool pausedFromShowingAd;
     public void OnApplicationPause(bool paused) 
     {
-        // Only a resume with the flag clear starts a new session. Every other call clears the
-        // flag.
+        // Only a resume with the flag clear starts a new session. A resume with the flag set
+        // clears the flag.
         if (!paused && !pausedFromShowingAd)
         {
             StartCoroutine(NoodleNewsStartSession());
         }
-        else
+        else if (!paused)
         {
             pausedFromShowingAd = false;
         }

@@ -38,7 +38,7 @@ public class PauseTests
     }
 
     // After a standard game over the cross-promotion creative shows: time stops and the sound pauses until the next
-    // tap dismisses it.
+    // tap dismisses it; then the music plays on.
     [Fact]
     public void CreativeAfterGameOverPausesTheGameUntilDismissed()
     {
@@ -51,6 +51,7 @@ public class PauseTests
         game.Do("tap", "frames 2");
         Assert.Equal(1f, TimeScale(game));
         Assert.False((bool)game.Instance("AudioManager").soundPaused);
+        Assert.False((bool)game.Type("AudioController").GetMethod("IsMusicPaused").Invoke(null, null));
     }
 
     // Home from pause, before any goal has changed, drops the run and goes back to the title.
