@@ -260,6 +260,8 @@ public class Obstacle : MonoBehaviour
                 // again.
                 smashProjectiles[i].instances[a].transform.localPosition = Vector3.zero;
                 smashProjectiles[i].instances[a].transform.localRotation = Quaternion.identity;
+                smashProjectiles[i].instanceRigidbodies[a].velocity = Vector2.zero;
+                smashProjectiles[i].instanceRigidbodies[a].angularVelocity = 0f;
             }
 
             smashProjectiles[i].parent.gameObject.SetActive(false);
