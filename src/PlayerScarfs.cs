@@ -91,8 +91,9 @@ public class PlayerScarfs : Singleton<PlayerScarfs> {
                 colorRequest.scale = scarfGrowing ? scarfLengthScale : 0;
             }
         } else {
-            // Assumes colorRequest exists when autoLength is off.
-            colorRequest.scale = 0;
+            if(colorRequest != null) {
+                colorRequest.scale = 0;
+            }
         }
 
         for(int i = 0; i < scarfs.Length; i++) {
