@@ -40,8 +40,9 @@ public class Pulse : MonoBehaviour {
 		if(trail == null && GetComponent<TrailRenderer>() != null){
 			trail = GetComponent<TrailRenderer>();
 		}
-		// Throws if no SpriteInstance is assigned or found on this object.
-		sprite.Init();
+		// Initialises the SpriteInstance when one is assigned or found on this object.
+		if(sprite != null)
+			sprite.Init();
 	}
 
 	public void ChangeAndPlay(float sizeStart, float sizeEnd, float opacityStart, float opacityEnd, float newSpeed){
@@ -131,7 +132,8 @@ public class Pulse : MonoBehaviour {
 			StartCoroutine(HideWhenFaded());
 		}else{
 			LeanTween.cancel(thisObj);
-			sprite.SetAlpha(0.0f);
+			if(sprite != null)
+				sprite.SetAlpha(0.0f);
 			if(pulseTrans != null)
 				pulseTrans.localScale = Vector3.zero;
 			if(pulseParticles != null){
@@ -156,12 +158,12 @@ public class Pulse : MonoBehaviour {
 
 		bool proceed = false;
 		while(!proceed){
-			if(sprite.colorTint.a < 0.05f){
+			if(sprite != null && sprite.colorTint.a < 0.05f){
 				LeanTween.cancel(thisObj);
 				sprite.SetAlpha(0.0f);
 			}
 			// Exact comparison holds because alpha was set to exactly zero above.
-			if(sprite.colorTint.a == 0.0f && Time.time >= waitTimer)
+			if((sprite == null || sprite.colorTint.a == 0.0f) && Time.time >= waitTimer)
 				proceed = true;
 			yield return null;
 		}
