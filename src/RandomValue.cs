@@ -112,10 +112,9 @@ public struct MinMaxVector3{
 	}
 
 	/// <summary>
-	/// Returns Vector2, so the z of the result is dropped; Pulse's size therefore leaves
-	/// localScale.z at zero.
+	/// Returns Vector3, so the z of the result is kept.
 	/// </summary>
-	public Vector2  Lerp(float value){ 
+	public Vector3  Lerp(float value){ 
 		return min + range*value;
 	}
 }
