@@ -37,7 +37,7 @@ public class Rotate : MonoBehaviour {
 			if(space == Space.Self){
 				thisTrans.localRotation = matchTransform.localRotation;
 			}else{
-				thisTrans.rotation = matchTransform.localRotation;
+				thisTrans.rotation = matchTransform.rotation;
 			}
 
 		}else if(type == Type.RotateSelf){
