@@ -72,6 +72,7 @@ public class SocialManager : Singleton<SocialManager>
 		
 		// delete the end of run screenshot
 		File.Delete(screenshotScorePathFull);
+		sharePrepared = false;
 	}
 	
 	/* ------------------------------------------------------------
@@ -190,16 +191,14 @@ public class SocialManager : Singleton<SocialManager>
 			return null;
 
 
-		// if it does not already exist, load the prebuilt image
+		// the prebuilt image is loaded every time, as the caller writes it over any earlier file
+		Texture2D completeImage = Resources.Load("AssetPackages/Android/altocomplete") as Texture2D;
 		if(!File.Exists(screenshotGameCompletePathFull))
 		{
 			Debug.Log("[Social] Saving complete image");
-			Texture2D completeImage = Resources.Load("AssetPackages/Android/altocomplete") as Texture2D;
-			
-			return completeImage;
 		}
 
-		return null;
+		return completeImage;
 	}
 
 	private string GetShareMessage()
