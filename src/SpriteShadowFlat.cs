@@ -27,6 +27,8 @@ public class SpriteShadowFlat : MonoBehaviour
 		if(Singleton<GraphicsManager>.Instance.currentGraphicsSettings.enableShadows)
 		{
 			Init();
+			if(!this.enabled) //disabled in inspector, keep the new shadow object hidden
+				shadowObj.SetActive(false);
 		}
 		else
 			this.enabled = false;
