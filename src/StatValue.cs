@@ -839,7 +839,10 @@ public class StatValue
 			return;
 
 		profileValue += addValue;
-		currentRunValue += addValue;
+
+		// Helmets and Pickaxes share one profile field across both scopes, so they are added once.
+		if (type != Type.Helmets && type != Type.Pickaxes)
+			currentRunValue += addValue;
 	}
 
 	/// <summary>
