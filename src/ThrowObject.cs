@@ -80,7 +80,8 @@ public class ThrowObject : MonoBehaviour {
             // Compares object angle plus 90 with the contact normal; sticking needs them within
             // stickingRange degrees.
             float objectRot = thisTrans.localEulerAngles.z + 90;
-            float targetRot = Quaternion.Euler(col.contacts[0].normal).z;
+            Vector2 contactNormal = col.contacts[0].normal;
+            float targetRot = Mathf.Atan2(contactNormal.y, contactNormal.x) * Mathf.Rad2Deg;
 
             float deltaAngle = Mathf.Abs(Mathf.DeltaAngle(objectRot, targetRot));
 
