@@ -72,10 +72,16 @@ public class GuiShopModule : MonoBehaviour
         //set per bar width
         var SegmentwidthCalc = barWidth / totalLevels;
 
-        // A length change gives a fresh array and drops references to the old segments without
-        // destroying them.
+        // A length change destroys the old segments and gives a fresh array.
         if(levelSegments.Length != totalLevels)
         {
+            for (int i = 0; i < levelSegments.Length; i++)
+            {
+                if (levelSegments[i] != null)
+                {
+                    if (Application.isPlaying) Destroy(levelSegments[i]); else DestroyImmediate(levelSegments[i]);
+                }
+            }
             levelSegments = new GameObject[totalLevels];
         }
 
@@ -151,6 +157,7 @@ public class GuiShopModule : MonoBehaviour
 
         ownLabel.gameObject.SetActive(false);
         disabledButton.SetActive(false);
+        levelSegmentParent.gameObject.SetActive(false);
 
         for (int i = 0; i < coinSprites.Length; i++)
         {
