@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 [System.Serializable]
 public class UIRow : MonoBehaviour
@@ -22,6 +23,8 @@ public class UIRow : MonoBehaviour
 
 	public Color activeColor = new Color(0, 0, 0, 0.8f);
 	public Color disabledColor = new Color(0, 0, 0, 0.3f);
+
+	private bool leftAppForTwitter = false;
 
 	/// <summary>
 	/// With no texture widget assigned, reads return null and writes are dropped.
@@ -80,10 +83,10 @@ public class UIRow : MonoBehaviour
 		}
 
 		if (linkSprite != null)
-			linkSprite.SetActive(newUrl != string.Empty);
+			linkSprite.SetActive(!string.IsNullOrEmpty(newUrl));
 
 		if (button != null)
-			button.isEnabled = (newUrl != string.Empty);
+			button.isEnabled = !string.IsNullOrEmpty(newUrl);
 
 		UpdateWidth(maxLabelWidth);
 
@@ -131,9 +134,21 @@ public class UIRow : MonoBehaviour
 	/// </summary>
 	void OpenTwitterURLScheme(string twitterHandle)
 	{
-		float time = Time.timeSinceLevelLoad;
-		if (Time.timeSinceLevelLoad - time <= 1.0f) Application.OpenURL(string.Format("twitter:///user?screen_name={0}", twitterHandle));
-		if (Time.timeSinceLevelLoad - time <= 1.0f) Application.OpenURL(string.Format("http://www.twitter.com/{0}", twitterHandle));
+		StartCoroutine(OpenTwitterRoutine(twitterHandle));
+	}
+
+	private IEnumerator OpenTwitterRoutine(string twitterHandle)
+	{
+		leftAppForTwitter = false;
+		Application.OpenURL(string.Format("twitter:///user?screen_name={0}", twitterHandle));
+		yield return new WaitForSecondsRealtime(1.0f);
+		if (!leftAppForTwitter) Application.OpenURL(string.Format("http://www.twitter.com/{0}", twitterHandle));
+	}
+
+	void OnApplicationPause(bool paused)
+	{
+		if (paused)
+			leftAppForTwitter = true;
 	}
 
 

@@ -63,6 +63,15 @@ namespace UnityEngine
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
+    // Waits on real time, so it ends while the game is paused: the host runs it as a nested routine.
+    public sealed class WaitForSecondsRealtime : IEnumerator
+    {
+        readonly float until;
+        public WaitForSecondsRealtime(float seconds) { until = Time.realtimeSinceStartup + seconds; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return Time.realtimeSinceStartup < until; }
+        public void Reset() { }
+    }
     public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
