@@ -200,7 +200,7 @@ public class Utilities : MonoBehaviour
 			result = LeanTween.easeOutBack(from,to,current,1);
 			break; 
 		case LeanTweenType.easeInOutBack:
-			result = LeanTween.easeInOutElastic(from,to,current,1,0.3f);
+			result = LeanTween.easeInOutBack(from,to,current,1);
 			break; 
 		case LeanTweenType.easeInElastic:
 			result = LeanTween.easeInElastic(from,to,current,1,0.3f);
@@ -431,7 +431,10 @@ public class Utilities : MonoBehaviour
         
         //Do like a texture repeat
         Rect pos = new Rect(lineStart.x, lineStart.y - halfThicknessOffset, Vector2.Distance(lineStart, lineEnd), thickness);
-        GUIUtility.RotateAroundPivot(arrowAngle, lineStart);
+        if (!float.IsNaN(arrowAngle)) 
+        {
+            GUIUtility.RotateAroundPivot(arrowAngle, lineStart);
+        }
         
         // The group clips the tiles to the line rect, so the last tile is cut off at the line end.
         // Coordinates inside the group are relative to it.
@@ -449,7 +452,10 @@ public class Utilities : MonoBehaviour
         }
         
         GUI.EndGroup();
-        GUIUtility.RotateAroundPivot(-arrowAngle, lineStart);
+        if (!float.IsNaN(arrowAngle)) 
+        {
+            GUIUtility.RotateAroundPivot(-arrowAngle, lineStart);
+        }
     }
 	
 	#endregion

@@ -182,7 +182,7 @@ public class LeanTween : MonoBehaviour
 			case LeanTweenType.easeInOutBounce: return easeInOutBounce(0, 1, val);
 			case LeanTweenType.easeInBack: return easeInBack(0, 1, val);
 			case LeanTweenType.easeOutBack: return easeOutBack(0, 1, val);
-			case LeanTweenType.easeInOutBack: return easeInOutBack(val);
+			case LeanTweenType.easeInOutBack: return easeInOutBack(0, 1, val);
 			case LeanTweenType.easeInElastic: return easeInElastic(0, 1, val);
 			case LeanTweenType.easeOutElastic: return easeOutElastic(0, 1, val);
 			case LeanTweenType.easeInOutElastic: return easeInOutElastic(0, 1, val);
@@ -295,13 +295,13 @@ public class LeanTween : MonoBehaviour
 		return (end - start) * (val * val * ((s + 1) * val + s) + 1) + start;
 	}
 
-	static float easeInOutBack(float val)
+	public static float easeInOutBack(float start, float end, float val, float overshoot = 1)
 	{
-		float s = 1.70158f * 1.525f;
+		float s = 1.70158f * overshoot * 1.525f;
 		val *= 2;
-		if (val < 1) return val * val * ((s + 1) * val - s) / 2;
+		if (val < 1) return (end - start) * val * val * ((s + 1) * val - s) / 2 + start;
 		val -= 2;
-		return (val * val * ((s + 1) * val + s) + 2) / 2;
+		return (end - start) * (val * val * ((s + 1) * val + s) + 2) / 2 + start;
 	}
 
 	public static float easeInElastic(float start, float end, float val, float overshoot = 1, float period = 0.3f)
