@@ -91,7 +91,11 @@ public class WarpToTerrain : MonoBehaviour
             }
             else
             {
-                referenceColliderPoints = edgeCollider.points;
+                // Kept across re-inits so points already warped are not taken as the reference.
+                if (referenceColliderPoints == null || referenceColliderPoints.Length == 0)
+                {
+                    referenceColliderPoints = edgeCollider.points;
+                }
                 modifiedColliderPoints = new Vector2[referenceColliderPoints.Length];
             }
         }
