@@ -46,6 +46,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, c => c.root == routine); }
+        public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { EngineHost.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
@@ -61,6 +62,15 @@ namespace UnityEngine
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+    // Waits on real time, so it ends while the game is paused: the host runs it as a nested routine.
+    public sealed class WaitForSecondsRealtime : IEnumerator
+    {
+        readonly float until;
+        public WaitForSecondsRealtime(float seconds) { until = Time.realtimeSinceStartup + seconds; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return Time.realtimeSinceStartup < until; }
+        public void Reset() { }
     }
     public class AsyncOperation : YieldInstruction { }
 
