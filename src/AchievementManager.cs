@@ -168,7 +168,7 @@ public class AchievementManager : Singleton<AchievementManager>
 			return;
 		}
 
-		string googlePlayAchievementId = GetGooglePlayAchievmentId(id);
+		string googlePlayAchievementId = GetGooglePlayAchievementId(id);
 		// Unmapped ids come back as an empty string and are skipped rather than sent to the
 		// service.
 		if (googlePlayAchievementId.Length > 0) {
@@ -279,7 +279,7 @@ public class AchievementManager : Singleton<AchievementManager>
 	/// Maps local achievement names to service ids; unknown names log a message and return an empty
 	/// string.
 	/// </summary>
-	string GetGooglePlayAchievmentId(string localId)
+	string GetGooglePlayAchievementId(string localId)
 	{
 		switch (localId)
 		{

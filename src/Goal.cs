@@ -145,11 +145,11 @@ public class Goal : IXmlSerializable {
 			
 			bool validNextTrick = (landedTrickAsMask & trickIndices[trickStep]) > 0; 
 			// Repeating the trick just matched does not break the sequence.
-			bool validurrentTrick = trickStep > 0 && ((landedTrickAsMask & trickIndices[trickStep - 1]) > 0); 
+			bool validCurrentTrick = trickStep > 0 && ((landedTrickAsMask & trickIndices[trickStep - 1]) > 0); 
 
 			if (validNextTrick) {
 				trickStep++;
-			} else if (!validurrentTrick && !nonConsecutive) {
+			} else if (!validCurrentTrick && !nonConsecutive) {
 				trickStep = 0;
 			}
 			

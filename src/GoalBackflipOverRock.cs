@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GoalBackflipOverRock : CustomGoal {
    public float maxHeight = 1000f;
-   private int timeFlipped; // used to count how many times the player flips in an update
+   private int timesFlipped; // used to count how many times the player flips in an update
    private int obstaclesPassedOver;
    private int progress; // number of times the player has completed the goal so far
    public int targetValue = 1; // number of times the player must complete the goal
@@ -29,8 +29,8 @@ public class GoalBackflipOverRock : CustomGoal {
           Singleton<Player>.Instance.currentPlayerState == Player.PlayerState.flipping ) {
          // Flips are counted only at or below maxHeight, but the baseline still updates, so flips
          // made higher up are dropped rather than deferred.
-         if( timeFlipped < Singleton<StatsManager>.Instance.currentRun.timesFlipped && Singleton<Player>.Instance.heightFromTerrain <= maxHeight ) {
-            flipCount += Singleton<StatsManager>.Instance.currentRun.timesFlipped - timeFlipped;
+         if( timesFlipped < Singleton<StatsManager>.Instance.currentRun.timesFlipped && Singleton<Player>.Instance.heightFromTerrain <= maxHeight ) {
+            flipCount += Singleton<StatsManager>.Instance.currentRun.timesFlipped - timesFlipped;
          }
          if( type == Type.Rock ) {
             if( obstaclesPassedOver < Singleton<StatsManager>.Instance.currentRun.rocksPassedOver ) {
@@ -60,7 +60,7 @@ public class GoalBackflipOverRock : CustomGoal {
          isComplete = true;
       }
 
-      timeFlipped = Singleton<StatsManager>.Instance.currentRun.timesFlipped;
+      timesFlipped = Singleton<StatsManager>.Instance.currentRun.timesFlipped;
       // The baseline follows the stat for the chosen type, so changing type during a run miscounts
       // once.
       obstaclesPassedOver = type == Type.Rock ? Singleton<StatsManager>.Instance.currentRun.rocksPassedOver : Singleton<StatsManager>.Instance.currentRun.firepitsPassedOver;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GoalIceRockSmash : CustomGoal {
    public int targetValue;
-   int progessValue;
+   int progressValue;
    bool iceBoostActive;
 
    StatValue rockSmashStat;
@@ -11,7 +11,7 @@ public class GoalIceRockSmash : CustomGoal {
       base.ResetGoal();
 
       InitStat();
-      progessValue = 0;
+      progressValue = 0;
    }
 
    /// <summary>
@@ -44,13 +44,13 @@ public class GoalIceRockSmash : CustomGoal {
       int rockSmashes = rockSmashStat.Difference;
 
       if( iceBoostActive && rockSmashes > 0 ) {
-         progessValue += rockSmashes;
+         progressValue += rockSmashes;
       }
 
-      if( progessValue >= targetValue ) {
+      if( progressValue >= targetValue ) {
          isComplete = true;
       }
 
-      percentComplete = (int)( ( (float)progessValue / (float)targetValue ) * 100 );
+      percentComplete = (int)( ( (float)progressValue / (float)targetValue ) * 100 );
    }
 }

@@ -371,7 +371,7 @@ public class ItemManager : Singleton <ItemManager> {
 			}
 		}
 		
-		RemoveObstableFreeZonesBehindPoint (Singleton<CameraScript>.Instance.cameraBoundsItems.min.x);
+		RemoveObstacleFreeZonesBehindPoint (Singleton<CameraScript>.Instance.cameraBoundsItems.min.x);
 	}
 	
 	public void AddObsticleFreeZone (float zoneStart, float zoneEnd)
@@ -408,7 +408,7 @@ public class ItemManager : Singleton <ItemManager> {
 		obstacleFreeZones.Add (new MinMaxFloat (zoneStart, zoneEnd));
 	}
 	
-	void RemoveObstableFreeZonesBehindPoint (float point)
+	void RemoveObstacleFreeZonesBehindPoint (float point)
 	{
 		for (int i = obstacleFreeZones.Count - 1; i >= 0; i--)
 			if (obstacleFreeZones[i].max < point) obstacleFreeZones.RemoveAt (i);

@@ -620,18 +620,18 @@ public class TerrainManager : Singleton<TerrainManager>
     /// <returns></returns>
     public static bool InChasm(float position, float clearance = 0)
     {
-        bool isInChamsp = false;
+        bool isInChasm = false;
 
         // Start and end are exclusive, and the clearance widens the span on both sides.
         for (int i = 0; i < keypoints.Length; i++)
         {
             if (keypoints.list[i].isChasm && position > keypoints.list[i].start - clearance && position < keypoints.list[i].end + clearance)
             {
-                isInChamsp = true;
+                isInChasm = true;
             }
         }
 
-        return isInChamsp;
+        return isInChasm;
     }
     /// <summary>
     /// Serches entire keypoint list for any possible chasms

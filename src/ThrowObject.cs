@@ -28,7 +28,7 @@ public class ThrowObject : MonoBehaviour {
 
     private Transform startParent;
 
-    private Vector3 startPositon;
+    private Vector3 startPosition;
     private Quaternion startRotation;
 
     private HingeParentForce hingeParentForce;
@@ -62,7 +62,7 @@ public class ThrowObject : MonoBehaviour {
         }
 
         startParent = thisTrans.parent;
-        startPositon = thisTrans.localPosition;
+        startPosition = thisTrans.localPosition;
         startRotation = thisTrans.localRotation;
     }
 
@@ -198,7 +198,7 @@ public class ThrowObject : MonoBehaviour {
         thisRigid2D.isKinematic = true;
 
         thisTrans.parent = startParent;
-        thisTrans.localPosition = startPositon;
+        thisTrans.localPosition = startPosition;
         thisTrans.localRotation = startRotation;
 
         if(impactParticles != null) {

@@ -497,8 +497,8 @@ public class Utilities : MonoBehaviour
 		int hours = (int) Mathf.Floor(hoursFloat);
 		bool isPm = hours >= 12;
 		
-		float minutsFloat = (hoursFloat - hours) * 60;
-		int minutes = (int) Mathf.Floor(minutsFloat);
+		float minutesFloat = (hoursFloat - hours) * 60;
+		int minutes = (int) Mathf.Floor(minutesFloat);
 		
 		// Hour 12 stays "12 pm", while hour 0 prints as "00 am".
 		if(hours >= 13)

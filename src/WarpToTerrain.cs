@@ -35,7 +35,7 @@ public class WarpToTerrain : MonoBehaviour
     GameObject thisObj;
     Transform thisTrans;
     Mesh thisMesh;
-    Vector3[] initalVertices;
+    Vector3[] initialVertices;
     Vector3[] modifiedVertices;
     EdgeCollider2D edgeCollider;
     Vector2[] referenceColliderPoints;
@@ -77,8 +77,8 @@ public class WarpToTerrain : MonoBehaviour
 
         thisMesh.name = referenceMesh.name + " Warped";
 
-        initalVertices = referenceMesh.vertices;
-        modifiedVertices = new Vector3[initalVertices.Length];
+        initialVertices = referenceMesh.vertices;
+        modifiedVertices = new Vector3[initialVertices.Length];
         if (warpCollider)
         {
             // The cast throws if the Collider2D is some other type. If there is no collider,
@@ -105,7 +105,7 @@ public class WarpToTerrain : MonoBehaviour
     {
         // Rebuilds the cached data whenever any of it is missing or out of step. This covers
         // editor reloads, where fields are lost.
-        if (referenceMesh == null || thisMesh == null || referenceMesh == thisMesh || thisTrans == null || initalVertices == null || modifiedVertices == null || initalVertices.Length != modifiedVertices.Length ||
+        if (referenceMesh == null || thisMesh == null || referenceMesh == thisMesh || thisTrans == null || initialVertices == null || modifiedVertices == null || initialVertices.Length != modifiedVertices.Length ||
             (warpCollider && (edgeCollider == null || referenceColliderPoints == null || modifiedColliderPoints == null || referenceColliderPoints.Length != modifiedColliderPoints.Length)))
         {
             Init();
@@ -136,23 +136,23 @@ public class WarpToTerrain : MonoBehaviour
 
         // The pivot is moved onto the curve first. Vertex heights are then relative to this new y.
         thisTrans.position = newPos;
-        for (int i = 0; i < initalVertices.Length; i++)
+        for (int i = 0; i < initialVertices.Length; i++)
         {
             if (checkEveryVert)
             {
-                Vector3 getPos = thisTrans.TransformPoint(initalVertices[i]);
+                Vector3 getPos = thisTrans.TransformPoint(initialVertices[i]);
                 keypoint = TerrainManager.GetKeypoint(getPos.x);
             }
-            modifiedVertices[i] = initalVertices[i];
+            modifiedVertices[i] = initialVertices[i];
 
-            modifiedVertices[i].y += (Utilities.EaseCurve(keypoint.shape, (keypoint.startPoint.y) - thisTrans.position.y, keypoint.height, thisTrans.TransformPoint(initalVertices[i]).x - keypoint.start, keypoint.width));
+            modifiedVertices[i].y += (Utilities.EaseCurve(keypoint.shape, (keypoint.startPoint.y) - thisTrans.position.y, keypoint.height, thisTrans.TransformPoint(initialVertices[i]).x - keypoint.start, keypoint.width));
 
             if (orientToNormals)
             {
-                Vector3 thisFrontPoint = initalVertices[i];
+                Vector3 thisFrontPoint = initialVertices[i];
                 thisFrontPoint.y = Utilities.EaseCurve(keypoint.shape, (keypoint.startPoint.y) - thisTrans.position.y, keypoint.height, thisTrans.TransformPoint(thisFrontPoint).x - keypoint.start, keypoint.width);
 
-                Vector3 behindPoint = initalVertices[i];
+                Vector3 behindPoint = initialVertices[i];
                 behindPoint.x -= 0.01F;
                 behindPoint.y = Utilities.EaseCurve(keypoint.shape, (keypoint.startPoint.y) - thisTrans.position.y, keypoint.height, thisTrans.TransformPoint(behindPoint).x - keypoint.start, keypoint.width);
                 Vector3 dir = thisFrontPoint - behindPoint;
@@ -194,7 +194,7 @@ public class WarpToTerrain : MonoBehaviour
 
                     // Group vertices overwrite the per-vertex result, so all of them move together
                     // by the height at the group centre.
-                    modifiedVertices[vertIndex] = initalVertices[vertIndex];
+                    modifiedVertices[vertIndex] = initialVertices[vertIndex];
                     modifiedVertices[vertIndex].y += heightChange;
                 }
             }
