@@ -40,7 +40,7 @@ public class Birds : MonoBehaviour
 	private Transform thisTrans;
 	private SpriteInstance sprite;
 	private bool fluttering;
-	private float flutterTimeRanger;
+	private float flutterTimer;
 	private bool statAdded;
 	private BirdPerch perch;
 	private Vector3 previousPosition;
@@ -145,15 +145,15 @@ public class Birds : MonoBehaviour
 			// rest
 			if(state == State.Roosting){
 				// Roosting alternates rest and flutter spells, each with a random length.
-				flutterTimeRanger -= Time.deltaTime;
-				if(flutterTimeRanger <= 0){
+				flutterTimer -= Time.deltaTime;
+				if(flutterTimer <= 0){
 					if(fluttering){
 						fluttering = false;
 						sprite.SetFrame(0);
-						flutterTimeRanger = restTimeRange.random;
+						flutterTimer = restTimeRange.random;
 					}else{
 						fluttering = true;
-						flutterTimeRanger = flutterTimeRange.random;
+						flutterTimer = flutterTimeRange.random;
 					}
 				}
 				if(fluttering){
@@ -166,9 +166,9 @@ public class Birds : MonoBehaviour
 	void AnimateWings () {
 		// Loops through every cell of the frame grid; at 18 fps on a 2x2 grid, time 1.0 gives
 		// frame 18 % 4 = 2.
-		float i = Time.time * fps;
-		i %= sprite.frameGrid.x * sprite.frameGrid.y;
-		sprite.SetFrame((int)i);
+		float frame = Time.time * fps;
+		frame %= sprite.frameGrid.x * sprite.frameGrid.y;
+		sprite.SetFrame((int)frame);
 	}
 
 	void ChangeState (State newState) {

@@ -61,10 +61,10 @@ public class Character : MonoBehaviour {
 		// The head uses the CharacterManager body state and ignores the index passed in.
 		int body = characterStats.bodyStateFrameIndices[(int)Singleton<CharacterManager>.Instance.currentBodyState];
 		Vector2 headPos = characterStats.headPositions[body];
-		Vector3 trans = headTrans.localPosition;
-		trans.x = headPos.x;
-		trans.y = headPos.y;
-		headTrans.localPosition = trans;
+		Vector3 localPos = headTrans.localPosition;
+		localPos.x = headPos.x;
+		localPos.y = headPos.y;
+		headTrans.localPosition = localPos;
 		headSprite.UpdateTransform();
 	}
 }

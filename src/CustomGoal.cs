@@ -361,10 +361,10 @@ public class Condition : IXmlSerializable {
             // the array can end up shorter than the file.
             while( reader.ReadToFollowing( "state" ) ) {
                string state = reader.ReadString();
-               string[] states2 = System.Enum.GetNames( typeof( Player.PlayerState ) );
+               string[] stateNames = System.Enum.GetNames( typeof( Player.PlayerState ) );
                found = false;
-               for( int i = 0; i < states2.Length; i++ ) {
-                  if( state == states2[i] ) {
+               for( int i = 0; i < stateNames.Length; i++ ) {
+                  if( state == stateNames[i] ) {
                      found = true;
                      states.Add( (Player.PlayerState)i );
                      break;

@@ -162,8 +162,8 @@ public class DebugManager : Singleton<DebugManager>
         GUI.skin = skin;
         GUI.contentColor = Color.white;
 
-        var screenScaleNew = screenSize;
-        screenScaleNew.x -= 75;
+        var contentSize = screenSize;
+        contentSize.x -= 75;
 
         GUILayout.BeginVertical("EmptyBox", GUILayout.Width(screenSize.x), GUILayout.Height(screenSize.y));
 
@@ -737,7 +737,7 @@ public class DebugManager : Singleton<DebugManager>
                     GUILayout.EndVertical();
 
 
-                    GUILayout.BeginVertical("EmptyBox", GUILayout.Width(screenScaleNew.x * 0.4f));
+                    GUILayout.BeginVertical("EmptyBox", GUILayout.Width(contentSize.x * 0.4f));
                     GUILayout.Label("Weather");
                     // Starts at 1, so weather system 0 never gets a slider here.
                     for (var w = 1; w < LightingManager.Instance.weatherSystems.Length; w++)
@@ -940,7 +940,7 @@ public class DebugManager : Singleton<DebugManager>
 
 
                     GUILayout.EndVertical();
-                    GUILayout.BeginVertical("EmptyBox", GUILayout.Width(screenScaleNew.x * 0.6f));
+                    GUILayout.BeginVertical("EmptyBox", GUILayout.Width(contentSize.x * 0.6f));
                     GUILayout.BeginHorizontal();
                     GUILayout.Label("Trail Particles:");
                     GUILayout.Label( GraphicsManager.Instance.currentGraphicsSettings.playerTrailParticles.ToString(), "Label Right");
@@ -1137,7 +1137,7 @@ public class DebugManager : Singleton<DebugManager>
                 {
                     pageTitle = "Save / Load";
 					GUILayout.BeginHorizontal();
-					GUILayout.BeginVertical( GUILayout.Width(screenScaleNew.x * 0.5f));
+					GUILayout.BeginVertical( GUILayout.Width(contentSize.x * 0.5f));
 					GUILayout.Label("Player Prefs");
 					if (GUILayout.Button ("Load Profile from PlayerPrefs"))
 					{
@@ -1184,7 +1184,7 @@ public class DebugManager : Singleton<DebugManager>
 					pageTitle = "Save Log";
 					GUILayout.BeginHorizontal();
 					// Shares its scroll position with the other save pages.
-					scrollPosCode = GUILayout.BeginScrollView(scrollPosCode, "Box", GUILayout.Width(screenScaleNew.x * 0.5f));
+					scrollPosCode = GUILayout.BeginScrollView(scrollPosCode, "Box", GUILayout.Width(contentSize.x * 0.5f));
 
 					var logString = "Save Manager Log: \n";
 					logString += "=================\n\n";

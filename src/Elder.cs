@@ -600,10 +600,10 @@ public class Elder : MonoBehaviour
         // Blends real movement with a fixed per-frame step so the run cycle keeps moving when
         // lerped positions stutter.
         distanceTravelled += Mathf.Lerp(distanceSinceLastFrame.magnitude, animBlendSpeed * Time.deltaTime, animBlendAmount);
-        float temp = distanceTravelled * framesPerMetre;
+        float frame = distanceTravelled * framesPerMetre;
         // Wraps to the frame count of the grid; the default 8 by 1 grid yields indices 0 to 7.
-        temp %= runFrameGrid.x * runFrameGrid.y;
-        animationIndex = (int)temp;
+        frame %= runFrameGrid.x * runFrameGrid.y;
+        animationIndex = (int)frame;
 
         llamaSprite.SetFrame(animationIndex);
 

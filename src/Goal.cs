@@ -302,15 +302,15 @@ public class Goal : IXmlSerializable {
 					} else if (trickIndices[j] == ScoreManager.Instance.genericSmash) {
 						debugText+= "Generic Smash";
 					} else {
-						int difference = 0;
+						int namesWritten = 0;
 						for (int i = 0; i < ScoreManager.Instance.scoreEvents.Length; i++) {
 							int trickAsMask = (1 << i);
 							bool correctTrick = (trickAsMask & trickIndices[j]) > 0;
 							if (correctTrick) {
-								if (difference > 0) 
+								if (namesWritten > 0) 
 									debugText+= "/";
 								debugText+= ScoreManager.Instance.scoreEvents[i].name;
-								difference++;
+								namesWritten++;
 							}
 						}
 					}
@@ -423,17 +423,17 @@ public class Goal : IXmlSerializable {
 					writer.WriteElementString("trick", "genericSmash");
 				} else {
 					writer.WriteStartElement("trick");
-					int difference = 0;
+					int namesWritten = 0;
 					for (int i = 0; i < ScoreManager.Instance.scoreEvents.Length; i++) {
 						int trickAsMask = (1 << i);
 						bool correctTrick = (trickAsMask & trickIndices[j]) > 0;
 						if (correctTrick) {
-							if (difference > 0) 
+							if (namesWritten > 0) 
 								writer.WriteRaw(",");
 							// Raw writes skip escaping, so ids must not contain XML special
 							// characters; the comma-joined ids make one trick step.
 							writer.WriteRaw(ScoreManager.Instance.scoreEvents[i].id);
-							difference++;
+							namesWritten++;
 						}
 					}
 					writer.WriteEndElement();

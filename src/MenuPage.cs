@@ -89,9 +89,9 @@ public class MenuPage : MonoBehaviour
 
     public void ScaleCollider()
     {
-        var httl = titleTransform.GetComponent<BoxCollider>();
+        var titleCollider = titleTransform.GetComponent<BoxCollider>();
 
-        if (httl == null)
+        if (titleCollider == null)
         {
             Debug.LogWarning("Could not locate title collider for " + rootTransform.gameObject.name);
         }
@@ -100,7 +100,7 @@ public class MenuPage : MonoBehaviour
             // titleSpacing is divided by the label's x scale so the collider padding stays the
             // same in parent space. With a spacing of 20 and a scale of 0.5, the collider is 40
             // wider than the label.
-            httl.size = new Vector2(titleLabel.width + (Singleton<GuiPauseMenu>.Instance.titleSpacing / titleLabel.cachedTransform.localScale.x), 100);
+            titleCollider.size = new Vector2(titleLabel.width + (Singleton<GuiPauseMenu>.Instance.titleSpacing / titleLabel.cachedTransform.localScale.x), 100);
         }
     }
 }

@@ -902,11 +902,11 @@ public class MovementSnowboard : MonoBehaviour
 
 					Landing();
 
-					int scoreId = Singleton<ScoreManager>.Instance.BankChainScore();
+					int chainMultiplier = Singleton<ScoreManager>.Instance.BankChainScore();
 
-					if(scoreId > 0)
+					if(chainMultiplier > 0)
 					{
-						IncreaseBoostLevel(scoreId);
+						IncreaseBoostLevel(chainMultiplier);
 					}
 				}
 
@@ -1633,11 +1633,11 @@ public class MovementSnowboard : MonoBehaviour
 			// if we are suitably aligned with the collider below
 			else if (success)
 			{
-				int scoreId = Singleton<ScoreManager>.Instance.BankChainScore();
+				int chainMultiplier = Singleton<ScoreManager>.Instance.BankChainScore();
 				
-				if (scoreId > 0)
+				if (chainMultiplier > 0)
 				{
-					IncreaseBoostLevel(scoreId);
+					IncreaseBoostLevel(chainMultiplier);
 				}
 				else if(giveBoostOnLand)
 				{

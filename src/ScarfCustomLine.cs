@@ -45,7 +45,7 @@ public class ScarfCustomLine : MonoBehaviour {
 
     private Vector3 currentPosition;
 
-    private float toDegrees = Mathf.Deg2Rad;
+    private float toRadians = Mathf.Deg2Rad;
 
     private float[] x;
     private float[] y;
@@ -173,7 +173,7 @@ public class ScarfCustomLine : MonoBehaviour {
             angle -= 360;
         }
 
-        flutterValue = (Mathf.Sin(angle * toDegrees) * (flutterHeight / 2f + flutterHeight / 2f * player.speedScale));
+        flutterValue = (Mathf.Sin(angle * toRadians) * (flutterHeight / 2f + flutterHeight / 2f * player.speedScale));
 
         dragSegment(0, currentPosition.x, currentPosition.y, true);
 

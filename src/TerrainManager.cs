@@ -755,13 +755,13 @@ public class TerrainManager : Singleton<TerrainManager>
         if (info.y != 0)
         {
             // Direction is taken from a sample 0.1 behind the point.
-            Vector2 lastInfo = new Vector2(point.x - 0.1F, GetTerrainHeight(point.x - 0.1F));
+            Vector2 behindPoint = new Vector2(point.x - 0.1F, GetTerrainHeight(point.x - 0.1F));
             info.keypoint = key;
             info.found = true;
 
             info.height = point.y - info.y;
 
-            info.direction = (info.position - lastInfo).normalized;
+            info.direction = (info.position - behindPoint).normalized;
             info.normal = Vector3.Cross(info.direction, -Vector3.forward);
             info.angle = Utilities.GetAngleFromVector(info.direction);
         }

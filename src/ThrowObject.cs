@@ -122,9 +122,9 @@ public class ThrowObject : MonoBehaviour {
 
                 if(!string.IsNullOrEmpty(landSound)) {
                     // The more force that it strikes something - make the sounds louder.
-                    float vel = Mathf.Clamp01(col.relativeVelocity.sqrMagnitude / stickSqrMagnitude);
+                    float volume = Mathf.Clamp01(col.relativeVelocity.sqrMagnitude / stickSqrMagnitude);
 
-                    AudioObject output = Singleton<AudioManager>.Instance.PlaySound(landSound, vel, thisTrans, 0, 1f);
+                    AudioObject output = Singleton<AudioManager>.Instance.PlaySound(landSound, volume, thisTrans, 0, 1f);
                     if(output != null) {
                         output.pitch = pitchRange.random;
                     }

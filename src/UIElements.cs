@@ -70,7 +70,7 @@ public class GuiShopModule : MonoBehaviour
         levelSegmentParent.gameObject.SetActive(true);
 
         //set per bar width
-        var SegmentwidthCalc = barWidth / totalLevels;
+        var segmentWidth = barWidth / totalLevels;
 
         // A length change destroys the old segments and gives a fresh array.
         if(levelSegments.Length != totalLevels)
@@ -85,7 +85,7 @@ public class GuiShopModule : MonoBehaviour
             levelSegments = new GameObject[totalLevels];
         }
 
-        // Each segment starts SegmentwidthCalc further right. Its sprite is narrowed by spacing on
+        // Each segment starts segmentWidth further right. Its sprite is narrowed by spacing on
         // both sides, so 52 - 6 = 46 wide with a 6 unit gap.
         for (int i = 0; i < levelSegments.Length; i++)
         {
@@ -99,10 +99,10 @@ public class GuiShopModule : MonoBehaviour
             levelSegments[i].transform.parent = levelSegmentParent;
             levelSegments[i].transform.localScale = Vector3.one;
             levelSegments[i].transform.localRotation = Quaternion.identity;
-            levelSegments[i].transform.localPosition = (Vector3.right * (SegmentwidthCalc * i));
+            levelSegments[i].transform.localPosition = (Vector3.right * (segmentWidth * i));
 
             var sprite = levelSegments[i].GetComponent<UISprite>();
-            sprite.width = SegmentwidthCalc - (spacing * 2);
+            sprite.width = segmentWidth - (spacing * 2);
             sprite.height = barHeight;
 
             // Segments below currentLevel are filled. A level of 2 colours indexes 0 and 1.

@@ -182,8 +182,8 @@ public class WarpToTerrain : MonoBehaviour
             {
                 if (checkEveryVert)
                 {
-                    Vector3 CenterPos = thisTrans.TransformPoint(vertexGroups[i].center);
-                    keypoint = TerrainManager.GetKeypoint(CenterPos.x);
+                    Vector3 centerPos = thisTrans.TransformPoint(vertexGroups[i].center);
+                    keypoint = TerrainManager.GetKeypoint(centerPos.x);
                 }
                 float heightChange = Utilities.EaseCurve(keypoint.shape, (keypoint.startPoint.y) - thisTrans.position.y, keypoint.height, thisTrans.TransformPoint(vertexGroups[i].center).x - keypoint.start, keypoint.width);
 
