@@ -278,27 +278,27 @@ public class ItemPoolManager : Singleton<ItemPoolManager>
                 var itemTrans = item.transform;
                 var itemMeshRenderer = item.GetComponent<MeshRenderer>();
 
-                float iteratorPoint;
+                float rightEdge;
 
                 // The right edge is taken from renderer bounds when available, then from NGUI
                 // widget bounds, and otherwise as position plus half the x scale.
                 if (itemMeshRenderer != null && itemMeshRenderer.enabled)
                 {
-                    iteratorPoint = itemMeshRenderer.bounds.max.x;
+                    rightEdge = itemMeshRenderer.bounds.max.x;
                 }
                 else if (item.GetComponent<UIPanel>() != null)
                 {
                     var widgetBounds = NGUIMath.CalculateRelativeWidgetBounds(itemTrans);
                     // For a panel at x 10 with a widget width of 4 and a scale of 2, the right
                     // edge is 18.
-                    iteratorPoint = itemTrans.position.x + widgetBounds.size.x * itemTrans.localScale.x;
+                    rightEdge = itemTrans.position.x + widgetBounds.size.x * itemTrans.localScale.x;
                 }
                 else
                 {
-                    iteratorPoint = itemTrans.position.x + itemTrans.localScale.x/2;
+                    rightEdge = itemTrans.position.x + itemTrans.localScale.x/2;
                 }
 
-                if (iteratorPoint < point)
+                if (rightEdge < point)
                 {
                     item.SetActive(false);
                     visibleItems.RemoveAt(i);

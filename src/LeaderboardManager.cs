@@ -154,7 +154,7 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
     #endregion
 
 
-    public void ReportScore(string leaderboard, int distance)
+    public void ReportScore(string leaderboard, int score)
     {
         if (!Singleton<AchievementManager>.Instance.isAuthenticated)
         {
@@ -163,7 +163,7 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
 
         leaderboard = GetGooglePlayLeaderboardIdFromClientId(leaderboard);
 #if UNITY_ANDROID || UNITY_IPHONE
-        Social.Active.ReportScore(distance, leaderboard, ScoreReported);
+        Social.Active.ReportScore(score, leaderboard, ScoreReported);
 #endif
     }
 

@@ -78,8 +78,8 @@ public class LoopingSound : MonoBehaviour
 		{
 			if(playing && Singleton<AudioManager>.Instance.soundVolume > 0)
 			{
-				float a = Mathf.Round(speed*100)/100;
-				soundSets[i].pitch = soundSets[i].pitchRange.Lerp( a );
+				float roundedSpeed = Mathf.Round(speed*100)/100;
+				soundSets[i].pitch = soundSets[i].pitchRange.Lerp( roundedSpeed );
 				if(timeScaleAffectsPitch)
 				{
 					soundSets[i].pitch*=Time.timeScale;

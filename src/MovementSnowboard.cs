@@ -1587,13 +1587,13 @@ public class MovementSnowboard : MonoBehaviour
 		// disable, so the stat is skipped.
 		if (jumpStartPosition != Vector3.zero)
 		{
-			Vector3 mag = thisTrans.position - jumpStartPosition;
+			Vector3 jumpOffset = thisTrans.position - jumpStartPosition;
 
 			// Only horizontal distance counts, truncated to whole units. Backward landings are
 			// negative and never replace the record.
-			if ((int)mag.x > Singleton<StatsManager>.Instance.statsProfile.furthestJump)
+			if ((int)jumpOffset.x > Singleton<StatsManager>.Instance.statsProfile.furthestJump)
 			{
-				Singleton<StatsManager>.Instance.statsProfile.furthestJump = (int)mag.x;
+				Singleton<StatsManager>.Instance.statsProfile.furthestJump = (int)jumpOffset.x;
 			}
 		}
 

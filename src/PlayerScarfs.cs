@@ -27,13 +27,13 @@ public class PlayerScarfs : Singleton<PlayerScarfs> {
 
     private bool scarfGrowing = false;
 
-    private MovementSnowboard player;
+    private MovementSnowboard snowboard;
 
     private PlayerColor.ColorRequest colorRequest;
 
     // Use this for initialization
     void Start() {
-        player = Singleton<Player>.Instance.snowboard;
+        snowboard = Singleton<Player>.Instance.snowboard;
 
         colorRequest = Singleton<PlayerColor>.Instance.MakeRequest(gameObject, 3);
         if(colorRequest != null) {
@@ -49,16 +49,16 @@ public class PlayerScarfs : Singleton<PlayerScarfs> {
         }
 
         if(autoLength) {
-            if(player.currentBoostLevel != scarfPrevBoostLevel) {
-                if(player.currentBoostLevel > scarfPrevBoostLevel) {
+            if(snowboard.currentBoostLevel != scarfPrevBoostLevel) {
+                if(snowboard.currentBoostLevel > scarfPrevBoostLevel) {
                     scarfGrowing = true;
                 }
                 // Target is the boost fraction; e.g. level 3 of 5 gives 0.6, and the next drop
                 // point is 0.4.
-                scarfTargetLength = (float) player.currentBoostLevel / (float) player.boostLevelsTotal;
-                scarfPrevBoostLevel = player.currentBoostLevel;
+                scarfTargetLength = (float) snowboard.currentBoostLevel / (float) snowboard.boostLevelsTotal;
+                scarfPrevBoostLevel = snowboard.currentBoostLevel;
 
-                scarfNextDropLength = (player.currentBoostLevel - 1f) / (float) player.boostLevelsTotal;
+                scarfNextDropLength = (snowboard.currentBoostLevel - 1f) / (float) snowboard.boostLevelsTotal;
             }
 
             // Growth uses an accumulating lerp factor (0.5 per second), so it reaches the target
@@ -78,7 +78,7 @@ public class PlayerScarfs : Singleton<PlayerScarfs> {
                     if(scarfTargetLength < scarfNextDropLength) {
                         // Dropping the level changes currentBoostLevel, which next frame resets
                         // the target to the lower fraction.
-                        player.DecreaseBoostLevel(1);
+                        snowboard.DecreaseBoostLevel(1);
                     }
                 }
 

@@ -236,7 +236,7 @@ public class ScoreMessageManager : Singleton<ScoreMessageManager>
 		float offset = listCollapseSpeed / (activeMessageCount + 8);
 
 		int count = messageInstances.Count;
-		int count2 = 0;
+		int collapsedCount = 0;
 
 		// Walks backwards, so later pool entries leave first.
 		for (int i = count - 1; i >= 0; i--)
@@ -252,7 +252,7 @@ public class ScoreMessageManager : Singleton<ScoreMessageManager>
 
 				if (chainWasSuccessful)
 				{
-					float delay = offset * count2;
+					float delay = offset * collapsedCount;
 					TweenAlphaScore(obj, offset * 4, 0, delay);
 
 					LeanTween.moveLocal(obj, trans.localPosition + Vector3.right * 100, offset * 4).
@@ -263,7 +263,7 @@ public class ScoreMessageManager : Singleton<ScoreMessageManager>
 				}
 				else
 				{
-					float delay = 0.04f * count2;
+					float delay = 0.04f * collapsedCount;
 					TweenAlphaScore(obj, 0.5f, 0, delay);
 					messageInstances[i].label.pivot = UIWidget.Pivot.Center;
 
@@ -274,7 +274,7 @@ public class ScoreMessageManager : Singleton<ScoreMessageManager>
 					LeanTween.rotateZ(obj, Random.Range(-40f, 40f), 0.5f).setEase(LeanTweenType.easeInQuad).setDelay(delay);
 				}
 
-				count2++;
+				collapsedCount++;
 			}
 		}
 	}

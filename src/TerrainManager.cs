@@ -476,13 +476,13 @@ public class TerrainManager : Singleton<TerrainManager>
         Vector3 nextPoint = Vector3.zero;
         // The loop starts from this keypoint, so startIndex must be valid even when the range is
         // empty.
-        Keypoint index = keypoints[startIndex];
+        Keypoint previous = keypoints[startIndex];
 
         for (int j = startIndex + 1; j <= endIndex; j++)
         {
             Keypoint next = keypoints[j];
 
-            calcPoint = index.position;
+            calcPoint = previous.position;
 
             // add only 2 points for chasms
             if (next.isChasm)
@@ -520,10 +520,10 @@ public class TerrainManager : Singleton<TerrainManager>
                 for (int i = 1; i <= sectionCount; i++)
                 {
                     // width
-                    nextPoint.x = index.x + (i * sectionWidth);
+                    nextPoint.x = previous.x + (i * sectionWidth);
 
                     // ease in height based on keypoint type
-                    nextPoint.y = Utilities.EaseCurve(next.shape, index.y, next.height, i, sectionCount);
+                    nextPoint.y = Utilities.EaseCurve(next.shape, previous.y, next.height, i, sectionCount);
 
                     // mask to add to z (exclude items)
                     if (addMaskToZ)
@@ -537,7 +537,7 @@ public class TerrainManager : Singleton<TerrainManager>
                     calcPoint = nextPoint;
                 }
             }
-            index = next;
+            previous = next;
         }
 
 

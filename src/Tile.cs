@@ -60,9 +60,9 @@ public class Tile : MonoBehaviour {
 		// one cell at a time.
 		if(maxCameraBounds.Intersects(tileGrid.gridBounds) == false){ //if this item is too far away from the camera
 
-			Vector3 trans = thisTrans.position;
-			trans.x = cameraTrans.position.x;
-			tileGrid.RepositionGrid(trans + new Vector3(centerOffset, 0f, 0f));
+			Vector3 gridPosition = thisTrans.position;
+			gridPosition.x = cameraTrans.position.x;
+			tileGrid.RepositionGrid(gridPosition + new Vector3(centerOffset, 0f, 0f));
 
 		}else if(maxCameraBounds.max.x >= tileGrid.gridBounds.max.x){
 

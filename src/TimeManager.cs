@@ -17,7 +17,7 @@ public class TimeManager : Singleton<TimeManager> {
 	/// Exponential smoothing weight. Each frame moves 20% of the way toward the new sample, so a
 	/// jump from 0.016 to 0.033 reaches about 0.0194 after one frame.
 	/// </summary>
-	float f = .2f;// Smoothing factor (default = 0.2f)
+	float smoothingFactor = .2f;// Smoothing factor (default = 0.2f)
 
 	//Time scale requests
 	public TimeRequest[] timeRequests = new TimeRequest[20];
@@ -102,8 +102,8 @@ public class TimeManager : Singleton<TimeManager> {
 			if (!deltaSamplingIsPaused) {
 				
 				smoothUnscaledDeltaTime =
-					(f) * Mathf.Clamp(
-						Time.unscaledDeltaTime, 0, 0.1f) + (1.0f - f) * smoothUnscaledDeltaTime;
+					(smoothingFactor) * Mathf.Clamp(
+						Time.unscaledDeltaTime, 0, 0.1f) + (1.0f - smoothingFactor) * smoothUnscaledDeltaTime;
 			}
 		} else {
 			smoothUnscaledDeltaTime = Time.unscaledDeltaTime;

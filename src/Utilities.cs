@@ -650,13 +650,13 @@ public class Utilities : MonoBehaviour
 	/// </summary>
 	public static TranslateScale2D PinchTranslateScale(Vector2 A1, Vector2 B1, Vector2 A2, Vector2 B2, float scalemin = 0, float scalemax = float.MaxValue)
 	{
-		Vector2 result2Center = (A1 + B1)/2;
-		Vector2 result1Center = (A2 + B2)/2;
+		Vector2 center1 = (A1 + B1)/2;
+		Vector2 center2 = (A2 + B2)/2;
 		
-		float r1Mag = (B2-A2).magnitude;
+		float spread2 = (B2-A2).magnitude;
 		
-		A2 = (A1 - result2Center).normalized * r1Mag / 2 + result1Center;
-		B2 = (B1 - result2Center).normalized * r1Mag / 2 + result1Center;
+		A2 = (A1 - center1).normalized * spread2 / 2 + center2;
+		B2 = (B1 - center1).normalized * spread2 / 2 + center2;
 				
 		TranslateScale2D final = new TranslateScale2D();
 		
