@@ -359,9 +359,7 @@ public class CameraScript : Singleton<CameraScript>
 			float camDist = -startDepth + depthRange + depth;
 			float camFOV = Mathf.Max(_chasmFov, _fovRange.max);
 
-			Bounds depthBounds = CalculateCameraBounds(camDist, camFOV);
-
-			return depthBounds;
+			return CalculateCameraBounds(camDist, camFOV);
 		}
 
 		public static bool IsVisible (float pos, bool useItemDepth = false, bool behindOnly = false)

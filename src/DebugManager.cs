@@ -132,7 +132,7 @@ public class DebugManager : Singleton<DebugManager>
         if (timeleft <= 0.0)
         {
             // Rounded to a whole number for display. Reset afterwards so each window starts fresh.
-            fps = (float)Mathf.Round(accum / frames);
+            fps = Mathf.Round(accum / frames);
             timeleft = updateInterval;
             accum = 0.0f;
             frames = 0;

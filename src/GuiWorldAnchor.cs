@@ -32,10 +32,7 @@ public class GuiWorldAnchor : MonoBehaviour
 		if (obj == null)
 			return Vector3.zero;
 		
-		Vector3 screenPos = Vector3.zero;
-		
-		Vector3 pos = obj.position;
-		screenPos = Camera.main.WorldToScreenPoint(pos);
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(obj.position);
 		screenPos *= Singleton<GUIManager>.Instance.screenScaleFactor;
 		// Screen pixels are scaled to UI units, then shifted so the screen centre is 0. A centre
 		// pixel of 960 at scale 0.5 with UI width 960 gives 480 - 480 = 0.

@@ -169,9 +169,7 @@ public class ItemPoolManager : Singleton<ItemPoolManager>
         var prefabToSpawn = zoneItems[itemToSpawn.itemIndex].prefabs[itemToSpawn.prefabIndex].prefab;
 
         //action
-        var item = Spawn(prefabToSpawn, itemToSpawn.position, itemToSpawn.rotation, ignoreRotation, !zoneItems[itemToSpawn.itemIndex].dontAutoHide);
-
-		return item;
+        return Spawn(prefabToSpawn, itemToSpawn.position, itemToSpawn.rotation, ignoreRotation, !zoneItems[itemToSpawn.itemIndex].dontAutoHide);
 	}
 
 	/// <summary>

@@ -1825,7 +1825,7 @@ public class MovementSnowboard : MonoBehaviour
 		// Maps tricks landed onto 0..1 across nine steps: 1 trick gives 0, 10 tricks give 1, and 0
 		// tricks gives about -0.11, which the Clamp01 below lifts to 0 unless the old level adds
 		// enough.
-		float trickLerp = ((float)tricksLanded - 1) / ((float)9);
+		float trickLerp = ((float)tricksLanded - 1) / 9f;
 		float oldLerp = (float)currentBoostLevel / (float)boostLevelsTotal;
 
 		// Clamping keeps the level within 0..boostLevelsTotal, so a decrease below zero or a

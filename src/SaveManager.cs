@@ -231,9 +231,8 @@ public class SaveManager : Singleton<SaveManager>
 	public void SaveProfileToGooglePlay(StatProfileNew statProfile)
 	{
 		Debug.Log("[SaveManager] SaveProfileToGooglePlay");
-		object dataToSave = statProfile;
 		// Sends totalPlayTime, read as seconds, as the played-time value for the cloud save.
-		NoodlePlayGamesCloudSave.Instance.SaveToCloud(dataToSave, new TimeSpan(0,0,statProfile.totalPlayTime));
+		NoodlePlayGamesCloudSave.Instance.SaveToCloud(statProfile, new TimeSpan(0,0,statProfile.totalPlayTime));
 	}
 	
 	public void LoadProfileFromGooglePlay()

@@ -193,7 +193,7 @@ public class ScoreMessageManager : Singleton<ScoreMessageManager>
 
 		lastGeneratedMessageTrans = newMessage.thisTrans;
 
-		LTDescr leftDescr = LeanTween.moveLocalX(newMessage.thisObj, 0, messageInSpeedSingle / 2).setEase(LeanTweenType.easeOutElastic);
+		LeanTween.moveLocalX(newMessage.thisObj, 0, messageInSpeedSingle / 2).setEase(LeanTweenType.easeOutElastic);
 		LTDescr descr = LeanTween.moveLocalY(newMessage.thisObj, minY + 100, messageInSpeedSingle).setEase(LeanTweenType.linear);
 		// When the upward move finishes, the message is returned to the pool.
 		descr.setOnComplete(MessageComplete).setOnCompleteParam(newMessage.thisObj);

@@ -91,7 +91,7 @@ public class SpriteInstance : MonoBehaviour
 	{
 		if(Application.isPlaying)
 		{
-			thisSprite = spriteManager.AddSprite(thisObj, planeSize.x, planeSize.y, new Vector2(_lowerLeftUV.x,_lowerLeftUV.y), new Vector2(_UvDimensions.x, _UvDimensions.y), offset, false, bleedCrop);
+			thisSprite = spriteManager.AddSprite(thisObj, planeSize.x, planeSize.y, _lowerLeftUV, _UvDimensions, offset, false, bleedCrop);
 			thisSprite.SetColor(colorTint);
 			if(planeOrientation == Plane.xy)
 			{

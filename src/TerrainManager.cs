@@ -723,8 +723,7 @@ public class TerrainManager : Singleton<TerrainManager>
             return 0;
         }
 
-        float height = Utilities.EaseCurve(keypoint.shape, (keypoint.startPoint.y), keypoint.height, (position - keypoint.start), keypoint.width);
-        return height;
+        return Utilities.EaseCurve(keypoint.shape, (keypoint.startPoint.y), keypoint.height, (position - keypoint.start), keypoint.width);
     }
     /// <summary>
     /// Returns the terrain height at the given position, null reference friendly
@@ -740,8 +739,7 @@ public class TerrainManager : Singleton<TerrainManager>
             return 0;
         }
 
-        float height = Utilities.EaseCurve(key.shape, (key.startPoint.y), key.height, (position - key.start), key.width);
-        return height;
+        return Utilities.EaseCurve(key.shape, (key.startPoint.y), key.height, (position - key.start), key.width);
     }
     public static TerrainInfo GetTerrainBelow(Vector3 point)
     {

@@ -28,7 +28,6 @@ public class UpdateTitleFov : MonoBehaviour
 
     void UpdateFOV(float previousRatio)
     {
-        float prevFOV = Singleton<CameraScript>.Instance.CalculateInverseFOV(thisCam.fieldOfView, previousRatio);
         Singleton<CameraScript>.Instance.ScaleFOV();
         Singleton<CameraScript>.Instance.fieldOfView = Singleton<CameraScript>.Instance.CalculateFOV(Singleton<CameraScript>.Instance.titleScreenFOV);
     }
