@@ -98,7 +98,7 @@ public class ItemPointList
 		lastSpawnedIndex -= newStartIndex;
 		lastCleanedIndex -= newStartIndex;
 		
-		for (int i = lastMaskedIndex + 1; i < 1000; i++)
+		for (int i = lastMaskedIndex + 1; i < list.Length; i++)
 			ResetPoint(i);
 	}
 	

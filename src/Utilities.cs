@@ -370,7 +370,7 @@ public class Utilities : MonoBehaviour
         // Atan only covers -90..90 degrees, so left-pointing vectors get 180 added; for example
         // (-1,-1) gives 45+180=225. A zero-length vector yields NaN, and the rotation is then
         // skipped.
-        float arrowAngle = (180 / Mathf.PI) * Mathf.Atan(arrowVec.y / arrowVec.x);
+        float arrowAngle = Mathf.Rad2Deg * Mathf.Atan(arrowVec.y / arrowVec.x);
 	 
         if (arrowVec.x < 0)
         {
@@ -413,7 +413,7 @@ public class Utilities : MonoBehaviour
     public static void DrawLine(Vector2 lineStart, Vector2 lineEnd, Texture2D texture, int thickness) 
     {
         Vector2 arrowVec = lineEnd - lineStart;
-        float arrowAngle = (180 / Mathf.PI) * Mathf.Atan(arrowVec.y / arrowVec.x);
+        float arrowAngle = Mathf.Rad2Deg * Mathf.Atan(arrowVec.y / arrowVec.x);
         
         if(arrowVec.x < 0)
         {
