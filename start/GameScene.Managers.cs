@@ -8,29 +8,29 @@ public static partial class GameScene
 	static ManagerPrefab[] Managers()
 	{
 		return Arr(
-			M("TimeManager", g => Add<TimeManager>(g)),
-			M("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Low", fallbackPlatforms = Arr(RuntimePlatform.Android), framerate = 30, playerTrailParticles = 50, enableShadows = false }, new GraphicsSettings { description = "High" }))),
-			M("AtlasSwitcher", g => Add<AtlasSwitcher>(g, FontSet)),
-			M("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
-			M("AudioManager", BuildAudio),
-			M("StatsManager", g => Add<StatsManager>(g)),
-			M("GoalManager", BuildGoals),
-			M("ScoreManager", g => Add<ScoreManager>(g, ScoreData)),
-			M("TutorialManager", g => Add<TutorialManager>(g, TutorialData)),
-			M("SaveManager", g => Add<SaveManager>(g)),
-			M("GameStateManager", g => Add<GameStateManager>(g, m => m.permittedStatePaths = StatePaths())),
-			M("InputManager", g => Add<InputManager>(g)),
-			M("CollectableManager", BuildCollectables),
-			M("ShopManager", g => Add<ShopManager>(g, ShopData)),
-			M("NoodleAdManager", g => Add<NoodleAdManager>(g)),
-			M("SocialManager", g => Add<SocialManager>(g)),
-			M("AchievementManager", g => Add<AchievementManager>(g, AchievementData)),
-			M("LeaderboardManager", g => Add<LeaderboardManager>(g)),
-			M("DebugManager", BuildDebug),
-			M("GUI", BuildGui));
+			Manager("TimeManager", g => Add<TimeManager>(g)),
+			Manager("GraphicsManager", g => Add<GraphicsManager>(g, m => m.graphicsLevels = Arr(new GraphicsSettings { description = "Low", fallbackPlatforms = Arr(RuntimePlatform.Android), framerate = 30, playerTrailParticles = 50, enableShadows = false }, new GraphicsSettings { description = "High" }))),
+			Manager("AtlasSwitcher", g => Add<AtlasSwitcher>(g, FontSet)),
+			Manager("LocalisationManager", g => Add<LocalisationManager>(g, m => { m.detectOnStart = true; m.languages = Languages(); })),
+			Manager("AudioManager", BuildAudio),
+			Manager("StatsManager", g => Add<StatsManager>(g)),
+			Manager("GoalManager", BuildGoals),
+			Manager("ScoreManager", g => Add<ScoreManager>(g, ScoreData)),
+			Manager("TutorialManager", g => Add<TutorialManager>(g, TutorialData)),
+			Manager("SaveManager", g => Add<SaveManager>(g)),
+			Manager("GameStateManager", g => Add<GameStateManager>(g, m => m.permittedStatePaths = StatePaths())),
+			Manager("InputManager", g => Add<InputManager>(g)),
+			Manager("CollectableManager", BuildCollectables),
+			Manager("ShopManager", g => Add<ShopManager>(g, ShopData)),
+			Manager("NoodleAdManager", g => Add<NoodleAdManager>(g)),
+			Manager("SocialManager", g => Add<SocialManager>(g)),
+			Manager("AchievementManager", g => Add<AchievementManager>(g, AchievementData)),
+			Manager("LeaderboardManager", g => Add<LeaderboardManager>(g)),
+			Manager("DebugManager", BuildDebug),
+			Manager("GUI", BuildGui));
 	}
 
-	static ManagerPrefab M(string name, System.Action<GameObject> build)
+	static ManagerPrefab Manager(string name, System.Action<GameObject> build)
 	{
 		return new ManagerPrefab { prefab = Prefab(name, build) };
 	}

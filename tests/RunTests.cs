@@ -13,12 +13,12 @@ public class RunTests
     static void JumpRocksUntil(GameRun game, Func<bool> done, int seconds)
     {
         var find = game.Type("UnityEngine.Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) });
-        object[] obstacle = { game.Type("Obstacle") };
+        object[] findArgs = { game.Type("Obstacle") };
         dynamic player = game.Instance("Player");
         game.Until(() =>
         {
             float x = player.transform.position.x;
-            foreach (dynamic rock in (Array)find.Invoke(null, obstacle))
+            foreach (dynamic rock in (Array)find.Invoke(null, findArgs))
                 { float d = (float)rock.transform.position.x - x; if (d > 6 && d < 12 && PlayerState(game) == "boarding") game.Do("tap"); }
             return done();
         }, seconds);

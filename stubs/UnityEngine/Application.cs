@@ -109,8 +109,8 @@ namespace UnityEngine
             string png = Path.Combine(dir, path + ".png");
             if (!File.Exists(png)) return null;
             byte[] b = File.ReadAllBytes(png);
-            int Big(int i) { return b.Length >= i + 4 ? b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3] : 1; }
-            return loaded[path] = new Texture2D(Big(16), Big(20)) { name = Path.GetFileName(path) };
+            int BigEndianInt(int i) { return b.Length >= i + 4 ? b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3] : 1; }
+            return loaded[path] = new Texture2D(BigEndianInt(16), BigEndianInt(20)) { name = Path.GetFileName(path) };
         }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
         public static void UnloadAsset(Object assetToUnload) { }

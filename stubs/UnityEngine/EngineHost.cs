@@ -285,14 +285,14 @@ namespace UnityEngine
                 }
                 methods[(type, name)] = found;
             }
-            MethodInfo none = null;
+            MethodInfo parameterless = null;
             foreach (var m in found)
             {
                 int n = m.GetParameters().Length;
                 if (n == argc) return m;
-                if (n == 0) none = m;
+                if (n == 0) parameterless = m;
             }
-            return none;
+            return parameterless;
         }
 
         internal static object Invoke(MonoBehaviour b, MethodInfo m, object arg)

@@ -107,9 +107,9 @@ public class UICamera : MonoBehaviour
 	// `click NAME` taps a widget; `press NAME` holds a touch on it until `release`; `drag NAME DX DY` drags it.
 	public static void RegisterCommands()
 	{
-		Widget("click", (go, a) => Click(new MouseOrTouch { current = go }, true, true));
-		Widget("press", (go, a) => Click(held = new MouseOrTouch { current = go }, true, false));
-		Widget("drag", Drag, 2);
+		WidgetCommand("click", (go, a) => Click(new MouseOrTouch { current = go }, true, true));
+		WidgetCommand("press", (go, a) => Click(held = new MouseOrTouch { current = go }, true, false));
+		WidgetCommand("drag", Drag, 2);
 		Action<string[]> release;
 		EngineHost.Commands.TryGetValue("release", out release);
 		EngineHost.Commands["release"] = args =>
@@ -131,7 +131,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	// The command's last `extra` words are its values; the words before them name the widget.
-	static void Widget(string command, Action<GameObject, string[]> act, int extra = 0)
+	static void WidgetCommand(string command, Action<GameObject, string[]> act, int extra = 0)
 	{
 		Action<string[]> previous;
 		EngineHost.Commands.TryGetValue(command, out previous);
