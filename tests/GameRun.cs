@@ -109,7 +109,7 @@ sealed class GameRun : IDisposable
     {
         const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy;
         Type t = Type(type);
-        return (object)t.GetProperty(member, flags)?.GetValue(null) ?? t.GetField(member, flags)?.GetValue(null);
+        return t.GetProperty(member, flags)?.GetValue(null) ?? t.GetField(member, flags)?.GetValue(null);
     }
 
     public dynamic Instance(string type) => Static(type, "Instance");

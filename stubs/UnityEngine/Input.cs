@@ -27,7 +27,7 @@ namespace UnityEngine
         static bool touching, mouseHeld, mouseDown, mouseUp;
         static Touch touch;
         static Touch[] pair;
-        static Vector2 pointer = new Vector2(640, 360);
+        static Vector2 pointer = new Vector2(Screen.width / 2f, Screen.height / 2f);
 
         public static Vector3 mousePosition { get { return pointer; } }
         public static int touchCount { get { return touches.Length; } }
@@ -69,7 +69,7 @@ namespace UnityEngine
             pending.Clear(); held.Clear(); down.Clear(); up.Clear();
             touching = mouseHeld = mouseDown = mouseUp = false;
             pair = null;
-            pointer = new Vector2(640, 360);
+            pointer = new Vector2(Screen.width / 2f, Screen.height / 2f);
         }
         internal static void QueuePress(Vector2 p) { pending.Enqueue(() => Press(p)); }
         internal static void QueueRelease() { pending.Enqueue(Release); }

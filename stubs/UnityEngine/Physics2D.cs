@@ -89,7 +89,7 @@ namespace UnityEngine
             {
                 Vector2 min, max;
                 Box(out min, out max);
-                return new Bounds(new Vector3((min.x + max.x) / 2, (min.y + max.y) / 2, transform.position.z), (Vector3)(max - min));
+                return new Bounds(new Vector3((min.x + max.x) / 2, (min.y + max.y) / 2, transform.position.z), max - min);
             }
         }
 
