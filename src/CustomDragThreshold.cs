@@ -11,10 +11,10 @@ public class CustomDragThreshold : MonoBehaviour
 	void Start () 
 	{
 		UICamera uiCam = GetComponent<UICamera>();
-		// Thresholds scale by defaultDPI / device dpi. For example, 10 at default 160 on a 320 dpi
-		// device gives 5. The dpi must not be 0.
-		uiCam.touchDragThreshold = dragThreshold * defaultDPI / Singleton<GUIManager>.Instance.dpi;
-		uiCam.touchClickThreshold = tapThreshold * defaultDPI / Singleton<GUIManager>.Instance.dpi;
+		// Thresholds scale by device dpi / defaultDPI. For example, 10 at default 160 on a 320 dpi
+		// device gives 20. defaultDPI must not be 0.
+		uiCam.touchDragThreshold = dragThreshold * Singleton<GUIManager>.Instance.dpi / defaultDPI;
+		uiCam.touchClickThreshold = tapThreshold * Singleton<GUIManager>.Instance.dpi / defaultDPI;
 	}
 
 }
