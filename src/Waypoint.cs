@@ -55,8 +55,8 @@ public class Waypoint
 	}
 
 	/// <summary>
-	/// The object is only deactivated, not destroyed. The popup is hidden only if it no longer
-	/// follows this object or is not anchored to an object.
+	/// The object is only deactivated, not destroyed. The popup is hidden only if it still
+	/// follows this object, anchored to it.
 	/// </summary>
 	public void Destroy()
 	{
@@ -64,7 +64,7 @@ public class Waypoint
 			waypointObject.SetActive(false);
 		if (popup != null && popup.settings != null)
 		{
-			if (popup.settings.followObject != waypointObject || popup.settings.anchorType != PopupNotification.AnchorType.AnchorToObject)
+			if (popup.settings.followObject == waypointObject.transform && popup.settings.anchorType == PopupNotification.AnchorType.AnchorToObject)
 				popup.Hide(false);
 		}
 	}
